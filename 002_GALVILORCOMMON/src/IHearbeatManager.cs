@@ -1,0 +1,9 @@
+namespace GALVILOR.COMMON
+{
+    public interface IHearbeatManager
+    {
+        OnErrorCallback OnError { get; set; }
+
+        byte[] GetHeartbeat();
+    }
+}
