@@ -56,6 +56,19 @@ namespace GALVILOR.COMMON
                 Convert.ToDateTime(date) : (DateTime?)null;
         }
 
+        private static readonly Random randomGenerator = new Random();
+
+        /// <summary>
+        /// Returns a number from lowerLimit up to, but not including, upperLimit.
+        /// </summary>
+        public static int GenerateRandomNumber(int lowerLimit, int upperLimit)
+        {
+            lock (randomGenerator)
+            {
+                return randomGenerator.Next(lowerLimit, upperLimit);
+            }
+        }
+
         public class correlationId
         {
             private static object syncObject = new object();

@@ -391,7 +391,7 @@ namespace GALVILOR.COMMON
             {
                 // Logging failures are shown in a WPF message box and are never rethrown, so the
                 // caller always continues once the box is closed.
-                System.Windows.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
+                System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
             return flag;
         }
@@ -420,7 +420,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex2)
             {
-                System.Windows.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
+                System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
             return flag;
         }
@@ -448,7 +448,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex2)
             {
-                System.Windows.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
+                System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
             return flag;
         }
@@ -474,7 +474,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex2)
             {
-                System.Windows.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
+                System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
 
             return flag;
@@ -651,8 +651,7 @@ namespace GALVILOR.COMMON
             int.TryParse(temp == String.Empty ? reconDelay.ToString() : temp, out reconDelay);
 
             openTimeOut = 5000;
-            _ = ((ConfigWCFServer) ConfigManager.GetCurrentInstance().AppConfig["WCFIICONFIG"]).WCFENDPOINT[0].BINDING.OpenTimeout.TotalMilliseconds;
-            int.TryParse(temp == String.Empty ? reconDelay.ToString() : temp, out reconDelay);
+            openTimeOut = (int)((ConfigWCFServer) ConfigManager.GetCurrentInstance().AppConfig["WCFIICONFIG"]).WCFENDPOINT[0].BINDING.OpenTimeout.TotalMilliseconds;
         }
 
         /// <summary>
@@ -1101,7 +1100,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             return IsNumber;
         }
@@ -1225,7 +1224,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             return returnvalue;
         }
@@ -1242,7 +1241,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             return returnvalue;
         }
@@ -1265,7 +1264,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             return returnValue;
         }

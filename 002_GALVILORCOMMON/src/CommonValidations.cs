@@ -198,7 +198,7 @@ namespace GALVILOR.COMMON
         public static bool ValidateMaxMessageBytes(int MaxMessageBytes)
         {
             bool isValid = true;
-            if (MaxMessageBytes <= 0 && MaxMessageBytes >= 1024)
+            if (MaxMessageBytes < 1024)
             {
                 isValid = false;
             }

@@ -9,7 +9,6 @@ using System.ServiceProcess;
 using System.Windows;
 using System.Windows.Forms;
 
-using System.Windows.Controls;
 namespace GALVILOR.COMMON
 {
     public class QMStatusHelper
@@ -107,8 +106,6 @@ namespace GALVILOR.COMMON
         static QMStatusHelper()
         {
             Config = (GALVILOR.COMMON.Configuration.ConfigApplication)GALVILOR.COMMON.Configuration.ConfigManager.GetInstance(GALVILOR.COMMON.Configuration.ConfigConstants.APPLICATIONS.COMN_DAP).AppConfig["CLIAPPDATA"];
-            IBMMQService = new ServiceController();
-            IBMMQService.ServiceName = "MQSeriesServices";
         }
 
         public static string rvvd_chck_sndr_stat()

@@ -2,7 +2,6 @@
  * Declares an exception that carries only a text message, and a mutable object that pairs a
  * channel-fault flag with a message number.
  */
-using GALVILOR.HYDRA.SERVICE;
 using System;
 using System.CodeDom;
 using System.Collections.Concurrent;
@@ -15,7 +14,6 @@ using System.ServiceModel.Channels;
 using System.ServiceProcess;
 using System.Timers;
 using Microsoft.Win32;
-using WebSocketsServer;
 
 namespace GALVILOR.COMMON {
     /// <summary>

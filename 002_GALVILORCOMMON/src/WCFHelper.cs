@@ -70,7 +70,6 @@ namespace GALVILOR.COMMON
                     _hostingDetails = _hostingDetails.TrimEnd(Environment.NewLine.ToCharArray());
                     ServiceMetadataBehavior mb = new ServiceMetadataBehavior();
                     mb.HttpGetEnabled = _configServer.HTTPGETENABLED;
-                    mb.MetadataExporter.PolicyVersion = _configServer.POLICYVERSION;
                     _configServer.configureThrottling(_host);
                     if (_configServer.IsIdentityRequired == true)
                     {
@@ -126,7 +125,10 @@ namespace GALVILOR.COMMON
                         }
                     }
                     _host.Description.Behaviors.Add(mb);
-                    _host.AddServiceEndpoint(typeof(IMetadataExchange), _configServer.MEXENDPOINT.BINDING, _configServer.MEXENDPOINT.ENDPOINTADDRESS);
+                    if (_configServer.IsMexRequired == true)
+                    {
+                        _host.AddServiceEndpoint(typeof(IMetadataExchange), _configServer.MEXENDPOINT.BINDING, _configServer.MEXENDPOINT.ENDPOINTADDRESS);
+                    }
                     _host.Open();
                 }
                 else
@@ -141,7 +143,6 @@ namespace GALVILOR.COMMON
 
                     ServiceMetadataBehavior mb = new ServiceMetadataBehavior();
                     mb.HttpGetEnabled = _configServer.HTTPGETENABLED;
-                    mb.MetadataExporter.PolicyVersion = _configServer.POLICYVERSION;
                     _configServer.configureThrottling(_host);
                     if (_configServer.IsIdentityRequired == true)
                     {
@@ -263,7 +264,7 @@ namespace GALVILOR.COMMON
             return returnValue;
         }
 
-        public static T getWCFClient<T>(IConfig _configClient, InstanceContext context, string LuddNumber)
+        public static T getWCFClient<T>(IConfig _configClient, InstanceContext context, string LuddNumber = "")
         {
             T returnValue;
             returnValue = default(T);

@@ -180,14 +180,17 @@ namespace GALVILOR.COMMON.Configuration
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "INACTIVITYTIMEOUT")), out seconds) && seconds != 0)
                             {
-                                // The true argument asks for ordered delivery. MaxPendingChannels
-                                // takes the value parsed above, so with MAXPENDINGCHANNELS absent
-                                // it is 1.
+                                // The true argument asks for ordered delivery; the binding's
+                                // session keeps its own ordering and pending channel limit.
                                 var reliableBindingElement = new ReliableSessionBindingElement(true);
                                 reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
-                                ((NetTcpBinding)(BINDING)).ReliableSession = new OptionalReliableSession(reliableBindingElement);
-                                ((NetTcpBinding)(BINDING)).ReliableSession.Enabled = true;
-                                ((NetTcpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(seconds);
+                                // The binding's own session object is changed in place, since
+                                // Mono has no setter for it and leaves it null.
+                                if (((NetTcpBinding)(BINDING)).ReliableSession != null)
+                                {
+                                    ((NetTcpBinding)(BINDING)).ReliableSession.Enabled = true;
+                                    ((NetTcpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(seconds);
+                                }
                             }
                             // Ends the non-metadata TCP path; the else below is reached only for a
                             // metadata endpoint.
@@ -331,13 +334,12 @@ namespace GALVILOR.COMMON.Configuration
                                     "INACTIVITYTIMEOUT")), out temp) && temp != 0)
                             {
                                 ((System.ServiceModel.WSDualHttpBinding)(BINDING)).TransactionFlow = true;
-                                // The session object is built from this ordered element, which
-                                // carries the pending channel limit; the inactivity timeout is
-                                // then set on the session itself.
+                                // The inactivity timeout is set on the binding's own session
+                                // object, which Mono leaves null.
                                 var reliableBindingElemet = new ReliableSessionBindingElement(true);
                                 reliableBindingElemet.MaxPendingChannels = MAXPENDINGCHANNELS;
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession = new ReliableSession(reliableBindingElemet);
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
+                                if (((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession != null)
+                                    ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                             }
                         }
                         else
