@@ -239,7 +239,7 @@ namespace GALVILOR.LOGGER
                         if (LoggerConfig.ISPERFORMANCELOGGED )
                         {
                             CheckForFilePath(LoggerConfig.LOGPATH);
-                            setGeneralLogger(appName, isForwardPath, isAppIn);
+                            isLoggerStarted = setGeneralLogger(appName, isForwardPath, isAppIn);
                         }
                     }
                 }
@@ -334,6 +334,7 @@ namespace GALVILOR.LOGGER
                     // The thread name carries the path but not the direction.
                     thLogInfo.Name = appName + "_"+ pathName+"_Thread";
                     thLogInfo.Start();
+                    isSet = true;
                 }
                 catch (Exception ex)
                 {

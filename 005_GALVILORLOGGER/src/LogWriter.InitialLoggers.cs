@@ -3,8 +3,8 @@
  * GetInstance builds the shared instance on first use from the APPLOGDATA config section. The
  * constructor then calls the set*Logger methods here. Each creates the category's queue and lock,
  * clears its stop flag, opens its file and starts its worker thread, in that order.
- * dateChangeHandler replaces the static loggerInstance every midnight, so GetInstance returns the
- * instance built most recently.
+ * dateChangeHandler reopens the files of the static loggerInstance every midnight, so GetInstance
+ * and every caller holding the instance keep writing, to the new day's files.
  */
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Configuration;
@@ -40,7 +40,7 @@ namespace GALVILOR.LOGGER
 
         /// <summary>
         /// This field is shared by all callers. GetInstance sets it on first use, and
-        /// dateChangeHandler overwrites it at each midnight.
+        /// dateChangeHandler reopens its files at each midnight.
         /// </summary>
         static LogWriter loggerInstance = null;
         #endregion Private Variables
@@ -83,7 +83,7 @@ namespace GALVILOR.LOGGER
 
         }
         /// <summary>
-        /// This holds the result of the latest construction, including the midnight rebuild.
+        /// This holds the result of the latest start, including the midnight restart.
         /// </summary>
         public static bool isLoggerInstanceStarted = false;
 
@@ -263,6 +263,7 @@ namespace GALVILOR.LOGGER
                 thLogPT = new Thread(LogPT);
                 thLogPT.Priority = ThreadPriority.Normal;
                 thLogPT.Start();
+                isSet = true;
             }
             catch (Exception ex)
             {
@@ -292,6 +293,7 @@ namespace GALVILOR.LOGGER
                 BroadcastFile = new StreamWriter(logFileName, true);
                 this.BroadcastFileStream = new StreamWriter(setLogFileName(LoggerConfig.BROADCASTLOGFILENAME), true);
                 this.BroadcastFile.AutoFlush = true;
+                this.BroadcastFileStream.AutoFlush = true;
                 this.thLogBroadcast = new System.Threading.Thread(new System.Threading.ThreadStart(LogBroadcast));
                 this.thLogBroadcast.Priority = System.Threading.ThreadPriority.Normal;
 
@@ -330,6 +332,7 @@ namespace GALVILOR.LOGGER
 
                 this.QueryFileStream = new StreamWriter(setLogFileName(LoggerConfig.QUERYLOGFILENAME), true);
                 this.QueryFile.AutoFlush = true;
+                this.QueryFileStream.AutoFlush = true;
                 this.thLogQuery = new System.Threading.Thread(new System.Threading.ThreadStart(LogQuery));
                 this.thLogQuery.Priority = System.Threading.ThreadPriority.Normal;
 

@@ -2,9 +2,8 @@
  * Builds the logger from its configuration and keeps it running from one day to the next. The
  * constructor reads LOGGERMODE and, for each enabled category, calls a set*Logger method that
  * opens a queue, a file and a worker thread. It then schedules a static timer for the next local
- * midnight. At midnight, dateChangeHandler stops every running worker, closes its file and builds
- * a fresh LogWriter into the static loggerInstance, so the new files carry the new date in their
- * names. Each worker drains its queue through the matching write method, then waits on the queue,
+ * midnight. At midnight, dateChangeHandler stops every running worker, closes its file and starts
+ * the same LogWriter again, so callers that hold it write on into files named with the new date. Each worker drains its queue through the matching write method, then waits on the queue,
  * and loops only while its stop flag is false.
  */
 using System;
@@ -30,6 +29,14 @@ namespace GALVILOR.LOGGER
         /// <param name="config">Logger configuration</param>
         /// <param name="isLoggerStarted">output boolean parameter indicating status of log file initialization</param>
         LogWriter(string appName, IConfig config, out bool isLoggerStarted)
+        {
+            startLoggers(appName, config, out isLoggerStarted);
+        }
+
+        /// <summary>
+        /// Opens the loggers of the configured mode and schedules the midnight restart.
+        /// </summary>
+        private void startLoggers(string appName, IConfig config, out bool isLoggerStarted)
         {
             // This flag stays false when config is null, when anything throws, and when the first
             // logger fails in DEBUG mode. Every way out of the constructor copies it into the
@@ -210,8 +217,8 @@ namespace GALVILOR.LOGGER
                 DateTime todaysDay = DateTime.Today.AddDays(1);
                 double dur = (todaysDay - DateTime.Now).TotalMilliseconds;
 
-                // The timer field is static, so each construction disposes the earlier timer
-                // before storing a new one. That includes the construction made from inside
+                // The timer field is static, so each start disposes the earlier timer before
+                // storing a new one. That includes the restart made from inside
                 // dateChangeHandler.
                 if (dateChangeTimer != null)
                 {
@@ -224,8 +231,8 @@ namespace GALVILOR.LOGGER
                     }
                 }
 
-                // The state array carries appName and the IConfig, so that the midnight rebuild
-                // runs the constructor with the same inputs.
+                // The state array carries appName and the IConfig, so that the midnight restart
+                // runs with the same inputs.
                 dateChangeTimer = new System.Threading.Timer(new TimerCallback(dateChangeHandler), new object[] { appName, config }, TimeSpan.FromMilliseconds(dur), TimeSpan.FromDays(1));
             }
             catch (Exception ex)
@@ -240,8 +247,7 @@ namespace GALVILOR.LOGGER
 
         /// <summary>
         /// The timer calls this at midnight, on the instance that scheduled the timer. It shuts
-        /// down that instance's workers, then replaces the static loggerInstance with a new
-        /// LogWriter whose files are named with the new date.
+        /// down that instance's workers, then starts them again on files named with the new date.
         /// </summary>
         private void dateChangeHandler(object state)
         {
@@ -420,11 +426,10 @@ namespace GALVILOR.LOGGER
                 catch
                 { }
 
-                // The new constructor opens files with today's date, reschedules the static timer,
-                // and overwrites loggerInstance and isLoggerInstanceStarted. Later GetInstance
-                // calls therefore return the new object.
+                // The restart opens files with today's date, reschedules the static timer and
+                // updates isLoggerInstanceStarted; the instance itself stays the same.
                 bool isStarted;
-                loggerInstance = new LogWriter(app, config, out isStarted);
+                startLoggers(app, config, out isStarted);
                 #endregion
             }
             catch (Exception ex)
