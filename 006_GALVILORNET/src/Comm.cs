@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Configuration;
-using GALVILOR.COMMON.Constants;
+using static GALVILOR.COMMON.Constants;
 
 namespace GALVILOR.NET
 {

@@ -23,6 +23,7 @@ using System.Runtime.InteropServices;
 using GALVILOR.LOGGER;
 using System.IO;
 using Microsoft.VisualBasic;
+using Constants = GALVILOR.COMMON.Constants;
 using System.Linq;
 
 namespace GALVILOR.NET
@@ -226,8 +227,8 @@ namespace GALVILOR.NET
             Thread th;
             /// <summary>
             /// Controls the polling loop in DataReceived. It is set true in Connect just before the
-            /// loop starts, and set false when a broken connection is detected, which ends the
-            /// loop.
+            /// loop starts, and set false by Disconnect or when a broken connection is detected,
+            /// which ends the loop.
             /// </summary>
             private bool _isConnected;
             /// <summary>
@@ -301,11 +302,13 @@ namespace GALVILOR.NET
                     return true;
             }
             /// <summary>
+            /// Ends the polling loop in DataReceived first.
             /// Closes both queues and disconnects only while the manager reports it is connected,
             /// and always returns true. It throws if Connect never created the queue manager.
             /// </summary>
             public override bool Disconnect()
             {
+                _isConnected = false;
                 if (m_queueManager.IsConnected)
                 {
                     m_SenderQueue.Close();
@@ -877,7 +880,7 @@ namespace GALVILOR.NET
                 try
                 {
                     base.Dispose();
-                    Parallel.ForEach(m_ConnectedClients, KeyValue => { KeyValue.Value.Close(); });
+                    Parallel.ForEach(m_ConnectedClients.ToList(), KeyValue => { KeyValue.Value.Close(); });
                     if (m_socket != null)
                         m_socket.Close();
                 }
@@ -1292,7 +1295,8 @@ namespace GALVILOR.NET
                 throw new NotImplementedException();
             }
             /// <summary>
-            /// Heartbeat loop on a pool thread. After each sleep, it measures the time since the
+            /// Heartbeat loop on a pool thread, until Disconnect or Dispose cancels the exit token.
+            /// After each sleep, it measures the time since the
             /// last send. If that reaches HeartbeatInterval, it sends a heartbeat (when running)
             /// and sleeps a full interval. Otherwise it sleeps only the remaining time. Example
             /// with interval 5000: a send 2000 ms before waking gives idle 2000, so the next sleep
@@ -1301,7 +1305,7 @@ namespace GALVILOR.NET
             private void processHeartbeat()
             {
                 int _sleepTime = _tcpConfig.HeartbeatInterval;
-                while (true)
+                while (!m_ExitTokenSrc.IsCancellationRequested)
                 {
                     try
                     {

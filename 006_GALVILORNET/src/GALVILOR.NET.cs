@@ -225,6 +225,8 @@ namespace GALVILOR.NET
                 // Dispose also assumes a channel exists, and it rethrows any failure to the
                 // caller.
                 m_Comm.Dispose();
+                // A disposed channel is not disposed again by the finalizer.
+                GC.SuppressFinalize(this);
             }
             catch (Exception Ex)
             {

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Text;
+using GALVILOR.COMMON.Configuration;
+using GALVILOR.NET;
+using Xunit;
+
+namespace GALVILOR.Tests.Net
+{
+    public class MqTests
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "galvilor-mq-" + Guid.NewGuid().ToString("N"));
+
+        private static string Mq(string key, string sendTo, string receiveFrom)
+        {
+            return NetSupport.Section(key, "NETCOMMIBMMQ", @"<COMM_TYPE Value=""client""/><PROTOCOL_IDNT Value=""IBMMQ""/>
+    <SERVER_IP Value=""127.0.0.1""/><SERVER_PORT Value=""1414""/><MQ_MANAGER_NAME Value=""QM1""/><THREAD_SLEEP Value=""10""/>
+    <MQ_FMTType Value=""string""/><MQ_Protocol Value=""TCP""/><SENDER_CHANNEL Value=""TO.HOST""/><RECEIVER_CHANNEL Value=""FROM.HOST""/>
+    <SERVER_CONNECTION_CHANNEL Value=""SVRCONN""/><TRANSMISSION_QUEUE Value=""XMITQ""/><REMOTE_SENDER_QUEUE Value=""" + sendTo + @"""/>
+    <NMON_REMOTE_SENDER_QUEUE Value=""NMON""/><LOCAL_RECEIVER_QUEUE Value=""" + receiveFrom + @"""/><MAX_MESSAGE_BYTES Value=""4096""/>");
+        }
+
+        private static readonly byte[] Message = Encoding.ASCII.GetBytes("REPLY.Q".PadRight(48) + "QM1".PadRight(48) + "20260101120000".PadRight(32) + "BODY OF THE MESSAGE");
+
+        /// <summary>
+        /// Runs the test with two connected NetComms, each sending to the queue the other reads.
+        /// </summary>
+        private void WithPair(Action<NetComm, Inbox> test)
+        {
+            Environment.SetEnvironmentVariable("GALVILOR_MQ_ROOT", _root);
+            ConfigManager config = NetSupport.Load(Mq("MQA", "TO.B", "TO.A"), Mq("MQB", "TO.A", "TO.B"));
+            Inbox atB = new Inbox();
+            using (NetComm a = NetSupport.Start(config, "MQA", new Inbox()))
+            using (NetComm b = NetSupport.Start(config, "MQB", atB))
+            {
+                test(a, atB);
+                a.StopNetwork();
+                b.StopNetwork();
+            }
+            if (Directory.Exists(_root))
+                Directory.Delete(_root, true);
+        }
+
+        [Fact]
+        public void MessagePutByOneIsReceivedByTheOther()
+        {
+            WithPair((a, atB) =>
+            {
+                Assert.True(a.WriteData(Message));
+                Assert.Equal(Message, atB.Next());
+            });
+        }
+
+        [Fact]
+        public void LostQueueManagerReadsAsABrokenConnection()
+        {
+            WithPair((a, atB) =>
+            {
+                Directory.Delete(_root, true);
+                Assert.Empty(atB.Next());
+                Assert.False(a.WriteData(Message));
+            });
+        }
+    }
+}
