@@ -100,16 +100,36 @@ namespace GALVILOR.DAL
                 throw new Exception("Null transaction Exception");
             }
         }
+        /// <summary>
+        /// Pushes a new transaction on _transStack; the Commit and Rollback below end the newest.
+        /// </summary>
         public void BeginNewTransaction()
         {
+            _transStack.Push(_connection.BeginTransaction());
         }
 
         public void CommitNewTransaction()
         {
+            if (_transStack.Count > 0)
+            {
+                _transStack.Pop().Commit();
+            }
+            else
+            {
+                throw new Exception("Null transaction Exception");
+            }
         }
 
         public void RollbackNewTransaction()
         {
+            if (_transStack.Count > 0)
+            {
+                _transStack.Pop().Rollback();
+            }
+            else
+            {
+                throw new Exception("Null transaction Exception");
+            }
         }
         #endregion
 
@@ -401,17 +421,19 @@ namespace GALVILOR.DAL
 
         private void addParameters(List<QueryParameter> _queryParameter,Dictionary<string, string> paramValues, IDbCommand localCommand=null)
         {
-            // With both inputs present, every query parameter is added. It starts with its default
-            // value, which the dictionary entry for its paramKey replaces when one exists. For
-            // example, p_id with key "id" and default "0" gets "42" when paramValues holds id=42,
-            // and keeps "0" otherwise.
-            if (paramValues != null && _queryParameter != null)
+            // With a parameter list, every query parameter is added, with or without a dictionary.
+            // It starts with its default value, which the dictionary entry for its paramKey
+            // replaces when one exists. For example, p_id with key "id" and default "0" gets "42"
+            // when paramValues holds id=42, and keeps "0" otherwise.
+            if (_queryParameter != null)
             {
                 foreach (QueryParameter parameter in _queryParameter)
                 {
                     DbParameter _param = getParameter();
                     _param.ParameterName = parameter.Param;
                     _param.Value = parameter.paramDefaultvalue;
+                    if (parameter.IsOutParameter)
+                        _param.Direction = ParameterDirection.Output;
                     // A cursor parameter is rebuilt as the provider's OracleParameter, found by
                     // reflection in the factory's assembly and created with type RefCursor and
                     // Output direction; the dictionary is not consulted for it. First throws if no
@@ -422,7 +444,7 @@ namespace GALVILOR.DAL
                         var prop = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
                         _param= (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(prop, "RefCursor"),ParameterDirection.Output);
                     }
-                    else if (paramValues.ContainsKey(parameter.paramKey))
+                    else if (paramValues != null && paramValues.ContainsKey(parameter.paramKey))
                     {
                         _param.Value = paramValues[parameter.paramKey];
                     }
@@ -463,9 +485,9 @@ namespace GALVILOR.DAL
         private void processOutParameters(QueryModel Query, Dictionary<string, string> paramValues, IDbCommand localCommand = null)
         {
             // Runs after execution because providers fill output values only once the command has
-            // finished. Each out parameter's value is written back into paramValues under its
-            // paramKey, overwriting the input, so the caller reads results from the same
-            // dictionary.
+            // finished. Each out parameter's value is read under its provider name (Param) and
+            // written back into paramValues under its paramKey, overwriting the input, so the
+            // caller reads results from the same dictionary.
             if (paramValues != null && Query.Parameters != null)
             {
                 foreach (QueryParameter parameter in Query.Parameters)
@@ -476,11 +498,11 @@ namespace GALVILOR.DAL
                         {
                             // Values are stored as strings: an integer output of 7 becomes "7",
                             // and a DBNull output becomes an empty string.
-                            paramValues[parameter.paramKey] = ((DbParameter)(_command.Parameters[parameter.paramKey])).Value.ToString();
+                            paramValues[parameter.paramKey] = ((DbParameter)(_command.Parameters[parameter.Param])).Value.ToString();
                         }
                         else
                         {
-                            paramValues[parameter.paramKey] = ((DbParameter)(localCommand.Parameters[parameter.paramKey])).Value.ToString();
+                            paramValues[parameter.paramKey] = ((DbParameter)(localCommand.Parameters[parameter.Param])).Value.ToString();
                         }
                     }
 
