@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Transactions;
 using GALVILOR.COMMON.Configuration;
 using GALVILOR.DAL;
 using GALVILOR.LOGGER;
@@ -20,6 +21,9 @@ namespace GALVILOR.Tests.Dal
 
         public DbManagerTests()
         {
+            // Mono's WCF client leaves an ambient transaction on the test thread after the WCF
+            // tests, and Npgsql would enlist the connection in it.
+            Transaction.Current = null;
             // Written again where ConfigManager looks for it in the test domain.
             TestConfig.Write("DAL", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config_DAL.cnf")));
             ConfigManager config = ConfigManager.GetChangedInstance(new ConfigConstants.APPLICATIONS("DAL"));
