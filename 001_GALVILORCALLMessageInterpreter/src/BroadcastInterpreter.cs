@@ -48,8 +48,8 @@ namespace GALVILOR.CALL.MessageInterpreter
         private InstanceContext context;
         private static ConfigManager r_AppConfig;
         /// <summary>
-        /// Written by Receive and read by HeartBeatProcessor to measure how long the channel has
-        /// been idle.
+        /// Written after each heartbeat and read by HeartBeatProcessor to measure how long ago the
+        /// last one was sent.
         /// </summary>
         private DateTime lastMessageTime;
         /// <summary>
@@ -169,7 +169,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 errorCode = BroadcastInterpreterClient.Register(userId, corelationId, membernumber);
                 // Only a Success result turns on heartbeats and reconnection handling. Any other
                 // code is returned to the caller unchanged.
-                if (errorCode == ErrorCodes.Success)
+                if (errorCode == ErrorCodes.SUCCESS)
                 {
                     sessionStarted = true;
                     isRunning = true;
@@ -190,9 +190,6 @@ namespace GALVILOR.CALL.MessageInterpreter
         {
             try
             {
-                // The activity time is refreshed before decryption, so even a message that fails
-                // to decrypt delays the next heartbeat.
-                lastMessageTime = DateTime.Now;
                 EncryptDecrypt encryptDecrypt = new EncryptDecrypt();
 
                 WriteLog("Message before Decryption");
@@ -219,13 +216,14 @@ namespace GALVILOR.CALL.MessageInterpreter
         {
             try
             {
-                // Only the Faulted handler is removed. Abort then closes the channel and raises
-                // Closing, and the still-attached DAPBroadcastClosing handler starts reconnection.
-                // A `new EventHandler` with the same target and method is equal to the attached
-                // delegate, so the removal works.
+                // Only the Faulted handler is removed. Abort then closes the channel, and
+                // DAPBroadcastClosing, called directly since Mono's Abort does not raise Closing,
+                // starts reconnection. A `new EventHandler` with the same target and method is
+                // equal to the attached delegate, so the removal works.
                 WriteLog("DAPBroadcastFaulted event called");
                 ((ICommunicationObject)BroadcastInterpreterClient).Faulted -= new EventHandler(DAPBroadcastFaulted);
                 ((ICommunicationObject)BroadcastInterpreterClient).Abort();
+                DAPBroadcastClosing(sender, e);
             }
             catch (Exception ex)
             {
@@ -275,8 +273,8 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // attempt, because a closed or aborted WCF channel cannot be
                                     // reopened.
                                     bcastConfig = (ConfigWCFClient)r_AppConfig.AppConfig["CLIDAPBCONN"];
-                                    BroadcastInterpreterClient = WCFHelper.getWCFClient<IDAPBSService>(bcastConfig, context);
                                     openTime = DateTime.Now;
+                                    BroadcastInterpreterClient = WCFHelper.getWCFClient<IDAPBSService>(bcastConfig, context);
                                     // Open runs on its own thread, so the Join below can stop
                                     // waiting for a hung connect after reconWait seconds.
                                     var t = new Thread(() =>
@@ -319,7 +317,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // Opening alone is not enough. The stored identifiers must be
                                     // registered again before broadcasts resume.
                                     ErrorCodes errorCode = BroadcastInterpreterClient.Register(userNumber, corelationId, memberId);
-                                    if (errorCode == ErrorCodes.Success)
+                                    if (errorCode == ErrorCodes.SUCCESS)
                                     {
                                         isRunning = true;
                                         reconStarted = false;
@@ -410,8 +408,8 @@ namespace GALVILOR.CALL.MessageInterpreter
                     try
                     {
                         Thread.Sleep(sleep);
-                        // After sleeping, sleep is reused to hold the idle time, in milliseconds,
-                        // since the last received message.
+                        // After sleeping, sleep is reused to hold the time, in milliseconds,
+                        // since the last heartbeat.
                         sleep = (int)DateTime.Now.Subtract(lastMessageTime).TotalMilliseconds;
                         if (sleep >= wait)
                         {
@@ -419,10 +417,11 @@ namespace GALVILOR.CALL.MessageInterpreter
                             {
                                 try
                                 {
-                                    // Sending a heartbeat does not update lastMessageTime. While
-                                    // no messages arrive, a heartbeat is therefore sent every wait
-                                    // milliseconds.
+                                    // Only a heartbeat updates lastMessageTime, so one is sent
+                                    // every wait milliseconds whatever the DAP broadcasts; the DAP
+                                    // counts heartbeats alone as signs of life.
                                     BroadcastInterpreterClient.HeartBeat();
+                                    lastMessageTime = DateTime.Now;
                                     WriteLog("Broadcast heartBeat sent at " + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss.fff"));
                                 }
                                 catch (Exception ex)
@@ -445,7 +444,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                         else
                         {
                             // Sleeps just long enough to wake up exactly wait ms after the last
-                            // message. For example, with wait 300000 and idle 120000, the loop
+                            // heartbeat. For example, with wait 300000 and idle 120000, the loop
                             // sleeps 180000.
                             sleep = wait - sleep;
                             // If lastMessageTime is ahead of the clock, the idle time is negative
@@ -489,10 +488,10 @@ namespace GALVILOR.CALL.MessageInterpreter
         {
             try
             {
-                // Cleared first so that the Closing event raised by Close does not start
-                // reconnection, and so the heartbeat loop exits after its current sleep.
+                // Cleared first so that closing the channel does not start reconnection, and so
+                // the heartbeat loop exits after its current sleep.
                 sessionStarted = false;
-                ((ICommunicationObject)BroadcastInterpreterClient).Close();
+                ((ICommunicationObject)BroadcastInterpreterClient).Abort();
                 BroadcastInterpreterClient = null;
             }
             catch (Exception ex)

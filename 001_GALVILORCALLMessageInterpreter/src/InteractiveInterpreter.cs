@@ -444,7 +444,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         byte[] bylength = System.Text.Encoding.ASCII.GetBytes(length);
                                         System.Array.Copy(bylength, 0, byNexusData, 3, 4);
 
-                                        result = MessageInterpreterClient.Login(userName, byNexusData, memberId);
+                                        result = MessageInterpreterClient.Login(userName, e.EncryptBytes(byNexusData), memberId);
                                     }
                                     else
                                     {
@@ -467,7 +467,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                           
 
                             // If the messsage is sent to DAP, update the time.
-                            if(result==ErrorCodes.noError)
+                            if(result==ErrorCodes.SUCCESS)
                             {
                             // Any accepted send counts as activity, which pushes the next
                             // heartbeat back.
@@ -603,7 +603,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             // an RJCT notice, and the login response itself is still returned to
                             // the Exe.
                             DAPProxy.ErrorCodes result = MessageInterpreterClient.Register(userName, userNumber, randomNumber);
-                            if (result != DAPProxy.ErrorCodes.noError)
+                            if (result != DAPProxy.ErrorCodes.SUCCESS)
                             {
                                 throw new Exception("Error in Registering to DAP");
                             }
@@ -614,7 +614,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             // number and member id captured at sign-in.
                             DAPBSProxy.ErrorCodes regBsrResult = BroadcastInterpreter.GetInstance(r_AppConfig).RegisterBroadcast(userNumber, randomNumber, memberId);
 
-                            if (regBsrResult != DAPBSProxy.ErrorCodes.noError)
+                            if (regBsrResult != DAPBSProxy.ErrorCodes.SUCCESS)
                             {
                                 throw new Exception("Error in Registering to Broadcast");
                             }
@@ -688,13 +688,14 @@ namespace GALVILOR.CALL.MessageInterpreter
             {
 
 
-                // Removes only the fault handler and aborts the channel; Abort moves the channel
-                // through closing, which is where DAPChannelClosing decides whether to reconnect.
-                // The heartbeat calls this directly when a ping fails.
+                // Removes only the fault handler and aborts the channel; DAPChannelClosing then
+                // decides whether to reconnect. It is called directly, since Mono's Abort does not
+                // raise Closing. The heartbeat calls this method when a ping fails.
                 WriteLog("DAPChannel Faulted Called");
                 ((ICommunicationObject)MessageInterpreterClient).Faulted -= new EventHandler(DAPChannelFaulted);
 
                 ((ICommunicationObject)MessageInterpreterClient).Abort();
+                DAPChannelClosing(sender, e);
 
             }
             catch (Exception ex)
@@ -753,8 +754,8 @@ namespace GALVILOR.CALL.MessageInterpreter
 
                                         // Each attempt builds a brand-new client around the same
                                         // callback context, replacing the shared static field.
-                                        MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
                                         thisCurTime = DateTime.Now;
+                                        MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
                                         ThreadStart ts = () =>
                                         {
                                             try
@@ -804,7 +805,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         DAPProxy.ReRegisterErrorCodes ReRegister =
                                             MessageInterpreterClient.ReRegister(userNumber, randomNumber);
 
-                                        if (ReRegister == DAPProxy.ReRegisterErrorCodes.NoError)
+                                        if (ReRegister == DAPProxy.ReRegisterErrorCodes.SUCCESS)
                                         {
                                             WriteLog("Reregistering successful for User Number  : " + userNumber);
                                             isRunning = true;
@@ -1188,7 +1189,7 @@ namespace GALVILOR.CALL.MessageInterpreter
             catch (Exception ex)
             {
 
-                _eventLog.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
+                _eventLog?.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
             }
         }
 
@@ -1203,7 +1204,7 @@ namespace GALVILOR.CALL.MessageInterpreter
             catch (Exception ex)
             {
 
-                _eventLog.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
+                _eventLog?.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
             }
         }
 
@@ -1243,7 +1244,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 }
                 catch (Exception ex)
                 {
-                    _eventLog.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
+                    _eventLog?.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
                 }
             }
         }
@@ -1280,7 +1281,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 }
                 catch (Exception ex)
                 {
-                    _eventLog.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
+                    _eventLog?.WriteEntry(ex.Message + "   " + ex.StackTrace, EventLogEntryType.Information);
                 }
             }
         }
@@ -1395,7 +1396,7 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// <summary>
         /// Clears sessionStarted before signalling the queues, so every waiting loop wakes to a
         /// false condition; the sender and heartbeat threads are then aborted, and the client is
-        /// closed and cleared.
+        /// aborted and cleared.
         /// </summary>
         public void Dispose()
         {
@@ -1411,7 +1412,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 sender.Abort();
                 senderQueue = null;
                 heartBeatProcesser.Abort();
-                ((ICommunicationObject)MessageInterpreterClient).Close();
+                ((ICommunicationObject)MessageInterpreterClient).Abort();
                 MessageInterpreterClient = null;
 
             }

@@ -7,7 +7,7 @@
  * finishes, stops these paths from starting a second reconnect loop while one is running. Every
  * outcome is reported to the host handler as a ConnectStatus change.
  */
-using GALVILOR.MESSAGES.MessageHelper;
+using static GALVILOR.MESSAGES.MessageHelper;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -13,7 +13,8 @@ using System.Threading;
 using System.ServiceModel;
 using System.Linq;
 using System.Threading.Tasks;
-using GALVILOR.MESSAGES.MessageHelper;
+using GALVILOR.MESSAGES;
+using static GALVILOR.MESSAGES.MessageHelper;
 using System.Collections.Generic;
 
 namespace GALVILOR.DAP
@@ -366,6 +367,9 @@ namespace GALVILOR.DAP
                                 // the client closes the channel or the channel faults.
                                 OperationContext.Current.Channel.Closing += new EventHandler(Channel_Closing);
                                 OperationContext.Current.Channel.Faulted += new EventHandler(Channel_Faulted);
+                                // Mono raises this while it holds the closing object's lock, which DeRegister's
+                                // Abort waits for under _loggedinClients, so the handler runs on its own task.
+                                OperationContext.Current.InstanceContext.Closing += (sender, args) => Task.Run(() => Channel_Closing(sender, args));
 
                                 // Places the session at a random position in the ordered
                                 // dictionary. OrderedDictionary.Insert accepts 0 through Count, so
@@ -376,6 +380,7 @@ namespace GALVILOR.DAP
                                 _loggedinClients.Insert(randomIndex, userId, this);
                                 lastMessageTime = DateTime.Now;
                                 sessionStarted = true;
+                                Task.Run(() => HeartBeatMonitor());
                                 DAPService.DAPLogger.writeToGeneralLog("BS Register successful for user :" + this._userId, "Register", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
                                 DAPService.DAPLogger.writeToGeneralLog("added user   " + this._userId + "   in _loggedinClients at index :" + randomIndex, "Register", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
                                 DAPService.DAPLogger.writeToGeneralLog("loggedin clients count now:" + _loggedinClients.Count, "Register", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
@@ -405,12 +410,16 @@ namespace GALVILOR.DAP
                                 _clientContext = OperationContext.Current;
                                 OperationContext.Current.Channel.Closing += new EventHandler(Channel_Closing);
                                 OperationContext.Current.Channel.Faulted += new EventHandler(Channel_Faulted);
+                                // Mono raises this while it holds the closing object's lock, which DeRegister's
+                                // Abort waits for under _loggedinClients, so the handler runs on its own task.
+                                OperationContext.Current.InstanceContext.Closing += (sender, args) => Task.Run(() => Channel_Closing(sender, args));
 
                                 int randomIndex = Convert.ToInt32(GALVILOR.COMMON.CommonFunctions.GenerateRandomNumber(0, (_loggedinClients.Count + 1)));
 
                                 _loggedinClients.Insert(randomIndex, userId, this);
                                 lastMessageTime = DateTime.Now;
                                 sessionStarted = true;
+                                Task.Run(() => HeartBeatMonitor());
                                 DAPService.DAPLogger.writeToGeneralLog("BS Register successful for user :" + this._userId, "Register", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
                                 return ErrorCodes.SUCCESS;
                             }

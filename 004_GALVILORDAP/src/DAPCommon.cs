@@ -27,11 +27,6 @@ namespace GALVILOR.DAP
     /// <param name="data">the data to send</param>
     public delegate void BCastSend(Byte[] data);
     /// <summary>
-    /// service callback to send transactional data
-    /// </summary>
-    /// <param name="data">the data to send</param>
-    public delegate void NetDataCallback(Byte[] data);
-    /// <summary>
     /// Status of the connection
     /// </summary>
     [DataContract]
@@ -196,7 +191,7 @@ namespace GALVILOR.DAP
         /// <returns>True or False</returns>
         [OperationContract]
         [FaultContract(typeof(DAPException))]
-        NexusSigner.VerifyResponse ValidateLogin(String challenge, String signature);
+        GALVILOR.COMMON.NexusSigner.VerifyResponse ValidateLogin(String challenge, String signature);
     
     }
     /// <summary>

@@ -35,7 +35,6 @@ namespace GALVILOR.DAP {
 
     #endregion Log Writer
 
-    internal static GALVILORSecurity.GALVILORSecurityWrapper objGALVILORSecurityWrapper;
     internal static ConfigGALVILORSecurity _SecurityConfig;
     private static X509Certificate memberPublicCertificate;
 
@@ -59,6 +58,14 @@ namespace GALVILOR.DAP {
 
     private IClientCallback CurrentCallback {
       get { return OperationContext.Current.GetCallbackChannel<IClientCallback>(); }
+    }
+
+    // Mono opens the callback channel on its first use; two first callbacks at once (a reply and a
+    // status change) fail, so it is opened here, before any callback is sent.
+    private void OpenCallback() {
+      if (((ICommunicationObject) _clientCallback).State == CommunicationState.Created) {
+        ((ICommunicationObject) _clientCallback).Open();
+      }
     }
 
     internal static bool isInteractiveConnected = true;
@@ -124,17 +131,17 @@ namespace GALVILOR.DAP {
         bool isNewlyCreated = false;
         AppConfigManager = ConfigManager.GetInstance(ConfigConstants.APPLICATIONS.CALL_DAP);
         _SecurityConfig = (ConfigGALVILORSecurity) AppConfigManager.GetConfig("SECURITY");
-        if (!System.IO.File.Exists(_SecurityConfig.MemberCertPublicKeyPath)) {
+        if (!System.IO.File.Exists(_SecurityConfig.PUBLICKEY)) {
           memberPublicCertificate = new X509Certificate();
           HEHandler._dtCertificateExpiryDate = null;
         }
         else {
-          memberPublicCertificate = new X509Certificate(_SecurityConfig.MemberCertPublicKeyPath);
+          memberPublicCertificate = new X509Certificate(_SecurityConfig.PUBLICKEY);
           HEHandler._dtCertificateExpiryDate = Convert.ToDateTime(memberPublicCertificate.GetExpirationDateString());
         }
 
         HEHandler._dtBusinessDate = DateTime.MinValue;
-        DAPLogger = LogWriter.GetInstance(AppConfigManager, "DAP", ref isNewlyCreated);
+        DAPLogger = LogWriter.GetInstance(AppConfigManager, "DAP", out isNewlyCreated);
 
         if (LogWriter.isLoggerInstanceStarted == false) {
           throw new Exception("Unable to Write Logs");
@@ -470,9 +477,11 @@ namespace GALVILOR.DAP {
                                       "Login", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
           _dataReceiver = new iQueueHandler<byte[]>();
           _clientCallback = CurrentCallback;
+          OpenCallback();
           _clientContext = OperationContext.Current;
           OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
           OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
+          OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
           sessionStarted = true;
           syncObject = new object();
           Task.Run(() => dataReceiver());
@@ -481,7 +490,6 @@ namespace GALVILOR.DAP {
           _memberId = membernumber;
           var MemberNumber = membernumber.ToString();
           clientConnected = true;
-          Send(Data);
           lock (LoggedinClients) {
             LoggedinClients.Add(userName, this);
             DAPLogger.writeToGeneralLog("Loggedinclient at Login Added" + userName,
@@ -504,14 +512,15 @@ namespace GALVILOR.DAP {
           }
 
           _currLoginStatus = DAPLoginStatus.LOGIN_IN_PROGRESS;
+          Send(Data);
           return ErrorCodes.SUCCESS;
         }
 
         return LoggedinClients[userName]._currLoginStatus == DAPLoginStatus.LOGGED_IN
-                 ? ErrorCodes.USER_ALREADY_LOGGED_IN
+                 ? ErrorCodes.AlreadyLoggedIn
                  : LoggedinClients[userName]._currLoginStatus == DAPLoginStatus.LOGGED_OUT
-                   ? ErrorCodes.USER_LOGGED_OUT
-                   : ErrorCodes.USER_LOGIN_IN_PROGRESS;
+                   ? ErrorCodes.ERROR
+                   : ErrorCodes.LoggingInFromOtherTerminal;
       }
       catch (FaultException<DAPException> e) {
         throw e;
@@ -651,6 +660,8 @@ namespace GALVILOR.DAP {
             sessionStarted = true;
             reconStarted = false;
             _clientCallback = CurrentCallback;
+            OpenCallback();
+          OpenCallback();
             _clientContext = OperationContext.Current;
             Task.Run(() => dataReceiver());
             LoggedinClients.Remove(userNumber);
@@ -665,6 +676,7 @@ namespace GALVILOR.DAP {
             _disconnectTS = Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
             OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
             OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
+                OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
             DAPLogger.writeToGeneralLog("ReRegister Successful for User : " + userNumber +
                                         "  and Corelation Id is : " + _corelationId,
                                         "ReRegister", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
@@ -777,7 +789,7 @@ namespace GALVILOR.DAP {
                       if (LoggedinClients.ContainsKey(userid)) {
                         if (LoggedinClients[userid].CurrLoginStatus == DAPLoginStatus.LOGGED_IN) {
                           try {
-                            Send(GetUserLogOffMessage(userid));
+                            m_HEHandler.Send(GetUserLogOffMessage(userid));
                             DAPLogger.writeToGeneralLog(String.Format("Client '{0}' logOff sent to H.E", userid),
                                                         "ChannelClosing", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
                           }
@@ -1104,7 +1116,7 @@ namespace GALVILOR.DAP {
             else {
               sleepInterval = beatInterval - sleepInterval;
               if (sleepInterval.TotalMilliseconds < 0 || sleepInterval > beatInterval) {
-                sleepInterval = TimeSpan.FromSeconds(0);
+                sleepInterval = beatInterval;
               }
             }
           }

@@ -9,9 +9,9 @@
  */
 using System;
 using GALVILOR.COMMON;
-using GALVILOR.COMMON.CommonFunctions;
+using static GALVILOR.COMMON.CommonFunctions;
 using GALVILOR.COMMON.Configuration;
-using GALVILOR.COMMON.Constants;
+using static GALVILOR.COMMON.Constants;
 using GALVILOR.COMMON.Security;
 using GALVILOR.MESSAGES;
 using GALVILOR.NET;

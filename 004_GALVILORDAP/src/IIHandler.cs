@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using GALVILOR.MESSAGES;
-using GALVILOR.MESSAGES.Interfaces;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Security;
 using GALVILOR.NET;
@@ -26,7 +25,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.ServiceModel;
 using GALVILOR.LOGGER;
-using GALVILOR.COMMON.Constants;
+using static GALVILOR.COMMON.Constants;
 using Configuration = GALVILOR.COMMON.Configuration;
 
 namespace GALVILOR.DAP
@@ -240,7 +239,7 @@ namespace GALVILOR.DAP
         {
             MessageHelper.Heartbeat hbManager = new MessageHelper.Heartbeat();
             hbManager.OnError = OnError;
-            _commInteractive = new NetComm(DAPService.AppConfigManager.GetConfig(AppConfig.HOSTIICONN), new MessageHelper.DefragmentManager(), hbManager);
+            _commInteractive = new NetComm(DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.DAP_HE_II_CONN), new MessageHelper.DefragmentManager(), hbManager);
             _commInteractive.DataCallback = processLoginResponse;
             return _commInteractive.StartNetwork();
         }
@@ -260,7 +259,7 @@ namespace GALVILOR.DAP
                 if (reconnect && !reconStarted)
                 {
                     reconStarted = true;
-                    _hostHandler.NotifyConnectStatusChange(GALVILOR.COMMON.ConnectStatus.InteractiveDisconnect);
+                    _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveDisconnect);
                     DAPService.DAPLogger.writeToGeneralLog("NormalReconnect Interactive called from Disconnect", "Disconnect", INFOLOGGINGLEVEL.DetailLogging);
                     Task.Run(() => { normalReconnect(); });
                 }
@@ -301,7 +300,7 @@ namespace GALVILOR.DAP
             try
             {
                 DAPService.DAPLogger.writeToGeneralLog("Interactive disconnect occurred", "normalReconnect", INFOLOGGINGLEVEL.DetailLogging);
-                DAPService.AppConfigManager.GetConfig(AppConfig.CLIAPPDATA);
+                DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                 int Retries = 10;
                 int waitRetry = 20000;
                 int firstWaitBeforeReconnect = 5000;
@@ -321,7 +320,7 @@ namespace GALVILOR.DAP
                         if (reconnected)
                         {
                             _commInteractive.DataCallback = interaciveDataReceiver;
-                            _hostHandler.NotifyConnectStatusChange(GALVILOR.COMMON.ConnectStatus.InteractiveReconnect);
+                            _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveReconnect);
                             DAPService.DAPLogger.writeToGeneralLog("Interactive reconnection successful", "normalReconnect", INFOLOGGINGLEVEL.DetailLogging);
                             return;
                         }
@@ -340,7 +339,7 @@ namespace GALVILOR.DAP
                 // All attempts failed: the host link is marked disconnected and listeners get
                 // InteractiveFail.
                 HEHandler.IsDAPConnected = false;
-                _hostHandler.NotifyConnectStatusChange(GALVILOR.COMMON.ConnectStatus.InteractiveFail);
+                _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveFail);
                 reconStarted = false;
                 DAPService.DAPLogger.writeToGeneralLog("Interactive reconnection failed", "normalReconnect", INFOLOGGINGLEVEL.DetailLogging);
             }
@@ -429,7 +428,7 @@ namespace GALVILOR.DAP
                     if (!reconStarted && HEHandler.IsDAPLoggedIn)
                     {
                         reconStarted = true;
-                        _hostHandler.NotifyConnectStatusChange(GALVILOR.COMMON.ConnectStatus.InteractiveDisconnect);
+                        _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveDisconnect);
                         DAPService.DAPLogger.writeToGeneralLog("NormalReconnect Interactive called from interaciveDataReceiver", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
                         Task.Run(() => { normalReconnect(); });
                     }
@@ -451,7 +450,7 @@ namespace GALVILOR.DAP
             try
             {
                 int messagenumber = GALVILOR.MESSAGES.MessageHelper.GetMessageNumberfromHostMessage(header);
-                Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(AppConfig.CLIAPPDATA);
+                Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                 bool isEnvironment = ((Configuration.ConfigApplication)ConfigSettings).ENVIRONMENT + ((Configuration.ConfigApplication)ConfigSettings).INSTANCE == GALVILOR.MESSAGES.MessageHelper.GetEnvironmentFromHeader(header);
                 bool isLUDD = (((Configuration.ConfigApplication)ConfigSettings).LUDDNUMBER).Trim() == header.Substring(14, 5).Trim();
                 if (!isEnvironment || !isLUDD)
@@ -653,7 +652,7 @@ namespace GALVILOR.DAP
                 {
                     DAPService.isInteractiveConnected = false;
                     DAPService.DAPLogger.writeToGeneralLog("Interactive Disconnection occured during DAP Login", "processLoginResponse", INFOLOGGINGLEVEL.DetailLogging);
-                    _hostHandler.NotifyConnectStatusChange(GALVILOR.COMMON.ConnectStatus.InteractiveDisconnect);
+                    _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveDisconnect);
                     Task.Run(() => { normalReconnect(); });
                 }
             }
@@ -723,7 +722,7 @@ namespace GALVILOR.DAP
         /// <returns></returns>
         public static string GetLuddLoginMessage(string indicator)
         {
-            Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(AppConfig.CLIAPPDATA);
+            Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
 
             LuddLoginRequest LuddLoginRequest = new LuddLoginRequest();
             try
@@ -750,7 +749,7 @@ namespace GALVILOR.DAP
         {
             try
             {
-                Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(AppConfig.CLIAPPDATA);
+                Configuration.IConfig ConfigSettings = DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                 CallMessage msg = new CallMessage();
                 msg.Message = GetLuddLoginMessage(signInIndicator);
                 // Login requests always use message number 211, code 10 and flag 'N', since no
@@ -1039,11 +1038,12 @@ namespace GALVILOR.DAP
                     if (!reconRejected)
                     {
                         DAPService.DAPLogger.writeToGeneralLog("Interactive disconnect occurred.", "secureReconnect", INFOLOGGINGLEVEL.DetailLogging);
-                        DAPService.AppConfigManager.GetConfig(AppConfig.CLIAPPDATA);
+                        DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                         int Retries = 5;
                         int waitRetry = 1500;
+                        int openTimeOut = 0;
 
-                        CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry);
+                        CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry, ref openTimeOut);
                         reconRejected = false;
                         DAPService.DAPLogger.writeToGeneralLog("Wait started Interactive.", "secureReconnect", INFOLOGGINGLEVEL.DetailLogging);
                         Wait();
@@ -1054,7 +1054,7 @@ namespace GALVILOR.DAP
                             try
                             {
                                 DAPService.DAPLogger.writeToGeneralLog("Interactive reconnection attempted " + i, "secureReconnect", INFOLOGGINGLEVEL.DetailLogging);
-                                isConnected = ConnectSecure(AppConfig.HOSTIICONN);
+                                isConnected = ConnectSecure(Configuration.ConfigConstants.DAP_HE_II_CONN);
                                 if (isConnected)
                                 {
                                     secureSendData(getReconnectMessage());

@@ -12,11 +12,11 @@ using System.Security.Cryptography;
 using System.Text;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Security;
-using GALVILOR.COMMON.CommonFunctions;
+using static GALVILOR.COMMON.CommonFunctions;
 using GALVILOR.COMMON.Configuration;
-using GALVILOR.COMMON.Constants;
+using static GALVILOR.COMMON.Constants;
 using GALVILOR.MESSAGES;
-using GALVILOR.MESSAGES.MessageHelper;
+using static GALVILOR.MESSAGES.MessageHelper;
 using GALVILOR.NET;
 using System.ServiceModel;
 

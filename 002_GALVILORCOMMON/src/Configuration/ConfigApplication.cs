@@ -82,6 +82,7 @@ namespace GALVILOR.COMMON.Configuration
         // End of CR-213.
 
         public readonly string LUDDNUMBER = string.Empty; // Added as part of SCOPE CR 6
+        public readonly string PASSWORDKEY = string.Empty;
 
         /// <summary>
         /// Public and mutable, unlike the readonly fields, and filled only from APPPARAM in the
@@ -262,6 +263,8 @@ namespace GALVILOR.COMMON.Configuration
             SLIDERVALUEAPI = ConfigConstants.ReadValueAttribute(element.Element("SLIDERVALUEAPI"));
 
             DEFAULTPATH = ConfigConstants.ReadValueAttribute(element.Element("DEFAULTPATH"));
+
+            PASSWORDKEY = ConfigConstants.ReadValueAttribute(element.Element("PASSWORDKEY"));
 
             if (CommonValidations.ValidateCONNECTIONIP(ConfigConstants.ReadValueAttribute(element.Element("CONNECTIONIP"))))
                 CONNECTIONIP = ConfigConstants.ReadValueAttribute(element.Element("CONNECTIONIP"));

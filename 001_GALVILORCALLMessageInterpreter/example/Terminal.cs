@@ -1,0 +1,87 @@
+/*
+ * A short dealer terminal driving the interpreter against a running DAP: it signs in (213) with
+ * the login id, member number and password given, prints every message it receives, sends one
+ * order (301) and, on its reply, asks how many users are signed in. It goes on printing until a
+ * line is read from standard input (at once when there is none), signs out (214) and stops on
+ * the 814.
+ *   mono GALVILOR.CALL.Terminal.exe <login id> <member number> <password>
+ */
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using GALVILOR.COMMON.Configuration;
+using GALVILOR.MESSAGES;
+
+namespace GALVILOR.CALL.MessageInterpreter.Example
+{
+    internal static class Terminal
+    {
+        private static ConfigApplication _app;
+        private static string _userNumber = "0";
+        private static int _correlation = 100;
+
+        private static int Main(string[] args)
+        {
+            ConfigManager config = ConfigManager.GetInstance(ConfigConstants.APPLICATIONS.NDSCALL_DEALER);
+            _app = (ConfigApplication)config.GetConfig(ConfigConstants.CLI_APPDATA);
+            string member = args[1];
+            InteractiveInterpreter interpreter = InteractiveInterpreter.GetInstance(config, "Dealer");
+            interpreter.Send(Message(213, args[0] + "~" + member + "~" + args[2] + "~", member));
+            Task<string> signOut = null;
+            while (true)
+            {
+                if (signOut != null && signOut.IsCompleted)
+                {
+                    interpreter.Send(Message(214, _userNumber + "~" + member + "~", member));
+                    signOut = null;
+                }
+                CallMessage message = null;
+                bool dataExists = false;
+                interpreter.CheckForRecievedMessages(ref message, ref dataExists);
+                if (!dataExists)
+                {
+                    Thread.Sleep(100);
+                    continue;
+                }
+                int number = MessageHelper.GetMessageNumberfromHostMessage(message.Header);
+                Console.WriteLine(message.Header.Substring(7, 7) + " " + message.Message);
+                string[] fields = message.Message.Split('~');
+                if (number == 813 && fields[fields.Length - 2] == "0")
+                {
+                    _userNumber = fields[1];
+                    interpreter.Send(Message(301, "BUY~1000~99.50~", member));
+                }
+                else if (number == 901)
+                {
+                    Console.WriteLine("Users signed in at the DAP: " + interpreter.GetUsersLoggedIn());
+                    signOut = Task.Run(() => Console.ReadLine());
+                }
+                else if (number == 814)
+                {
+                    interpreter.Dispose();
+                    return 0;
+                }
+                else if (message.Message.StartsWith("FATL~") || message.Message.StartsWith("FAIL~DAPP"))
+                {
+                    return 1;
+                }
+            }
+        }
+
+        private static CallMessage Message(int number, string body, string member)
+        {
+            HeaderCALL header = new HeaderCALL
+            {
+                SystemIndicator = _app.SYSTEMINDICATOR[0],
+                EnvironmentIndicator = _app.ENVIRONMENT + _app.INSTANCE,
+                MessageLength = body.Length.ToString(),
+                MessageNumber = number.ToString(),
+                LuddNumber = _app.LUDDNUMBER,
+                CorrelationId = (++_correlation).ToString(),
+                MemberNumber = member,
+                UserNumber = _userNumber
+            };
+            return new CallMessage { Header = header.GetHeaderForDAPLogin(), Message = body };
+        }
+    }
+}

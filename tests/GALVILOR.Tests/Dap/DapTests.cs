@@ -1,0 +1,191 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.ServiceModel;
+using System.Text;
+using System.Threading;
+using GALVILOR.COMMON.NexusSigner;
+using GALVILOR.DAP;
+using GALVILOR.MESSAGES;
+using NexusSigner;
+using Xunit;
+
+namespace GALVILOR.Tests.Dap
+{
+        public class DapTests : IDisposable
+    {
+        private readonly GatewayFixture _gateway;
+
+        public DapTests()
+        {
+            _gateway = new GatewayFixture();
+        }
+
+        public void Dispose()
+        {
+            _gateway.Dispose();
+        }
+
+        private static int UserOf(string message)
+        {
+            return MessageHelper.GetUserNumberFromHeader(Encoding.ASCII.GetBytes(message));
+        }
+
+        [Fact]
+        public void TerminalSignsInSendsAndGetsReplyAndBroadcast()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                string user = terminal.SignIn("DEALER1");
+
+                terminal.Send(301, "BUY~1000~99.50~");
+
+                string reply = terminal.Next(901);
+                Assert.Equal("BUY~0~", reply.Substring(128));
+                Assert.Equal(int.Parse(user), UserOf(reply));
+                Assert.Equal("301~BUY~", terminal.Next(701).Substring(128));
+                Assert.True(terminal.Dap.NofUsersLoggedIn() >= 1);
+            }
+        }
+
+        [Fact]
+        public void SecondLoginOfASignedInUserIsRefused()
+        {
+            using (TestTerminal first = new TestTerminal())
+            using (TestTerminal second = new TestTerminal())
+            {
+                string user = first.SignIn("DEALER2");
+                string correlation;
+
+                ErrorCodes result = second.Dap.Login(user, TestTerminal.Message(213, "DEALER2~20002~PWD~", "0", 20002, out correlation), 20002);
+
+                Assert.Equal(ErrorCodes.AlreadyLoggedIn, result);
+            }
+        }
+
+        [Fact]
+        public void HostMessagesAreRoutedToTheUserTheMemberOrAll()
+        {
+            using (TestTerminal a = new TestTerminal(20002))
+            using (TestTerminal b = new TestTerminal(30003))
+            {
+                string userA = a.SignIn("DEALER3");
+                string userB = b.SignIn("DEALER4");
+
+                _gateway.Host.Command("send 501 RESP 0 " + userB + " TO-USER~");
+                _gateway.Host.Command("send 502 MMBR 20002 0 TO-MEMBER~");
+                _gateway.Host.Command("send 503 GRUP 0 0 TO-ALL~");
+
+                Assert.Equal(int.Parse(userB), UserOf(b.Next(501)));
+                Assert.Equal(int.Parse(userA), UserOf(a.Next(502)));
+                Assert.NotNull(a.Next(503));
+                Assert.NotNull(b.Next(503));
+                Assert.Null(a.Next(501, 1));
+                Assert.Null(b.Next(502, 1));
+            }
+        }
+
+        [Fact]
+        public void ReconnectingTerminalReRegistersAndALostOneIsLoggedOffAtTheHost()
+        {
+            TestTerminal terminal = new TestTerminal();
+            string user = terminal.SignIn("DEALER5");
+            ((ICommunicationObject)terminal.Dap).Abort();
+            Thread.Sleep(1000);
+
+            TestTerminal again = new TestTerminal();
+            Assert.Equal(ReRegisterErrorCodes.SUCCESS, again.Dap.ReRegister(user, 42));
+            Assert.Null(_gateway.HostReceived(m => m.Header.Substring(10, 4) == "0214" && UserOf(m.Header) == int.Parse(user), 6));
+
+            again.Dispose();
+            terminal.Dispose();
+
+            Assert.NotNull(_gateway.HostReceived(m => m.Header.Substring(10, 4) == "0214" && UserOf(m.Header) == int.Parse(user)));
+        }
+
+        [Fact]
+        public void HostEventsForceUsersOut()
+        {
+            using (TestTerminal dropped = new TestTerminal())
+            using (TestTerminal kept = new TestTerminal())
+            {
+                string droppedUser = dropped.SignIn("DEALER6");
+                string keptUser = kept.SignIn("DEALER7");
+
+                _gateway.Host.Command("997 1011 " + droppedUser);
+                Assert.NotNull(dropped.Next(997));
+                _gateway.Host.Command("161 " + keptUser + " SUSP");
+                Assert.NotNull(kept.Next(161));
+                _gateway.Host.Command("send 501 RESP 0 " + droppedUser + " TO-DROPPED~");
+                _gateway.Host.Command("send 501 RESP 0 " + keptUser + " TO-KEPT~");
+                Assert.NotNull(kept.Next(501));
+                Assert.Null(dropped.Next(501, 2));
+
+                _gateway.Host.Command("811");
+                Assert.True(kept.Event("ForcelogOut"));
+
+                Assert.Equal(ErrorCodes.SUCCESS, kept.Login("DEALER8"));
+                Assert.NotNull(kept.Next(813));
+            }
+        }
+
+        [Fact]
+        public void LostHostChannelIsAnnouncedToTerminals()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                terminal.SignIn("DEALER9");
+
+                _gateway.Host.Command("drop");
+
+                Assert.True(terminal.Event("InteractiveDisconnect"));
+                Assert.True(terminal.Event("InteractiveReconnect"));
+            }
+        }
+
+        [Fact]
+        public void ChallengeIsSignedAndValidatedThroughTheSigner()
+        {
+            NexusSignerService signer = new NexusSignerService("http://127.0.0.1:18520/osif/");
+            signer.Start();
+            try
+            {
+                using (TestTerminal terminal = new TestTerminal())
+                {
+                    string challenge = terminal.Dap.GetChallenge();
+                    X509Certificate2 user = new X509Certificate2(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "certs", "nexus-user.pfx"), "galvilor");
+                    string signature;
+                    using (RSA key = user.GetRSAPrivateKey())
+                    {
+                        signature = Convert.ToBase64String(key.SignData(Encoding.ASCII.GetBytes(challenge), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+                    }
+
+                    VerifyResponse response = terminal.Dap.ValidateLogin(challenge, signature);
+
+                    Assert.True(response.Verified);
+                }
+            }
+            finally
+            {
+                signer.Stop();
+            }
+        }
+
+        [Fact]
+        public void DapLogsOffAndOnAtTheHost()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                terminal.SignIn("DEALER10");
+                int before = _gateway.Host.Received.Count;
+
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Dap.DAPLogOff());
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Dap.DAPLogin());
+
+                string[] logins = _gateway.Host.Received.Skip(before).Where(m => m.Header.Substring(10, 4) == "0211").Select(m => m.Message.Split('~')[0]).ToArray();
+                Assert.Equal(new[] { "SGNF", "SGNN" }, logins);
+            }
+        }
+    }
+}
