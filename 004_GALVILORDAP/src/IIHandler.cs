@@ -836,7 +836,7 @@ namespace GALVILOR.DAP
 
         /// <summary>
         /// An empty array means the link dropped during the handshake: the error code is set, the
-        /// secure waiter is released and the connection is disposed.
+        /// secure and login waiters are released and the connection is disposed.
         /// </summary>
         private void secureConnectReceiver(byte[] data)
         {
@@ -852,6 +852,9 @@ namespace GALVILOR.DAP
                 {
                     secureConnError = ErrorCodes.DAPSecureConnError;
                     _waitForSecureConnection.Set();
+                    // The login waits on its own event: it fails with the secure error.
+                    _lastError = (short)secureConnError;
+                    _waitForResponse.Set();
                     _commInteractive.Dispose();
                 }
             }

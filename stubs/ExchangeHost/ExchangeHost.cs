@@ -8,7 +8,8 @@
  *    status 0 as the body's second-last field (813/827 body: sign-in id~user number~0~), and,
  *    for requests other than sign-in and sign-off, broadcast 0701 "N~first field~" for the
  *    request's member;
- *  - 8888 on both channels every HeartbeatMilliseconds once the DAP has signed in.
+ *  - 8888 on both channels every HeartbeatMilliseconds once the DAP has signed in;
+ *  - with TrustFlag N, the certificate handshake and the encrypted bodies of SecureHost.cs.
  * Typed commands (or Command()) send host events: "161 <user> [reason]", "997 1011 <user>",
  * "997 1001", "811" (SGNF), "send <number> <type> <member> <user> <body>" (interactive),
  * "bcast <body>" (broadcast to all members) and "drop" (closes both channels).
@@ -34,6 +35,9 @@ namespace ExchangeHost
         public int ReminderDays = 30;
         public string MessageTypes = "213:10:N,214:10:N,215:10:N,227:10:N,301:10:Y,302:10:Y";
         public int HeartbeatMilliseconds = 10000;
+        public string HostCertificate = "certs/host.pfx";
+        public string HostCertificatePassword = "galvilor";
+        public string DapCertificate = "certs/dap.cer";
 
         public static HostSettings FromAppSettings()
         {
@@ -45,7 +49,10 @@ namespace ExchangeHost
                 TrustFlag = settings["TrustFlag"][0],
                 ReminderDays = int.Parse(settings["ReminderDays"]),
                 MessageTypes = settings["MessageTypes"],
-                HeartbeatMilliseconds = int.Parse(settings["HeartbeatMilliseconds"])
+                HeartbeatMilliseconds = int.Parse(settings["HeartbeatMilliseconds"]),
+                HostCertificate = settings["HostCertificate"],
+                HostCertificatePassword = settings["HostCertificatePassword"],
+                DapCertificate = settings["DapCertificate"]
             };
         }
     }
@@ -191,7 +198,9 @@ namespace ExchangeHost
                 }
                 reply = fields[0] + "~" + assigned + "~0~";
             }
-            SendInteractive(HostHeader(number + 600, member, user, "RESP", Field(message.Header, 38, 10)), Encrypted(message, reply));
+            string header = HostHeader(number + 600, member, user, "RESP", Field(message.Header, 38, 10));
+            reply = Encrypted(message, ref header, reply);
+            SendInteractive(header, reply);
             if (number != 213 && number != 214 && number != 215 && number != 227)
             {
                 Broadcast(HostHeader(701, member, "0", "BCST"), number + "~" + fields[0] + "~");

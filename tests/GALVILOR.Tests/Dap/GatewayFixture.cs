@@ -17,12 +17,17 @@ namespace GALVILOR.Tests.Dap
         public readonly ExchangeHost.ExchangeHost Host;
         private Process _dap;
 
-        public GatewayFixture()
+        public GatewayFixture() : this(new HostSettings())
+        {
+        }
+
+        public GatewayFixture(HostSettings settings)
         {
             // Terminals wait on pool threads, and Mono adds pool threads too slowly for the WCF
             // callbacks of the next terminal.
             ThreadPool.SetMinThreads(64, 64);
-            Host = new ExchangeHost.ExchangeHost(new HostSettings { HeartbeatMilliseconds = 3000 });
+            settings.HeartbeatMilliseconds = 3000;
+            Host = new ExchangeHost.ExchangeHost(settings);
             Host.Start();
             StartDap();
         }

@@ -11,7 +11,9 @@ namespace GALVILOR.Tests.Dap
 {
     /// <summary>
     /// A terminal speaking to the DAP's two WCF services directly, as the terminal library does.
+    /// Callbacks run at once rather than through the test runner's synchronization context.
     /// </summary>
+    [CallbackBehavior(UseSynchronizationContext = false, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class TestTerminal : IClientCallback, IDisposable
     {
         public readonly IDAPService Dap;
@@ -76,21 +78,26 @@ namespace GALVILOR.Tests.Dap
             Assert.Equal(ErrorCodes.SUCCESS, Dap.Send(Message(number, body, UserNumber, Member, out correlation)));
         }
 
+        private readonly System.Collections.Generic.List<string> _unclaimed = new System.Collections.Generic.List<string>();
+
         /// <summary>
-        /// The next message received with this number (others are skipped), or null after the wait.
+        /// The first message received with this number, or null after the wait; messages with other
+        /// numbers are kept for later calls.
         /// </summary>
         public string Next(int number, int seconds = 20)
         {
-            string message;
+            string message = _unclaimed.Find(m => MessageHelper.GetMessageNumberfromHostMessage(m) == number);
             DateTime until = DateTime.Now.AddSeconds(seconds);
-            while (Received.TryTake(out message, until - DateTime.Now > TimeSpan.Zero ? until - DateTime.Now : TimeSpan.Zero))
+            while (message == null && Received.TryTake(out message, until - DateTime.Now > TimeSpan.Zero ? until - DateTime.Now : TimeSpan.Zero))
             {
-                if (MessageHelper.GetMessageNumberfromHostMessage(message) == number)
+                _unclaimed.Add(message);
+                if (MessageHelper.GetMessageNumberfromHostMessage(message) != number)
                 {
-                    return message;
+                    message = null;
                 }
             }
-            return null;
+            _unclaimed.Remove(message);
+            return message;
         }
 
         /// <summary>
@@ -133,6 +140,7 @@ namespace GALVILOR.Tests.Dap
             }
         }
 
+        [CallbackBehavior(UseSynchronizationContext = false, ConcurrencyMode = ConcurrencyMode.Multiple)]
         private class BroadcastCallback : IClientBSCallback
         {
             private readonly TestTerminal _terminal;

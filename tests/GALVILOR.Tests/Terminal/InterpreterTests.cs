@@ -55,7 +55,9 @@ namespace GALVILOR.Tests.Terminal
         {
             ConfigManager config = LoadTerminalConfig(replacements);
             typeof(InteractiveInterpreter).GetField("IsUserLoggedOff", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            return new InteractiveInterpreter(config, "Test");
+            // Made off the test runner's synchronization context, so that WCF callbacks reach the
+            // interpreter while the test waits.
+            return System.Threading.Tasks.Task.Run(() => new InteractiveInterpreter(config, "Test")).Result;
         }
 
         private static CallMessage Message(int number, string body, string user = "0")
