@@ -51,6 +51,11 @@ namespace NexusSigner
                     {
                         Answer(_listener.GetContext());
                     }
+                    catch (ObjectDisposedException)
+                    {
+                        // closed by Stop (Mono leaves IsListening set)
+                        return;
+                    }
                     catch (Exception)
                     {
                     }

@@ -24,13 +24,15 @@ namespace GALVILOR.Tests.Dap
         [Fact]
         public void UntrustedDapSignsInThroughTheCertificateHandshake()
         {
-            using (GatewayFixture gateway = new GatewayFixture(new HostSettings { TrustFlag = 'N' }))
+            using (GatewayFixture gateway = new GatewayFixture(new HostSettings { TrustFlag = 'N', ReminderDays = 4000 }))
             using (TestTerminal terminal = new TestTerminal())
             {
                 Assert.Equal(ErrorCodes.SUCCESS, terminal.Dap.DAPLogin());
 
                 Assert.NotNull(gateway.HostReceived(m => Number(m) == "0001"));
                 Assert.Matches(Sealed, gateway.HostReceived(m => Number(m) == "0002").Message);
+                // the shipped certificate expires within the host's reminder days
+                Assert.Matches("^Certificate will Expire in [0-9]+ day\\(s\\)$", terminal.Dap.CertificateExpiryDetails());
             }
         }
 

@@ -175,13 +175,21 @@ namespace GALVILOR.Tests.Terminal
         public void MissingDapIsAFatalNoticeNotAnException()
         {
             InteractiveInterpreter interpreter = new InteractiveInterpreter(InterpreterTests.LoadTerminalConfig("18501", "18599"), "Down");
-            CallMessage message = null;
-            bool dataExists = false;
+            try
+            {
+                CallMessage message = null;
+                bool dataExists = false;
 
-            interpreter.CheckForRecievedMessages(ref message, ref dataExists);
+                interpreter.CheckForRecievedMessages(ref message, ref dataExists);
 
-            Assert.True(dataExists);
-            Assert.StartsWith("FATL~SGIN~", message.Message);
+                Assert.True(dataExists);
+                Assert.StartsWith("FATL~SGIN~", message.Message);
+            }
+            finally
+            {
+                // its threads must end before the test domain unloads
+                interpreter.Dispose();
+            }
         }
     }
 }
