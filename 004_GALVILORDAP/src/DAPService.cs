@@ -661,7 +661,6 @@ namespace GALVILOR.DAP {
             reconStarted = false;
             _clientCallback = CurrentCallback;
             OpenCallback();
-          OpenCallback();
             _clientContext = OperationContext.Current;
             Task.Run(() => dataReceiver());
             LoggedinClients.Remove(userNumber);
@@ -676,7 +675,7 @@ namespace GALVILOR.DAP {
             _disconnectTS = Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
             OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
             OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
-                OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
+            OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
             DAPLogger.writeToGeneralLog("ReRegister Successful for User : " + userNumber +
                                         "  and Corelation Id is : " + _corelationId,
                                         "ReRegister", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
