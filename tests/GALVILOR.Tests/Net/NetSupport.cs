@@ -1,44 +1,16 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Configuration;
 using GALVILOR.LOGGER;
+using GALVILOR.MESSAGES;
 using GALVILOR.NET;
 using Xunit;
 
 namespace GALVILOR.Tests.Net
 {
-    /// <summary>
-    /// Rebuilds frames (4-digit total length, then the rest) from the TCP stream, as the DAP's
-    /// defragment manager does, and passes a 0-length packet on as the disconnect signal.
-    /// </summary>
-    public class FrameDefragmenter : IDefragmentManager
-    {
-        private readonly List<byte> _pending = new List<byte>();
-
-        public NetDataCallback DefragmentedDataReceiver { get; set; }
-
-        public void GetMessages(byte[] MsgPkt)
-        {
-            if (MsgPkt.Length == 0)
-            {
-                _pending.Clear();
-                DefragmentedDataReceiver(MsgPkt);
-                return;
-            }
-            _pending.AddRange(MsgPkt);
-            int length;
-            while (_pending.Count >= 4 && (length = int.Parse(Encoding.ASCII.GetString(_pending.GetRange(0, 4).ToArray()))) <= _pending.Count)
-            {
-                DefragmentedDataReceiver(_pending.GetRange(0, length).ToArray());
-                _pending.RemoveRange(0, length);
-            }
-        }
-    }
-
     public class HeartbeatFrame : IHearbeatManager
     {
         public OnErrorCallback OnError { get; set; }
@@ -111,7 +83,7 @@ namespace GALVILOR.Tests.Net
 
         public static NetComm Start(ConfigManager config, string key, Inbox inbox, IHearbeatManager heartbeat = null, ClientRegCallback register = null)
         {
-            NetComm comm = new NetComm(config.GetConfig(key), new FrameDefragmenter(), heartbeat);
+            NetComm comm = new NetComm(config.GetConfig(key), new MessageHelper.DefragmentManager(), heartbeat);
             if (register != null)
                 comm.RegClientCallback = register;
             comm.DataCallback = inbox.Receive;

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using System.Text;
 using GALVILOR.COMMON.Configuration;
+using GALVILOR.MESSAGES;
 using GALVILOR.NET;
 using Xunit;
 
@@ -57,7 +58,7 @@ namespace GALVILOR.Tests.Net
             Assert.Empty(atDap.Next());
             dap.StopNetwork();
             Assert.Equal("Dirty Comm Object.", Assert.Throws<Exception>(() => dap.StartNetwork()).Message);
-            using (NetComm early = new NetComm(config.GetConfig("RDAP"), new FrameDefragmenter()))
+            using (NetComm early = new NetComm(config.GetConfig("RDAP"), new MessageHelper.DefragmentManager()))
             {
                 Assert.ThrowsAny<SocketException>(() => early.StartNetwork());
             }
