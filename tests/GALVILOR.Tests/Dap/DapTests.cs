@@ -124,6 +124,11 @@ namespace GALVILOR.Tests.Dap
 
                 _gateway.Host.Command("811");
                 Assert.True(kept.Event("ForcelogOut"));
+                // the DAP clears its sessions only after the notices are out: sign in after that
+                for (int i = 0; i < 50 && kept.Dap.NofUsersLoggedIn() > 0; i++)
+                {
+                    Thread.Sleep(100);
+                }
 
                 Assert.Equal(ErrorCodes.SUCCESS, kept.Login("DEALER8"));
                 Assert.NotNull(kept.Next(813));
