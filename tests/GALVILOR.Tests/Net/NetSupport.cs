@@ -40,6 +40,12 @@ namespace GALVILOR.Tests.Net
             return msg;
         }
 
+        public void NothingArrives()
+        {
+            byte[] msg;
+            Assert.False(_received.TryTake(out msg, 1000), "a message arrived");
+        }
+
         public string NextText()
         {
             return Encoding.ASCII.GetString(Next());

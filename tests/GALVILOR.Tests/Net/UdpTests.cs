@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using GALVILOR.COMMON.Configuration;
 using GALVILOR.NET;
 using Xunit;
@@ -12,10 +10,10 @@ namespace GALVILOR.Tests.Net
     /// </summary>
     public class UdpTests
     {
-        private static string Udp(string key, string commType, string destination, int port)
+        private static string Udp(string key, string commType, string destination, int port, string source = "127.0.0.1")
         {
             return NetSupport.Section(key, "NETCOMMUDP", @"<COMM_TYPE Value=""" + commType + @"""/><PROTOCOL_IDNT Value=""UDP""/>
-    <MULTICAST_IP Value=""" + destination + @"""/><MULTICAST_SOURCE_IP Value=""127.0.0.1""/><MULTICAST_PORT Value=""" + port + @"""/>
+    <MULTICAST_IP Value=""" + destination + @"""/><MULTICAST_SOURCE_IP Value=""" + source + @"""/><MULTICAST_PORT Value=""" + port + @"""/>
     <LOCAL_IP Value=""127.0.0.1""/><MAX_MESSAGE_BYTES Value=""2048""/><UDPMODE Value=""MULTICAST""/>");
         }
 
@@ -41,16 +39,14 @@ namespace GALVILOR.Tests.Net
         [Fact]
         public void DatagramFromAnotherSourceIsDropped()
         {
-            ConfigManager config = Load(18721);
+            // The receiver expects its datagrams from 0.0.0.0, which no datagram comes from.
+            ConfigManager config = NetSupport.Load(Udp("FEED", "client", "239.255.87.1", 18721, "0.0.0.0"), Udp("SEND", "server", "127.0.0.1", 18721));
             Inbox received = new Inbox();
-            byte[] frame = NetSupport.Frame("FROM SOURCE");
             using (NetSupport.Start(config, "FEED", received))
             using (NetComm sender = NetSupport.Start(config, "SEND", new Inbox()))
-            using (UdpClient other = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 0)))
             {
-                other.Send(new byte[] { 1, 2, 3 }, 3, "127.0.0.1", 18721);
-                sender.WriteData(frame);
-                Assert.Equal(frame, received.Next());
+                sender.WriteData(NetSupport.Frame("FROM SOURCE"));
+                received.NothingArrives();
             }
         }
     }
