@@ -60,14 +60,6 @@ namespace GALVILOR.DAP {
       get { return OperationContext.Current.GetCallbackChannel<IClientCallback>(); }
     }
 
-    // Mono opens the callback channel on its first use; two first callbacks at once (a reply and a
-    // status change) fail, so it is opened here, before any callback is sent.
-    private void OpenCallback() {
-      if (((ICommunicationObject) _clientCallback).State == CommunicationState.Created) {
-        ((ICommunicationObject) _clientCallback).Open();
-      }
-    }
-
     internal static bool isInteractiveConnected = true;
     internal static bool isBroadcastConnected = true;
 
@@ -79,7 +71,9 @@ namespace GALVILOR.DAP {
     private Boolean reconStarted = false;
     internal static DateTime lastBroadcastMessageTime = DateTime.MinValue;
     internal static DateTime lastInteractiveMessageTime = DateTime.MinValue;
-    private object syncObject;
+    // Mono opens a callback channel on its first call, and a second call while it opens fails (a
+    // reply racing a status change), so a session's Receive and ConnectionStatusChange go one at a time.
+    private object syncObject = new object();
 
     private void dataReceiver() {
       try {
@@ -110,7 +104,9 @@ namespace GALVILOR.DAP {
                                                           Encoding.ASCII.GetString(receiveData, 10, 4),
                                                           DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss.fff")),
                                             "dataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-                _clientCallback.Receive(encReceiveData);
+                lock (syncObject) {
+                  _clientCallback.Receive(encReceiveData);
+                }
               }
             }
 
@@ -477,7 +473,6 @@ namespace GALVILOR.DAP {
                                       "Login", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
           _dataReceiver = new iQueueHandler<byte[]>();
           _clientCallback = CurrentCallback;
-          OpenCallback();
           _clientContext = OperationContext.Current;
           OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
           OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
@@ -660,7 +655,6 @@ namespace GALVILOR.DAP {
             sessionStarted = true;
             reconStarted = false;
             _clientCallback = CurrentCallback;
-            OpenCallback();
             _clientContext = OperationContext.Current;
             Task.Run(() => dataReceiver());
             LoggedinClients.Remove(userNumber);
@@ -867,7 +861,9 @@ namespace GALVILOR.DAP {
                         .writeToGeneralLog(string.Format("Before Notifying user  inner '{0}' of {1}", client._userId,
                                                          connStatus.ToString()), "DisconnectNotifyHandler",
                                            Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-                      client._clientCallback.ConnectionStatusChange(connStatus);
+                      lock (client.syncObject) {
+                        client._clientCallback.ConnectionStatusChange(connStatus);
+                      }
                       DAPLogger.writeToGeneralLog(string.Format("After Notifying user  inner '{0}' of {1}",
                                                                 client._userId, connStatus.ToString()),
                                                   "DisconnectNotifyHandler", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
