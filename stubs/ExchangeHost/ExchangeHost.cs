@@ -6,6 +6,8 @@
  *    message types of the MessageTypes setting in message-100 parts; 211 SGNF: 811 SGNF;
  *  - a terminal request N: reply N+600 with the request's correlation id, member and user and
  *    status 0 as the body's second-last field (813/827 body: sign-in id~user number~0~), and,
+ *    for a sign-in (213/215/227) whose login id (first field) is not in Dealers or whose
+ *    password (third field) is not the listed one, status 1 instead (sign-in id~0~1~); and,
  *    for requests other than sign-in and sign-off, broadcast 0701 "N~first field~" for the
  *    request's member;
  *  - 8888 on both channels every HeartbeatMilliseconds once the DAP has signed in;
@@ -38,6 +40,7 @@ namespace ExchangeHost
         public string HostCertificate = "certs/host.pfx";
         public string HostCertificatePassword = "galvilor";
         public string DapCertificate = "certs/dap.cer";
+        public string Dealers = "DEALER1:secret,DEALER2:secret";
 
         public static HostSettings FromAppSettings()
         {
@@ -52,7 +55,8 @@ namespace ExchangeHost
                 HeartbeatMilliseconds = int.Parse(settings["HeartbeatMilliseconds"]),
                 HostCertificate = settings["HostCertificate"],
                 HostCertificatePassword = settings["HostCertificatePassword"],
-                DapCertificate = settings["DapCertificate"]
+                DapCertificate = settings["DapCertificate"],
+                Dealers = settings["Dealers"]
             };
         }
     }
@@ -187,7 +191,11 @@ namespace ExchangeHost
             string body = Decrypted(message);
             fields = body.Split('~');
             string reply = fields[0] + "~0~";
-            if (number == 213 || number == 227)
+            if ((number == 213 || number == 215 || number == 227) && !IsDealer(fields))
+            {
+                reply = fields[0] + "~0~1~";
+            }
+            else if (number == 213 || number == 227)
             {
                 int requested;
                 int.TryParse(user, out requested);
@@ -205,6 +213,14 @@ namespace ExchangeHost
             {
                 Broadcast(HostHeader(701, member, "0", "BCST"), number + "~" + fields[0] + "~");
             }
+        }
+
+        /// <summary>
+        /// Whether the sign-in's login id is listed in Dealers with the password it carries.
+        /// </summary>
+        private bool IsDealer(string[] fields)
+        {
+            return _settings.Dealers.Split(',').Select(d => d.Split(':')).Any(d => d[0] == fields[0] && fields.Length > 2 && d[1] == fields[2]);
         }
 
         private void SendMessageTypes(string requestHeader)
@@ -269,8 +285,7 @@ namespace ExchangeHost
 
         private void Drop()
         {
-            _interactive?.Close();
-            _interactive = null;
+            Interlocked.Exchange(ref _interactive, null)?.Close();
             lock (_broadcastChannels)
             {
                 _broadcastChannels.ForEach(c => c.Close());

@@ -58,7 +58,7 @@ namespace GALVILOR.Tests.Dap
                 string user = first.SignIn("DEALER2");
                 string correlation;
 
-                ErrorCodes result = second.Dap.Login(user, TestTerminal.Message(213, "DEALER2~20002~PWD~", "0", 20002, out correlation), 20002);
+                ErrorCodes result = second.Dap.Login(user, TestTerminal.Message(213, "DEALER2~20002~secret~", "0", 20002, out correlation), 20002);
 
                 Assert.Equal(ErrorCodes.AlreadyLoggedIn, result);
             }
@@ -113,7 +113,8 @@ namespace GALVILOR.Tests.Dap
             again.Dispose();
             terminal.Dispose();
 
-            Assert.NotNull(_gateway.HostReceived(m => m.Header.Substring(10, 4) == "0214" && UserOf(m.Header) == int.Parse(user)));
+            // after the DAP's reconnect window: RECONNECT_ATTEMPTS x RECONNECT_DELAY + RECONNECT_DELAY
+            Assert.NotNull(_gateway.HostReceived(m => m.Header.Substring(10, 4) == "0214" && UserOf(m.Header) == int.Parse(user), 30));
         }
 
         [Fact]

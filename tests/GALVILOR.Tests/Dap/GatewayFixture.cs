@@ -27,6 +27,7 @@ namespace GALVILOR.Tests.Dap
             // callbacks of the next terminal.
             ThreadPool.SetMinThreads(64, 64);
             settings.HeartbeatMilliseconds = 3000;
+            settings.Dealers = string.Join(",", Enumerable.Range(1, 30).Select(i => "DEALER" + i + ":secret"));
             Host = new ExchangeHost.ExchangeHost(settings);
             Host.Start();
             StartDap();

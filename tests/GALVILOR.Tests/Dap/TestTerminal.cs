@@ -53,7 +53,7 @@ namespace GALVILOR.Tests.Dap
         public ErrorCodes Login(string loginId)
         {
             string correlation;
-            byte[] data = Message(213, loginId + "~" + Member + "~PWD~", "0", Member, out correlation);
+            byte[] data = Message(213, loginId + "~" + Member + "~secret~", "0", Member, out correlation);
             UserName = loginId + correlation.PadLeft(10, '0');
             return Dap.Login(UserName, data, Member);
         }

@@ -93,10 +93,12 @@ namespace GALVILOR.Tests.Terminal
             return null;
         }
 
-        [Fact]
-        public void ExampleTerminalSignsInTradesAndSignsOut()
+        /// <summary>
+        /// Runs the example terminal with these arguments and no input, and returns what it printed.
+        /// </summary>
+        private static string RunExample(string arguments, out int exitCode)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "GALVILOR.CALL.Terminal.exe DEALER20 20002 secret")
+            ProcessStartInfo start = new ProcessStartInfo("mono", "GALVILOR.CALL.Terminal.exe " + arguments)
             {
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
                 UseShellExecute = false,
@@ -108,12 +110,20 @@ namespace GALVILOR.Tests.Terminal
             terminal.StandardInput.Close();
             string output = terminal.StandardOutput.ReadToEnd();
             Assert.True(terminal.WaitForExit(60000));
+            exitCode = terminal.ExitCode;
+            return output;
+        }
 
-            Assert.Equal(0, terminal.ExitCode);
+        [Fact]
+        public void ExampleTerminalSignsInTradesAndSignsOut()
+        {
+            int exitCode;
+            string output = RunExample("DEALER20 20002 secret", out exitCode);
+
+            Assert.Equal(0, exitCode);
             Assert.Contains("N100813 DEALER20~", output);
             Assert.Contains("N100901 BUY~0~", output);
             Assert.Contains("N100701 301~BUY~", output);
-            Assert.Contains("Users signed in at the DAP: ", output);
             Assert.Contains("N100814 ", output);
         }
 
@@ -160,12 +170,48 @@ namespace GALVILOR.Tests.Terminal
         }
 
         [Fact]
-        public void AdminCallsReachTheDap()
+        public void RefusedSignInIsHandedOnWithoutRegistering()
         {
-            InteractiveInterpreter admin = new InteractiveInterpreter(LoadTerminalConfig());
+            InteractiveInterpreter interpreter = Start();
+            try
+            {
+                interpreter.Send(Message(213, "DEALER23~20002~wrong~"));
 
-            Assert.True(admin.GetUsersLoggedIn() >= 0);
-            Assert.Equal("", admin.GetCertificateExpiryDetails());
+                Assert.NotNull(Next(interpreter, "0813 DEALER23~0~1~"));
+                Assert.Null(Next(interpreter, "9998 ", 3));
+                Assert.Null(typeof(BroadcastInterpreter).GetField("objInstance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            }
+            finally
+            {
+                interpreter.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AdminFormBesideASignedInSessionLeavesItWorking()
+        {
+            InteractiveInterpreter interpreter = Start();
+            try
+            {
+                interpreter.Send(Message(213, "DEALER24~20002~secret~"));
+                string user = Next(interpreter, "0813 DEALER24~").Message.Split('~')[1];
+                int exitCode;
+                string output = RunExample("admin login count expiry", out exitCode);
+
+                Assert.Equal(0, exitCode);
+                Assert.Contains("LoginDAP: SUCCESS", output);
+                Assert.Contains("Users signed in at the DAP: 1", output);
+                Assert.Contains("Certificate expiry: ", output);
+                interpreter.Send(Message(301, "SELL~5~", user));
+                Assert.NotNull(Next(interpreter, "0901 SELL~0~"));
+                interpreter.Send(Message(214, user + "~20002~", user));
+                Assert.NotNull(Next(interpreter, "0814 "));
+                Assert.Contains("Users signed in at the DAP: 0", RunExample("admin count", out exitCode));
+            }
+            finally
+            {
+                interpreter.Dispose();
+            }
         }
     }
 
