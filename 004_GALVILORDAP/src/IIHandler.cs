@@ -485,7 +485,8 @@ namespace GALVILOR.DAP
                     SendMemberLoginRequest("SGNN");
                     // Blocks until a handler sets the event: PopulateMGTYArray for trusted
                     // gateways, processSecureConnect after a successful handshake, or a failure
-                    // branch. The result is then 0 for success or 1 for failure.
+                    // branch. The result is then 0 for success, 1 for a refused login or the
+                    // secure error of a failed handshake.
                     _waitForResponse.Wait();
                     return _lastError;
                 }
@@ -868,8 +869,9 @@ namespace GALVILOR.DAP
         /// The frame string drops its 4-character length prefix, then splits into a 128-character
         /// header and a body; the message number comes from header characters 10–13, and 8888 is
         /// ignored. Message 9 carries a base64 body whose processed reply is written back; message
-        /// 8 carries '~'-separated handshake data. Every failure path disposes the connection and
-        /// releases only the secure-connection waiter.
+        /// 8 carries '~'-separated handshake data. Every failure path sets the secure error as the
+        /// login's result, releases both waiters and then disposes the connection, last, since
+        /// Dispose aborts the receive thread this runs on.
         /// </summary>
         protected void processSecureConnect(byte[] msgData)
         {
@@ -901,9 +903,11 @@ namespace GALVILOR.DAP
                         {
                             _bCertificateErrorOccured = true;
                             LogWriter.GetInstance().writeToGeneralLog("Message 9 not processed", "processSecureConnect", INFOLOGGINGLEVEL.DetailLogging);
-                            _commInteractive.Dispose();
                             secureConnError = ErrorCodes.DAPSecureConnError;
                             _waitForSecureConnection.Set();
+                            _lastError = (short)secureConnError;
+                            _waitForResponse.Set();
+                            _commInteractive.Dispose();
                         }
                         break;
 
@@ -928,17 +932,21 @@ namespace GALVILOR.DAP
                         {
                             _bCertificateErrorOccured = true;
                             LogWriter.GetInstance().writeToGeneralLog("Message 8 not processed", "processSecureConnect", INFOLOGGINGLEVEL.DetailLogging);
-                            _commInteractive.Dispose();
                             secureConnError = ErrorCodes.DAPSecureHandshakeError;
                             _waitForSecureConnection.Set();
+                            _lastError = (short)secureConnError;
+                            _waitForResponse.Set();
+                            _commInteractive.Dispose();
                         }
                         break;
 
                     default:
                         _bCertificateErrorOccured = true;
-                        _commInteractive.Dispose();
                         secureConnError = ErrorCodes.DAPSecureConnError;
                         _waitForSecureConnection.Set();
+                        _lastError = (short)secureConnError;
+                        _waitForResponse.Set();
+                        _commInteractive.Dispose();
                         break;
                 }
             }
@@ -946,9 +954,11 @@ namespace GALVILOR.DAP
             {
                 DAPService.DAPLogger.writeToExceptionLog(ex, "processSecureConnect");
 
-                _commInteractive.Dispose();
                 secureConnError = ErrorCodes.DAPSecureConnError;
                 _waitForSecureConnection.Set();
+                _lastError = (short)secureConnError;
+                _waitForResponse.Set();
+                _commInteractive.Dispose();
             }
         }
 

@@ -77,11 +77,41 @@ namespace GALVILOR.Tests.Dap
 
                 Assert.NotNull(gateway.HostReceived(m => Number(m) == "0001"));
                 Assert.Null(gateway.HostReceived(m => Number(m) == "0002", 1));
-                for (int i = 0; i < 50 && SignonFailures(ErrorCodes.DAPSecureConnError) == before; i++)
+                AssertOneMoreSignonFailure(before);
+            }
+        }
+
+        private static void AssertOneMoreSignonFailure(int before)
+        {
+            for (int i = 0; i < 50 && SignonFailures(ErrorCodes.DAPSecureConnError) == before; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(before + 1, SignonFailures(ErrorCodes.DAPSecureConnError));
+        }
+
+        [Fact]
+        public void DapRefusingTheHostCertificateEndsTheSignOnWithTheSecureError()
+        {
+            string authority = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "certs", "ca.cer");
+            byte[] shipped = File.ReadAllBytes(authority);
+            using (GatewayFixture gateway = new GatewayFixture(new HostSettings { TrustFlag = 'N' }))
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                int before = SignonFailures(ErrorCodes.DAPSecureConnError);
+                try
                 {
-                    Thread.Sleep(100);
+                    // an authority that did not issue the host's certificate
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "certs", "dap.cer"), authority, true);
+
+                    Assert.Equal(ErrorCodes.ERROR, terminal.Dap.DAPLogin());
                 }
-                Assert.Equal(before + 1, SignonFailures(ErrorCodes.DAPSecureConnError));
+                finally
+                {
+                    File.WriteAllBytes(authority, shipped);
+                }
+                AssertOneMoreSignonFailure(before);
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Dap.DAPLogin());
             }
         }
     }
