@@ -258,7 +258,7 @@ namespace GALVILOR.NET
                 }
             }
             /// <summary>
-            /// Connects to the queue manager over the configured channel, opens both queues,
+            /// Connects to the queue manager over the configured channel, opens the three queues,
             /// prepares the put and get options, then starts DataReceived on a pool thread. Any
             /// exception returns false. In that case the loop has not started, and fields assigned
             /// before the failure stay set.
@@ -273,6 +273,7 @@ namespace GALVILOR.NET
                         // MQPMO_SET_IDENTITY_CONTEXT may carry the ApplicationIdData that both
                         // Send overloads fill in.
                         m_SenderQueue = m_queueManager.AccessQueue(senderQueueName, MQC.MQOO_FAIL_IF_QUIESCING + MQC.MQOO_SET_IDENTITY_CONTEXT + MQC.MQOO_OUTPUT);
+                        m_NMSenderQueue = m_queueManager.AccessQueue(nmSenderQueueName, MQC.MQOO_FAIL_IF_QUIESCING + MQC.MQOO_SET_IDENTITY_CONTEXT + MQC.MQOO_OUTPUT);
                         // MQOO_INQUIRE lets the loop and ClearReceiverQueue read CurrentDepth.
                         // Without it, reading the depth fails.
                         m_ReceiverQueue = m_queueManager.AccessQueue(receiverQueueName, MQC.MQOO_INPUT_AS_Q_DEF + MQC.MQOO_INQUIRE + MQC.MQOO_FAIL_IF_QUIESCING);
@@ -944,7 +945,9 @@ namespace GALVILOR.NET
                 // ReuseAddress must be set before Bind so that other sockets can bind the same
                 // multicast port.
                 m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                IPEndPoint m_LocalEP = new IPEndPoint(IPAddress.Parse(_netConfig.LOCAL_IP), Convert.ToInt32(_netConfig.MULTICAST_PORT));
+                // Bound to any address: Linux delivers group datagrams only to sockets bound to
+                // the group or to any address. The group is joined on LOCAL_IP below.
+                IPEndPoint m_LocalEP = new IPEndPoint(IPAddress.Any, Convert.ToInt32(_netConfig.MULTICAST_PORT));
                 m_socket.Bind(m_LocalEP);
                 // Multicast time-to-live of 32 hops, which only affects datagrams this socket
                 // sends.
@@ -1032,11 +1035,12 @@ namespace GALVILOR.NET
                 m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 IPAddress Addr = IPAddress.Parse(_netConfig.MULTICAST_IP);
                 IPEndPoint ep = new IPEndPoint(Addr, Convert.ToInt32(_netConfig.MULTICAST_PORT));
+                // Set before Connect: Linux refuses to connect to a broadcast address without it.
+                m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
                 // Connecting a UDP socket only sets its default destination and filters incoming
                 // datagrams to that peer. No handshake takes place.
                 m_socket.Connect(ep);
                 m_socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 32);
-                m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
                 m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, 2048);
                 // Group membership is added only when UDPMODE, upper-cased, equals the name of
                 // Constants.DGRAMMode.UNICAST.

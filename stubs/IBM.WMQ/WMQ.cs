@@ -5,7 +5,10 @@
  * GALVILOR_MQ_ROOT environment variable (default: galvilor-mq in the temp folder), a queue is a
  * folder inside that one, and each message is one file in its queue. Any process on this machine
  * that names the same queue manager and queue shares its messages, which Get hands out once each,
- * oldest first. A queue manager folder that is gone reads as a broken connection.
+ * oldest first. The folders are made beforehand, as a queue manager and its queues are defined
+ * on a server: a queue manager or queue whose folder does not exist is refused
+ * (MQRC_Q_MGR_NAME_ERROR, MQRC_UNKNOWN_OBJECT_NAME), and a queue manager folder that is gone after
+ * connecting reads as a broken connection.
  */
 using System;
 using System.IO;
@@ -139,17 +142,17 @@ namespace IBM.WMQ
         {
             string root = Environment.GetEnvironmentVariable("GALVILOR_MQ_ROOT");
             _folder = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "galvilor-mq") : root, queueManagerName);
-            Directory.CreateDirectory(_folder);
+            if (!Directory.Exists(_folder))
+                throw new MQException("MQRC_Q_MGR_NAME_ERROR");
             IsConnected = true;
         }
 
-        /// <summary>
-        /// A queue that does not exist yet is made on first access.
-        /// </summary>
         public MQQueue AccessQueue(string queueName, int openOptions)
         {
             if (!Directory.Exists(_folder))
                 throw new MQException("MQRC_CONNECTION_BROKEN");
+            if (!Directory.Exists(Path.Combine(_folder, queueName)))
+                throw new MQException("MQRC_UNKNOWN_OBJECT_NAME");
             return new MQQueue(_folder, queueName);
         }
 
@@ -176,7 +179,6 @@ namespace IBM.WMQ
         {
             _managerFolder = managerFolder;
             _folder = Path.Combine(managerFolder, queueName);
-            Directory.CreateDirectory(_folder);
             IsOpen = true;
         }
 

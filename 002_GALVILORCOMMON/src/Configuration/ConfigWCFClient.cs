@@ -274,7 +274,8 @@ namespace GALVILOR.COMMON.Configuration
                     // A zero inactivity timeout, which is also what an unparsable value produces,
                     // leaves the reliable session as the binding created it. A value of 600
                     // enables it with a 10-minute inactivity timeout.
-                    if (timeOut != 0)
+                    // Mono leaves the binding's reliable session null.
+                    if (timeOut != 0 && ((NetTcpBinding)BINDING).ReliableSession != null)
                     {
                         ((NetTcpBinding)BINDING).ReliableSession.Enabled = true;
                         ((NetTcpBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(timeOut);
@@ -395,8 +396,12 @@ namespace GALVILOR.COMMON.Configuration
                     if (timeOut != 0)
                     {
                         ((WSDualHttpBinding)BINDING).TransactionFlow = true;
-                        ((WSDualHttpBinding)BINDING).ReliableSession.Ordered = true;
-                        ((WSDualHttpBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(timeOut);
+                        // Mono leaves the binding's reliable session null.
+                        if (((WSDualHttpBinding)BINDING).ReliableSession != null)
+                        {
+                            ((WSDualHttpBinding)BINDING).ReliableSession.Ordered = true;
+                            ((WSDualHttpBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(timeOut);
+                        }
                     }
                     break;
                 case "NETHTTPS":
@@ -447,7 +452,8 @@ namespace GALVILOR.COMMON.Configuration
                     }
                     // Here the inactivity timeout enables an ordered reliable session, for example
                     // "120" gives a two-minute inactivity timeout.
-                    if (timeOut != 0)
+                    // Mono leaves the binding's reliable session null.
+                    if (timeOut != 0 && ((NetHttpsBinding)BINDING).ReliableSession != null)
                     {
                         ((NetHttpsBinding)BINDING).ReliableSession.Enabled = true;
                         ((NetHttpsBinding)BINDING).ReliableSession.Ordered = true;

@@ -36,7 +36,7 @@ namespace GALVILOR.Tests.Common
         private static string Client(string address)
         {
             return @"<Configuration key=""ECHOCLIENT"" type=""WCFCLIENT"">
-    <BINDING Value=""NETTCP""/><SECURITYMODE Value=""NONE""/><ENDPOINTADDRESS Value=""" + address + @"""/>
+    <BINDING Value=""NETTCP""/><SECURITYMODE Value=""NONE""/><INACTIVITYTIMEOUT Value=""600""/><ENDPOINTADDRESS Value=""" + address + @"""/>
   </Configuration>";
         }
 

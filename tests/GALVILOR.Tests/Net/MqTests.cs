@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Text;
 using GALVILOR.COMMON.Configuration;
@@ -28,6 +29,9 @@ namespace GALVILOR.Tests.Net
         private void WithPair(Action<NetComm, Inbox> test)
         {
             Environment.SetEnvironmentVariable("GALVILOR_MQ_ROOT", _root);
+            // the queue manager and its queues, defined as folders
+            foreach (string queue in new[] { "TO.A", "TO.B", "NMON" })
+                Directory.CreateDirectory(Path.Combine(_root, "QM1", queue));
             ConfigManager config = NetSupport.Load(Mq("MQA", "TO.B", "TO.A"), Mq("MQB", "TO.A", "TO.B"));
             Inbox atB = new Inbox();
             using (NetComm a = NetSupport.Start(config, "MQA", new Inbox()))
@@ -48,6 +52,28 @@ namespace GALVILOR.Tests.Net
             {
                 Assert.True(a.WriteData(Message));
                 Assert.Equal(Message, atB.Next());
+            });
+        }
+
+        [Fact]
+        public void ListMessageForN50150GoesToTheNmonQueue()
+        {
+            WithPair((a, atB) =>
+            {
+                Assert.True(a.WriteData(new ArrayList { "LIST BODY", "REPLYQ.N50150", "QM1" }));
+                Assert.Single(Directory.GetFiles(Path.Combine(_root, "QM1", "NMON"), "*.msg"));
+                Assert.Empty(Directory.GetFiles(Path.Combine(_root, "QM1", "TO.B"), "*.msg"));
+            });
+        }
+
+        [Fact]
+        public void UnknownQueueManagerOrQueueIsRefused()
+        {
+            WithPair((a, atB) =>
+            {
+                ConfigManager config = NetSupport.Load(Mq("MQC", "TO.B", "TO.X"), Mq("MQD", "TO.B", "TO.A").Replace("QM1", "QM2"));
+                Assert.False(new NetComm(config.GetConfig("MQC")).StartNetwork());
+                Assert.False(new NetComm(config.GetConfig("MQD")).StartNetwork());
             });
         }
 

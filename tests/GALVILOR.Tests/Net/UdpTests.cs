@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using GALVILOR.COMMON.Configuration;
 using GALVILOR.NET;
 using Xunit;
@@ -10,11 +12,11 @@ namespace GALVILOR.Tests.Net
     /// </summary>
     public class UdpTests
     {
-        private static string Udp(string key, string commType, string destination, int port, string source = "127.0.0.1")
+        private static string Udp(string key, string commType, string destination, int port, string source = "127.0.0.1", string mode = "MULTICAST")
         {
             return NetSupport.Section(key, "NETCOMMUDP", @"<COMM_TYPE Value=""" + commType + @"""/><PROTOCOL_IDNT Value=""UDP""/>
     <MULTICAST_IP Value=""" + destination + @"""/><MULTICAST_SOURCE_IP Value=""" + source + @"""/><MULTICAST_PORT Value=""" + port + @"""/>
-    <LOCAL_IP Value=""127.0.0.1""/><MAX_MESSAGE_BYTES Value=""2048""/><UDPMODE Value=""MULTICAST""/>");
+    <LOCAL_IP Value=""127.0.0.1""/><MAX_MESSAGE_BYTES Value=""2048""/><UDPMODE Value=""" + mode + @"""/>");
         }
 
         private static ConfigManager Load(int port)
@@ -33,6 +35,33 @@ namespace GALVILOR.Tests.Net
             {
                 sender.WriteData(frame);
                 Assert.Equal(frame, received.Next());
+            }
+        }
+
+        [Fact]
+        public void BroadcastSenderReachesTheReceiver()
+        {
+            ConfigManager config = NetSupport.Load(Udp("FEED", "client", "239.255.87.1", 18722), Udp("SEND", "server", "127.255.255.255", 18722, mode: "BROADCAST"));
+            Inbox received = new Inbox();
+            using (NetSupport.Start(config, "FEED", received))
+            using (NetComm sender = NetSupport.Start(config, "SEND", new Inbox()))
+            {
+                sender.WriteData(NetSupport.Frame("TO ALL"));
+                Assert.Equal("0010TO ALL", received.NextText());
+            }
+        }
+
+        [Fact]
+        public void GroupDatagramJoinedOnLoopbackArrives()
+        {
+            ConfigManager config = NetSupport.Load(Udp("FEED", "client", "239.255.87.1", 18723));
+            Inbox received = new Inbox();
+            using (NetSupport.Start(config, "FEED", received))
+            using (Socket sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                sender.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, IPAddress.Loopback.GetAddressBytes());
+                sender.SendTo(NetSupport.Frame("TO THE GROUP"), new IPEndPoint(IPAddress.Parse("239.255.87.1"), 18723));
+                Assert.Equal("0016TO THE GROUP", received.NextText());
             }
         }
 
