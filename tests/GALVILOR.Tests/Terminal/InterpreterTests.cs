@@ -196,7 +196,7 @@ namespace GALVILOR.Tests.Terminal
                 interpreter.Send(Message(213, "DEALER24~20002~secret~"));
                 string user = Next(interpreter, "0813 DEALER24~").Message.Split('~')[1];
                 int exitCode;
-                string output = RunExample("admin login count expiry", out exitCode);
+                string output = RunExample("admin count expiry login", out exitCode);
 
                 Assert.Equal(0, exitCode);
                 Assert.Contains("LoginDAP: SUCCESS", output);
