@@ -35,8 +35,8 @@ namespace GALVILOR.DAL
         /// </summary>
         private ConfigDatabase _dbConfig;
         /// <summary>
-        /// Static, so the lock in the IConfig constructor serialises every instance's edits to the
-        /// shared system.data provider table.
+        /// Static, so the lock in the constructors that write provider rows serialises every
+        /// instance's edits to the shared system.data provider table.
         /// </summary>
         private static object _syncDBHelper = new object();
         private IDbConnection _connection = null;
@@ -249,51 +249,56 @@ namespace GALVILOR.DAL
             _connectionString = connectionString;
             _providerName = providerName;
 
-            // Repeats the IConfig constructor's remove-then-add of the provider row, using the
-            // caller's name, description and assembly-qualified type instead of configuration
-            // values.
-            DataSet oDataSet = ConfigurationManager.GetSection("system.data") as DataSet;
-
-            foreach (DataRow dr in oDataSet.Tables[0].Rows)
+            // Takes the same lock as the IConfig constructor, so the two cannot interleave their
+            // edits of the shared provider table.
+            lock (_syncDBHelper)
             {
-                string s = dr["InvariantName"] as string;
-                if (s == _providerName)
+                // Repeats the IConfig constructor's remove-then-add of the provider row, using the
+                // caller's name, description and assembly-qualified type instead of configuration
+                // values.
+                DataSet oDataSet = ConfigurationManager.GetSection("system.data") as DataSet;
+
+                foreach (DataRow dr in oDataSet.Tables[0].Rows)
                 {
-                    addProvider = false;
-                    break;
+                    string s = dr["InvariantName"] as string;
+                    if (s == _providerName)
+                    {
+                        addProvider = false;
+                        break;
+                    }
                 }
+                DataRow removeRow;
+                if (!addProvider)
+                {
+                    removeRow = oDataSet.Tables[0].Rows.Find(_providerName);
+                    oDataSet.Tables[0].Rows.Remove(removeRow);
+
+                }
+
+                // Argument order must match the table's column order; passing type in another position
+                // would store it as the name or description.
+                oDataSet.Tables[0].Rows.Add(name,//name
+                                            description,//DESCRIPTION
+                                            _providerName,//providername  
+                                            type);//type
+
+                //Fetching the provider factoryName with the providerName
+                DataRow drProvider = oDataSet.Tables[0].Rows.Find(_providerName);
+                //Initializing provider instance
+                if (drProvider != null)
+                {
+                    _assemblyProvider = new AssemblyProvider(drProvider);
+                }
+                else
+                {
+                    throw new Exception("Unable to load provider");
+
+                }
+
+                //Creating and Opening the Connection
+                createConnection();
+                openConnection();
             }
-            DataRow removeRow;
-            if (!addProvider)
-            {
-                removeRow = oDataSet.Tables[0].Rows.Find(_providerName);
-                oDataSet.Tables[0].Rows.Remove(removeRow);
-
-            }
-
-            // Argument order must match the table's column order; passing type in another position
-            // would store it as the name or description.
-            oDataSet.Tables[0].Rows.Add(name,//name
-                                        description,//DESCRIPTION
-                                        _providerName,//providername  
-                                        type);//type
-
-            //Fetching the provider factoryName with the providerName
-            DataRow drProvider = oDataSet.Tables[0].Rows.Find(_providerName);
-            //Initializing provider instance
-            if (drProvider != null)
-            {
-                _assemblyProvider = new AssemblyProvider(drProvider);
-            }
-            else
-            {
-                throw new Exception("Unable to load provider");
-
-            }
-
-            //Creating and Opening the Connection
-            createConnection();
-            openConnection();
 
         }
         #endregion
@@ -882,15 +887,19 @@ namespace GALVILOR.DAL
         #region Declaration
         /// <summary>
         /// Static state used only by the s-prefixed methods. Every such call overwrites
-        /// _sconnection and _scommand, and getObject overwrites the connection string and provider.
+        /// _sconnection and _scommand, which each thread holds for itself, so calls on two threads
+        /// run on their own connections; getObject overwrites the connection string and provider.
         /// </summary>
-        private static IDbConnection _sconnection = null;
-        private static IDbCommand _scommand = null;
+        [ThreadStatic]
+        private static IDbConnection _sconnection;
+        [ThreadStatic]
+        private static IDbCommand _scommand;
         static string _sconnectionString = string.Empty;
         static string _sproviderName = string.Empty;
         static AssemblyProvider _sassemblyProvider = null;
 
-        static DbDataAdapter _sdbDataAdapter = null;
+        [ThreadStatic]
+        static DbDataAdapter _sdbDataAdapter;
         #endregion
 
         /// <summary>
@@ -987,18 +996,21 @@ namespace GALVILOR.DAL
                 _scommand.CommandText = commandText;
                 _scommand.CommandType = commandType;
 
-                // The connection is opened before Fill, so Fill leaves it open and the explicit
-                // close below is what ends it.
+                // The connection is opened before Fill, so Fill leaves it open and the close in
+                // the finally below is what ends it, also when Fill throws.
                 sOpenConnection();
                 _sdbDataAdapter = sGetDataAdapter();
                 _sdbDataAdapter.SelectCommand = (DbCommand)_scommand;
                 _sdbDataAdapter.Fill(dt);
-                sCloseConnection();
             }
             catch (Exception)
             {
                 throw;
 
+            }
+            finally
+            {
+                sCloseConnection();
             }
           
             return dt;
@@ -1026,9 +1038,15 @@ namespace GALVILOR.DAL
             _scommand.CommandText = commandText;
             _scommand.CommandType = commandType;
 
-            sOpenConnection();
-            _rowsAffected = _scommand.ExecuteNonQuery();
-            sCloseConnection();
+            try
+            {
+                sOpenConnection();
+                _rowsAffected = _scommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                sCloseConnection();
+            }
 
             return _rowsAffected;
         }
@@ -1058,11 +1076,14 @@ namespace GALVILOR.DAL
                 _sdbDataAdapter = sGetDataAdapter();
                 _sdbDataAdapter.SelectCommand = (DbCommand)_scommand;
                 _sdbDataAdapter.Fill(ds);
-                sCloseConnection();
             }
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                sCloseConnection();
             }
 
             return ds;
@@ -1087,9 +1108,15 @@ namespace GALVILOR.DAL
             _scommand.CommandText = commandText;
             _scommand.CommandType = commandType;
 
-            sOpenConnection();
-            val = _scommand.ExecuteScalar();
-            sCloseConnection();
+            try
+            {
+                sOpenConnection();
+                val = _scommand.ExecuteScalar();
+            }
+            finally
+            {
+                sCloseConnection();
+            }
 
             return val;
         }
@@ -1116,8 +1143,17 @@ namespace GALVILOR.DAL
 
             sOpenConnection();
             // CloseConnection ties the connection's lifetime to the reader: closing or disposing
-            // the returned reader closes the connection, and until then it stays open.
-            dr = _scommand.ExecuteReader(CommandBehavior.CloseConnection);
+            // the returned reader closes the connection, and until then it stays open. When no
+            // reader comes back, the connection is closed here.
+            try
+            {
+                dr = _scommand.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch (Exception)
+            {
+                sCloseConnection();
+                throw;
+            }
 
             return dr;
         }

@@ -191,7 +191,10 @@ namespace GALVILOR.DAL
             {
                 xDoc = XDocument.Parse(r_sXMlData);
             }
-            catch { }
+            catch (Exception)
+            {
+                throw;
+            }
 
             // Each query element needs id, commandType and isParameterised attributes and a sql
             // child. If one is missing, .Value throws NullReferenceException, and a non-numeric id
@@ -237,9 +240,9 @@ namespace GALVILOR.DAL
                 _parameterDictionery.Add(row[i].ToString(), "");
 
             _dbHelper.BeginTransaction();
-            // ReadRow refills the same row object, so the dictionary values are overwritten for
-            // each line. For header a,b and data cells " 1" and "x ", the query runs with a=1 and
-            // b=x after trimming.
+            // ReadRow refills the same row object, so the dictionary values are emptied and
+            // overwritten for each line; a name without a cell in the line stays empty. For header
+            // a,b and data cells " 1" and "x ", the query runs with a=1 and b=x after trimming.
             while (reader.ReadRow(row))
             {
                 try
@@ -247,6 +250,8 @@ namespace GALVILOR.DAL
                     // Values are matched to names by position, using the dictionary's enumeration
                     // order. A row with more cells than the header makes ElementAt throw
                     // ArgumentOutOfRangeException, which leads to the rollback below.
+                    foreach (string key in _parameterDictionery.Keys.ToList())
+                        _parameterDictionery[key] = "";
                     for (int i = 0; i < row.Count; i++)
                         _parameterDictionery[_parameterDictionery.ElementAt(i).Key] = row[i].Trim();
 

@@ -139,5 +139,13 @@ namespace GALVILOR.Tests.Dal
             Assert.ThrowsAny<Exception>(() => _db.UploadCSV(4, new MemoryStream(Encoding.ASCII.GetBytes("id,name\n3,Carol\nx,Dave\n"))));
             Assert.Equal(2L, Count());
         }
+
+        [Fact]
+        public void UploadCsvLeavesCellsMissingFromARowEmpty()
+        {
+            Assert.True(_db.UploadCSV(4, new MemoryStream(Encoding.ASCII.GetBytes("id,name\n1,Alice\n2\n"))));
+
+            Assert.Equal(new[] { "Alice", "" }, _db.getDataTable(5).Rows.Cast<DataRow>().Select(r => (string)r["member_name"]));
+        }
     }
 }
