@@ -254,9 +254,10 @@ namespace GALVILOR.LOGGER
                 stopLoggingPT = false;
 
                 // Unlike the other loggers, this file opens with OpenOrCreate and ReadWrite
-                // sharing, not in append mode. Writing starts at the beginning of an existing
-                // file, and other processes may open the file while it is in use.
+                // sharing, so other processes may open the file while it is in use. Writing starts
+                // at the end of an existing file, so a restart on the same day continues it.
                 FileStream fsPT = new FileStream(logFileName, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
+                fsPT.Seek(0, SeekOrigin.End);
 
                 PTInfoFile = new StreamWriter(fsPT);
                 PTInfoFile.AutoFlush = true;

@@ -426,6 +426,23 @@ namespace GALVILOR.LOGGER
                 catch
                 { }
 
+                try
+                {
+                    if (thLogPT != null)
+                    {
+                        if (thLogPT.ThreadState == ThreadState.Running || thLogPT.ThreadState == ThreadState.WaitSleepJoin)
+                        {
+                            stopLoggingPT = true;
+                            LoggingQueuePT.Set();
+                            PTInfoFile.Close();
+                            System.Threading.Thread.Sleep(10);
+                            thLogPT.Abort();
+                        }
+                    }
+                }
+                catch
+                { }
+
                 // The restart opens files with today's date, reschedules the static timer and
                 // updates isLoggerInstanceStarted; the instance itself stays the same.
                 bool isStarted;

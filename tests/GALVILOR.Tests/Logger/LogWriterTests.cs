@@ -36,6 +36,16 @@ namespace GALVILOR.Tests.Logger
             return LogWriter.GetInstance(config, "APP", out isStarted);
         }
 
+        /// <summary>
+        /// Runs the midnight restart on the held instance at once.
+        /// </summary>
+        private static void DateChange(LogWriter held)
+        {
+            ConfigLogger loggerConfig = (ConfigLogger)ConfigManager.GetCurrentInstance().GetConfig("APPLOGDATA");
+            typeof(LogWriter).GetMethod("dateChangeHandler", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(held, new object[] { new object[] { "APP", loggerConfig } });
+        }
+
         private string LogFile(string component)
         {
             return _logPath + "APP_" + component + "_" + DateTime.Now.ToString("ddMMMyyyy") + ".log";
@@ -153,14 +163,41 @@ namespace GALVILOR.Tests.Logger
         {
             bool isStarted;
             LogWriter held = Start("INFORMATION", @"<ISGENERALINFOLOGGED Value=""1""/>", out isStarted);
-            ConfigLogger loggerConfig = (ConfigLogger)ConfigManager.GetCurrentInstance().GetConfig("APPLOGDATA");
 
-            typeof(LogWriter).GetMethod("dateChangeHandler", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(held, new object[] { new object[] { "APP", loggerConfig } });
+            DateChange(held);
             held.writeToGeneralLog("after midnight", "Test");
 
             Assert.Contains("after midnight", ReadWhenContains(LogFile("General"), "after midnight"));
             Assert.Same(held, LogWriter.GetInstance());
+        }
+
+        [Fact]
+        public void DateChangeStopsTheEarlierPerformanceWorker()
+        {
+            bool isStarted;
+            LogWriter held = Start("VERBOSE", @"<ISPERFORMANCELOGGED Value=""1""/>", out isStarted);
+            Thread before = (Thread)typeof(LogWriter).GetField("thLogPT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(held);
+
+            DateChange(held);
+
+            Assert.True(before.Join(5000));
+        }
+
+        [Fact]
+        public void PerformanceLogOfAnEarlierStartThatDayIsKept()
+        {
+            bool isStarted;
+            LogWriter held = Start("VERBOSE", @"<ISPERFORMANCELOGGED Value=""1""/>", out isStarted);
+            held.writeToPTLog("first entry", "Test");
+            ReadWhenContains(LogFile("PT"), "first entry");
+
+            // Run on the same day, the restart reopens the same file.
+            DateChange(held);
+            held.writeToPTLog("entry after the restart", "Test");
+
+            string text = ReadWhenContains(LogFile("PT"), "entry after the restart");
+            Assert.Contains("entry after the restart", text);
+            Assert.Contains("first entry", text);
         }
     }
 }
