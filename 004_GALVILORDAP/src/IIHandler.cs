@@ -272,7 +272,7 @@ namespace GALVILOR.DAP
 
         /// <summary>
         /// Called on heartbeat failure; it reconnects only when the gateway is logged in and no
-        /// reconnect is already running.
+        /// reconnect is already running, and marks reconStarted before queuing the loop.
         /// </summary>
         protected override void OnError()
         {
@@ -281,6 +281,7 @@ namespace GALVILOR.DAP
                 DAPService.DAPLogger.writeToGeneralLog("OnError interactive called.", "OnError", INFOLOGGINGLEVEL.DetailLogging);
                 if (!reconStarted && HEHandler.IsDAPLoggedIn)
                 {
+                    reconStarted = true;
                     DAPService.DAPLogger.writeToGeneralLog("NormalReconnect Interactive called from Onerror", "OnError", INFOLOGGINGLEVEL.DetailLogging);
                     Task.Run(() => { normalReconnect(); });
                 }
@@ -316,9 +317,9 @@ namespace GALVILOR.DAP
                     {
                         DAPService.DAPLogger.writeToGeneralLog("Interactive reconnection attempted Try :" + i, "normalReconnect", INFOLOGGINGLEVEL.DetailLogging);
                         reconnected = this.Connect();
-                        reconStarted = false;
                         if (reconnected)
                         {
+                            reconStarted = false;
                             _commInteractive.DataCallback = interaciveDataReceiver;
                             _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveReconnect);
                             DAPService.DAPLogger.writeToGeneralLog("Interactive reconnection successful", "normalReconnect", INFOLOGGINGLEVEL.DetailLogging);
@@ -531,8 +532,9 @@ namespace GALVILOR.DAP
 
         #region Event Data Received
         /// <summary>
-        /// Only an 811 reply with indicator SGNF and exception number 0 releases the waiter; any
-        /// other reply is ignored, so SendLUDDLogOff keeps waiting.
+        /// An 811 reply with indicator SGNF and exception number 0 releases the waiter with 0; an
+        /// 811 with a non-zero exception number, or an empty array when the link drops, releases
+        /// it with 1. Any other reply is ignored, so SendLUDDLogOff keeps waiting.
         /// </summary>
         private void processLogOffResponse(byte[] Data)
         {
@@ -552,7 +554,17 @@ namespace GALVILOR.DAP
                             HEHandler.IsDAPLoggedIn = false;
                             _waitForResponse.Set();
                         }
+                        else if (LuddLoginResponse.ExceptionNumber != 0)
+                        {
+                            _lastError = 1;
+                            _waitForResponse.Set();
+                        }
                     }
+                }
+                else
+                {
+                    _lastError = 1;
+                    _waitForResponse.Set();
                 }
             }
             catch (Exception ex)
@@ -566,7 +578,7 @@ namespace GALVILOR.DAP
         /// but does not release the waiter, because login finishes only after the message list
         /// arrives. Exception 2015 triggers a logoff then a fresh login on the same connection.
         /// Message 100 delivers list parts and may start the handshake. An empty array means the
-        /// link dropped.
+        /// link dropped: the login fails and a reconnect is started.
         /// </summary>
         private void processLoginResponse(byte[] Data)
         {
@@ -653,6 +665,10 @@ namespace GALVILOR.DAP
                 {
                     DAPService.isInteractiveConnected = false;
                     DAPService.DAPLogger.writeToGeneralLog("Interactive Disconnection occured during DAP Login", "processLoginResponse", INFOLOGGINGLEVEL.DetailLogging);
+                    // The login waiting for the reply fails.
+                    _lastError = 1;
+                    _waitForResponse.Set();
+                    reconStarted = true;
                     _hostHandler.NotifyConnectStatusChange(ConnectStatus.InteractiveDisconnect);
                     Task.Run(() => { normalReconnect(); });
                 }
@@ -805,8 +821,10 @@ namespace GALVILOR.DAP
             }
             catch (Exception ex)
             {
-                // Send errors are only logged; SendLUDDLogin keeps waiting on its event.
+                // A send error fails the login or logoff waiting on the event.
                 DAPService.DAPLogger.writeToExceptionLog(ex, "SendMemberLoginRequest");
+                _lastError = 1;
+                _waitForResponse.Set();
             }
         }
         #endregion
