@@ -3,9 +3,9 @@
  * IIHandler and a broadcast one through BIHandler, and serves as their INotify callback. Sending
  * goes through a swappable delegate. Until both channels are up and the login reply code is 0, it
  * points at LoginDAPAndSend, which connects and logs in before sending; after that it points at
- * sendData, which only relays. Any channel failure or host logoff resets the delegate, so the next
- * Send logs in again. Connection state is kept in static flags here and on DAPService, and every
- * failed login empties DAPService.LoggedinClients.
+ * sendData, which only relays. Any channel failure, host logoff or LogOffDAP resets the delegate,
+ * so the next Send logs in again. Connection state is kept in static flags here and on
+ * DAPService, and every failed login empties DAPService.LoggedinClients.
  */
 using System;
 using GALVILOR.COMMON;
@@ -134,8 +134,12 @@ namespace GALVILOR.DAP
                 if ((_interactiveHandler.SendLUDDLogOff()) == 0)
                 {
                     // The broadcast channel is closed only after the interactive logoff returns 0;
-                    // any other return leaves both channels as they are and yields ERROR.
+                    // any other return leaves both channels as they are and yields ERROR. A
+                    // successful logoff rearms the login delegate, so the next Send logs in again.
                     _broadcastHandler.Disconnect();
+                    _funcToSendInteractive = LoginDAPAndSend;
+                    IsDAPConnected = false;
+                    DAPService.isInteractiveConnected = false;
                     return ErrorCodes.SUCCESS;
                 }
 
@@ -157,13 +161,14 @@ namespace GALVILOR.DAP
         {
             try
             {
-                // Stays 0 when the interactive connect fails, so the fault for that case reports
-                // ErrorCode 0.
+                // The fault for a failed interactive connect reports ErrorCode 2, as a broadcast
+                // connect failure does.
                 short s_rc = 0;
                 if (_interactiveHandler.Connect())
                 {
                     // Set as soon as the interactive channel connects, before the login reply is
-                    // checked; LoginDAPAndSend sets it only after a reply code of 0.
+                    // checked, and cleared again when the sign-on fails; LoginDAPAndSend sets it
+                    // only after a reply code of 0.
                     IsDAPLoggedIn = true;
                     DAPService.isInteractiveConnected = true;
 
@@ -196,8 +201,8 @@ namespace GALVILOR.DAP
                         // fault to the WCF caller.
                         DAPService.LoggedinClients.Clear();
 
-                        // ErrorCode 2 marks a broadcast connect failure; sendData uses the same
-                        // code when either channel flag is down.
+                        // ErrorCode 2 marks a broadcast or interactive connect failure; sendData
+                        // uses the same code when either channel flag is down.
                         DAPException dapException = new DAPException
                         {
                             ErrorCode = 2,
@@ -218,6 +223,7 @@ namespace GALVILOR.DAP
                     else
                     {
                         IsDAPConnected = false;
+                        IsDAPLoggedIn = false;
                         DAPService.LoggedinClients.Clear();
 
                         DAPException dapException = new DAPException
@@ -241,7 +247,7 @@ namespace GALVILOR.DAP
                     DAPService.LoggedinClients.Clear();
                     DAPException dapException = new DAPException
                     {
-                        ErrorCode = s_rc,
+                        ErrorCode = 2,
                         Message = "Error occured in connecting to Interactive server",
                         StackTrace = Environment.StackTrace
                     };
@@ -367,6 +373,7 @@ namespace GALVILOR.DAP
                     else
                     {
                         IsDAPConnected = false;
+                        IsDAPLoggedIn = false;
                         DAPService.LoggedinClients.Clear();
 
                         DAPException dapException = new DAPException
@@ -390,7 +397,7 @@ namespace GALVILOR.DAP
                     DAPService.LoggedinClients.Clear();
                     DAPException dapException = new DAPException
                     {
-                        ErrorCode = s_rc,
+                        ErrorCode = 2,
                         Message = "Error occured in connecting to Interactive server",
                         StackTrace = Environment.StackTrace
                     };
@@ -489,8 +496,13 @@ namespace GALVILOR.DAP
                 {
                     case ConnectStatus.InteractiveFail:
                         // A broken interactive channel rearms the login delegate, tells the caller
-                        // and then closes the broadcast channel, since sending needs both.
-                        _funcToSendInteractive = LoginDAPAndSend;
+                        // and then closes the broadcast channel, since sending needs both. The
+                        // delegate is rearmed under Send's lock, so a first send that is running
+                        // cannot overwrite it afterwards.
+                        lock (_syncInteraciveSend)
+                        {
+                            _funcToSendInteractive = LoginDAPAndSend;
+                        }
                         IsDAPLoggedIn = false;
                         DAPService.DAPLogger.writeToGeneralLog("Sender Connection Broken with Host EnD", "NotifyConnectStatusChange", INFOLOGGINGLEVEL.DetailedCessation);
 
@@ -503,7 +515,10 @@ namespace GALVILOR.DAP
                     case ConnectStatus.BroadcastFail:
                         // Mirrors the interactive case: the caller is notified first, then the
                         // interactive channel is closed.
-                        _funcToSendInteractive = LoginDAPAndSend;
+                        lock (_syncInteraciveSend)
+                        {
+                            _funcToSendInteractive = LoginDAPAndSend;
+                        }
                         IsDAPLoggedIn = false;
                         DAPService.DAPLogger.writeToGeneralLog("Broadcast Connection Broken with Host EnD", "NotifyConnectStatusChange", INFOLOGGINGLEVEL.DetailedCessation);
 
