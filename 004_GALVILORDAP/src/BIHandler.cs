@@ -31,6 +31,11 @@ namespace GALVILOR.DAP
         /// Disconnect and broadcastDataReceiver read and set it before they start a new Connect.
         /// </summary>
         private bool reconStarted = false;
+        /// <summary>
+        /// Held by OnError and broadcastDataReceiver while they read and set reconStarted, so two
+        /// of them on different threads cannot both start a reconnect.
+        /// </summary>
+        private object _syncReconnect = new object();
 
         public enum BcastType
         {
@@ -147,21 +152,24 @@ namespace GALVILOR.DAP
             try
             {
                 DAPService.DAPLogger.writeToGeneralLog("OnError Broadcast called" , "OnError", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
-                if (!reconStarted && HEHandler.IsDAPLoggedIn)
+                lock (_syncReconnect)
                 {
-                    DAPService.isBroadcastConnected = false;
-                    reconStarted = true;
-                    _hostHandler.NotifyConnectStatusChange(ConnectStatus.BroadcastDisconnect);
-                    DAPService.DAPLogger.writeToGeneralLog("Connecting Broadcast called from Onerror.", "OnError", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
-                    Task.Run(() =>
+                    if (!reconStarted && HEHandler.IsDAPLoggedIn)
                     {
-                        this.Connect();
-                    });
-                }
-                else
-                {
-                    DAPService.DAPLogger.writeToGeneralLog("Not Connecting Broadcast from OnError as Reconnection is already in progress.", "OnError", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
+                        DAPService.isBroadcastConnected = false;
+                        reconStarted = true;
+                        _hostHandler.NotifyConnectStatusChange(ConnectStatus.BroadcastDisconnect);
+                        DAPService.DAPLogger.writeToGeneralLog("Connecting Broadcast called from Onerror.", "OnError", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
+                        Task.Run(() =>
+                        {
+                            this.Connect();
+                        });
+                    }
+                    else
+                    {
+                        DAPService.DAPLogger.writeToGeneralLog("Not Connecting Broadcast from OnError as Reconnection is already in progress.", "OnError", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
 
+                    }
                 }
             }
             catch (Exception ex)
@@ -214,21 +222,24 @@ namespace GALVILOR.DAP
                 }
                 else
                 {
-                    if (!reconStarted && HEHandler.IsDAPLoggedIn)
+                    lock (_syncReconnect)
                     {
-                        DAPService.DAPLogger.writeToGeneralLog("Broadcast disconnection called from broadcastDataReceiver", "broadcastDataReceiver", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
-                        DAPService.isBroadcastConnected = false;
-                        reconStarted = true;
-
-                        _hostHandler.NotifyConnectStatusChange(ConnectStatus.BroadcastDisconnect);
-                        Task.Run(() =>
+                        if (!reconStarted && HEHandler.IsDAPLoggedIn)
                         {
-                            this.Connect();
-                        });
-                    }
-                    else
-                    {
-                        DAPService.DAPLogger.writeToGeneralLog("Broadcast disconnection called from broadcastDataReceiver ignored as Recon is already in progress" , "broadcastDataReceiver", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
+                            DAPService.DAPLogger.writeToGeneralLog("Broadcast disconnection called from broadcastDataReceiver", "broadcastDataReceiver", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
+                            DAPService.isBroadcastConnected = false;
+                            reconStarted = true;
+
+                            _hostHandler.NotifyConnectStatusChange(ConnectStatus.BroadcastDisconnect);
+                            Task.Run(() =>
+                            {
+                                this.Connect();
+                            });
+                        }
+                        else
+                        {
+                            DAPService.DAPLogger.writeToGeneralLog("Broadcast disconnection called from broadcastDataReceiver ignored as Recon is already in progress" , "broadcastDataReceiver", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
+                        }
                     }
                 }
             }
