@@ -205,5 +205,83 @@ namespace GALVILOR.Tests.Dap
                 Assert.Equal(new[] { "SGNF", "SGNN" }, logins);
             }
         }
+
+        [Fact]
+        public void SignInAfterDapLogOffSignsTheDapOnAgain()
+        {
+            using (TestTerminal first = new TestTerminal())
+            using (TestTerminal next = new TestTerminal())
+            {
+                Assert.Equal(ErrorCodes.SUCCESS, first.Login("DEALER12"));
+                Assert.NotNull(first.Next(813));
+                next.Dap.NofUsersLoggedIn();
+
+                Assert.Equal(ErrorCodes.SUCCESS, first.Dap.DAPLogOff());
+
+                Assert.Equal(ErrorCodes.SUCCESS, next.Login("DEALER13"));
+                Assert.NotNull(next.Next(813));
+            }
+        }
+
+        /// <summary>
+        /// Whether the call returns within the wait; a DAP that never answers holds it until the
+        /// channel's own timeout.
+        /// </summary>
+        private static bool Ends(Action call, int seconds = 20)
+        {
+            return System.Threading.Tasks.Task.Run(call).Wait(TimeSpan.FromSeconds(seconds));
+        }
+
+        /// <summary>
+        /// Has the host close both channels when it receives the DAP's 211 with this indicator,
+        /// before it answers.
+        /// </summary>
+        private void DropOn(string indicator)
+        {
+            _gateway.Host.Logged += line =>
+            {
+                if (line.Contains(" RECV 211 ") && line.Contains(" | " + indicator + "~"))
+                {
+                    _gateway.Host.Command("drop");
+                }
+            };
+        }
+
+        [Fact]
+        public void DapLoginFailsWhenTheHostDropsBeforeItsReply()
+        {
+            using (TestTerminal admin = new TestTerminal())
+            {
+                DropOn("SGNN");
+                ErrorCodes result = ErrorCodes.SUCCESS;
+
+                Assert.True(Ends(() => result = admin.Dap.DAPLogin()));
+                Assert.Equal(ErrorCodes.ERROR, result);
+            }
+        }
+
+        [Fact]
+        public void DapLogOffEndsWhenTheHostDropsBeforeItsReply()
+        {
+            using (TestTerminal admin = new TestTerminal())
+            {
+                Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogin());
+                DropOn("SGNF");
+
+                Assert.True(Ends(() => admin.Dap.DAPLogOff()));
+            }
+        }
+
+        [Fact]
+        public void DapLogOffOfALoggedOffDapEnds()
+        {
+            using (TestTerminal admin = new TestTerminal())
+            {
+                Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogin());
+                Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogOff());
+
+                Assert.True(Ends(() => admin.Dap.DAPLogOff()));
+            }
+        }
     }
 }
