@@ -222,7 +222,16 @@ namespace GALVILOR.NET
                     // the next Wait.
                     while (m_IncomingData.Count > 0)
                     {
-                        m_DegragmentManager.GetMessages(m_IncomingData.Dequeue());
+                        try
+                        {
+                            m_DegragmentManager.GetMessages(m_IncomingData.Dequeue());
+                        }
+                        catch (Exception ex)
+                        {
+                            // A packet whose handling throws is logged and dropped, and the loop
+                            // goes on with the next one.
+                            _logger.writeToExceptionLog(ex, "IncomingDataProcessor");
+                        }
                     }
                     // Disconnect and Dispose call Set on the queue to end this wait.
                     m_IncomingData.Wait();
@@ -231,7 +240,7 @@ namespace GALVILOR.NET
             catch (Exception ex)
 
             {
-                // Any exception ends the loop, and with it the thread. It is logged here.
+                // Any other exception ends the loop, and with it the thread. It is logged here.
                 _logger.writeToExceptionLog(ex, "IncomingDataProcessor");
             }
         }

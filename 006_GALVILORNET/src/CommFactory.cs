@@ -11,6 +11,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -209,15 +210,14 @@ namespace GALVILOR.NET
             private MQPutMessageOptions m_queuePutMessageOptions;
             private MQGetMessageOptions m_queueGetMessageOptions;
             /// <summary>
-            /// These names are static, so every IBMMQ instance shares them. Constructing a second
-            /// instance replaces the queue names and sleep time that the first instance uses on its
-            /// next Connect or poll.
+            /// Each IBMMQ instance keeps its own queue names and sleep time, so links built from
+            /// different configurations connect to and poll their own queues.
             /// </summary>
-            private static String senderQueueName;
-            public static String nmSenderQueueName;
-            private static String receiverQueueName;
-            private static String queueManagerName;
-            private static String threadSleep;
+            private String senderQueueName;
+            public String nmSenderQueueName;
+            private String receiverQueueName;
+            private String queueManagerName;
+            private String threadSleep;
             private String serverConnectionChannelName;
             private String transportType;
             private String connectionName;
@@ -321,8 +321,8 @@ namespace GALVILOR.NET
             /// <summary>
             /// Expects a list of at least three items: message text, reply-to queue name and
             /// reply-to queue manager name. Characters 7 to 12 of the reply-to queue name choose
-            /// the target queue and the ApplicationIdData. It returns false when the sender queue
-            /// is not open or any error occurs.
+            /// the target queue and the ApplicationIdData. It returns false when the queue manager
+            /// is not connected, the sender queue is not open or any error occurs.
             /// </summary>
             public override bool Send(ArrayList Msg)
             {
@@ -370,6 +370,10 @@ namespace GALVILOR.NET
                             return false;
                         }
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 catch (MQException mqEx)
                 {
@@ -391,8 +395,7 @@ namespace GALVILOR.NET
                 {
                     return false;
                 }
-                // When the queue manager reports it is not connected, nothing is put and execution
-                // still reaches this return true.
+                // Reached only after a put.
                 return true;
             }
             /// <summary>
@@ -422,6 +425,10 @@ namespace GALVILOR.NET
                         {
                             return false;
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 catch (MQException mqEx)
@@ -508,18 +515,20 @@ namespace GALVILOR.NET
                                         // throws on non-numeric text, and the inner catch then
                                         // absorbs that error on every pass.
                                         System.Threading.Thread.Sleep(Convert.ToInt32(threadSleep));
-                                        m_queueMessage = new MQMessage();
-                                        m_queueMessage.Format = "MQSTR   ";
-                                        m_ReceiverQueue.Get(m_queueMessage, m_queueGetMessageOptions);
-                                        int msglength = m_queueMessage.MessageLength;
-                                        string M0 = m_queueMessage.ReadString(msglength);
+                                        // A message of its own, not the field that Send fills on
+                                        // the caller's thread meanwhile.
+                                        MQMessage queueMessage = new MQMessage();
+                                        queueMessage.Format = "MQSTR   ";
+                                        m_ReceiverQueue.Get(queueMessage, m_queueGetMessageOptions);
+                                        int msglength = queueMessage.MessageLength;
+                                        string M0 = queueMessage.ReadString(msglength);
                                         Byte[] M1 = new Byte[128 + msglength];
                                         // Joins the three header fields and the body in the same
                                         // order that Send(byte[]) reads them, so a received frame
                                         // can go back out through that overload.
-                                        message = m_queueMessage.ReplyToQueueName.ToString() ;
-                                        message= message +m_queueMessage.ReplyToQueueManagerName.ToString();
-                                        message = message+ m_queueMessage.ApplicationIdData.ToString();
+                                        message = queueMessage.ReplyToQueueName.ToString() ;
+                                        message= message +queueMessage.ReplyToQueueManagerName.ToString();
+                                        message = message+ queueMessage.ApplicationIdData.ToString();
                                         message = message + M0;
                                         // GetBytes returns a new array sized to the joined text,
                                         // replacing the one allocated above.
@@ -593,19 +602,14 @@ namespace GALVILOR.NET
             /// <summary>
             /// Maps a client key to its socket wrapper. The key is the id returned by
             /// m_RegCallback, or the socket's hash code when no callback is set. The asynchronous
-            /// receive handlers and the send methods all use this dictionary.
+            /// receive handlers and the send methods all use this dictionary from their own
+            /// threads, so it is a concurrent one.
             /// </summary>
-            private Dictionary<int, TCPClient> m_ConnectedClients;
+            private IDictionary<int, TCPClient> m_ConnectedClients;
             internal override int ClientCount()
             {
                 return m_ConnectedClients.Count;
             }
-            /// <summary>
-            /// Shared field: the id from the most recent login is written here, and each accept or
-            /// login handler also replaces buffer.
-            /// </summary>
-            private Int16 ClientId;
-            private Byte[] buffer;
             /// <summary>
             /// Creates the listening socket in the family of SERVER_IP, optionally with keep-alive
             /// timing, and prepares one reusable accept operation. Binding and listening wait for
@@ -633,7 +637,7 @@ namespace GALVILOR.NET
                     }
                     
                     m_LocalEP = new IPEndPoint(IPAddress.Parse(_netConfig.SERVER_IP), _netConfig.SERVER_PORT);
-                    m_ConnectedClients = new Dictionary<int, TCPClient>();
+                    m_ConnectedClients = new ConcurrentDictionary<int, TCPClient>();
                     m_saeaAccept = new SocketAsyncEventArgs();
                     // The same SocketAsyncEventArgs is reused for every accept. StartAccept clears
                     // its AcceptSocket before each reuse.
@@ -656,11 +660,13 @@ namespace GALVILOR.NET
                 {
                     Socket ClientSoc = e.AcceptSocket;
                     SocketAsyncEventArgs SocketAARecv = new SocketAsyncEventArgs();
-                    buffer = new Byte[2048];
+                    Byte[] buffer = new Byte[2048];
                     SocketAARecv.SetBuffer(buffer, 0, buffer.Length);
                     SocketAARecv.Completed += LoginReceived;
                     SocketAARecv.UserToken = ClientSoc;
-                    ClientSoc.ReceiveAsync(SocketAARecv);
+                    // False means the receive completed at once and no Completed event follows.
+                    if (!ClientSoc.ReceiveAsync(SocketAARecv))
+                        LoginReceived(ClientSoc, SocketAARecv);
                     // Arming the next accept only after this client is set up keeps a single
                     // accept pending at a time.
                     StartAccept();
@@ -677,7 +683,8 @@ namespace GALVILOR.NET
             private void StartAccept()
             {
                 m_saeaAccept.AcceptSocket = null;
-                m_socket.AcceptAsync(m_saeaAccept);
+                if (!m_socket.AcceptAsync(m_saeaAccept))
+                    OnClientConnect(m_socket, m_saeaAccept);
             }
             #region SFS
 
@@ -700,8 +707,8 @@ namespace GALVILOR.NET
                         Socket ClientSoc = e.UserToken as Socket;
                         if(m_RegCallback!=null)
                         {
-                            ClientId = m_RegCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
-                            // Dictionary.Add throws on a repeated id. The exception is logged, and
+                            Int16 ClientId = m_RegCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
+                            // Add throws on a repeated id. The exception is logged, and
                             // that client gets no receive loop.
                             if (ClientId > 0)
                                 m_ConnectedClients.Add(ClientId, new TCPClient(ClientSoc));
@@ -717,11 +724,12 @@ namespace GALVILOR.NET
                         // A fresh args object and buffer are used for the data phase, so later
                         // completions go to DataReceived instead of this login handler.
                         SocketAsyncEventArgs SocketAARecv = new SocketAsyncEventArgs();
-                        buffer = new Byte[2048];
+                        Byte[] buffer = new Byte[2048];
                         SocketAARecv.SetBuffer(buffer, 0, buffer.Length);
                         SocketAARecv.Completed += DataReceived;
                         SocketAARecv.UserToken = ClientSoc;
-                        ClientSoc.ReceiveAsync(SocketAARecv);
+                        if (!ClientSoc.ReceiveAsync(SocketAARecv))
+                            DataReceived(ClientSoc, SocketAARecv);
                         // ToArray copies the received bytes, so the callback keeps its own data
                         // whatever later happens to the login buffer.
                         m_DataCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
@@ -750,7 +758,8 @@ namespace GALVILOR.NET
                         m_DataCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
                         // The copy taken above happens before this call, because the next receive
                         // writes into the same buffer.
-                        ClientSoc.ReceiveAsync(e);
+                        if (!ClientSoc.ReceiveAsync(e))
+                            DataReceived(ClientSoc, e);
                     }
                     else
                     {
@@ -788,15 +797,16 @@ namespace GALVILOR.NET
                 return true;
             }
             /// <summary>
-            /// Closes the listener, empties the client map, cancels the shared exit token, then
-            /// calls the base Disconnect. The client sockets are dropped from the map here, while
-            /// Dispose closes them.
+            /// Closes the listener and every client socket, empties the client map, cancels the
+            /// shared exit token, then calls the base Disconnect.
             /// </summary>
             public override bool Disconnect()
             {
                 try
                 {
                     m_socket.Close();
+                    foreach (TCPClient Client in m_ConnectedClients.Values)
+                        Client.Close();
                     m_ConnectedClients.Clear();
                     this.m_ExitTokenSrc.Cancel();
                     base.Disconnect();
@@ -843,8 +853,8 @@ namespace GALVILOR.NET
                 }
             }
             /// <summary>
-            /// Sends to one client by key. It returns false when the key is unknown, and true after
-            /// the send, even if that send failed and was logged.
+            /// Sends to one client by key. It returns false when the key is unknown, true after the
+            /// send, and throws when the send fails.
             /// </summary>
             public override bool Send(byte[] Msg, Int16 ClientId)
             {
@@ -859,7 +869,7 @@ namespace GALVILOR.NET
                         // block each other.
                         lock (ClientSoc = m_ConnectedClients[ClientId])
                         {
-                            Send(m_ConnectedClients[ClientId], Msg);
+                            ClientSoc.Send(Msg);
                         }
                         return true;
                     }
@@ -982,7 +992,9 @@ namespace GALVILOR.NET
                     {
                         m_DataCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
                     }
-                    m_socket.ReceiveFromAsync(m_SEAA);
+                    // False means the receive completed at once and no Completed event follows.
+                    if (!m_socket.ReceiveFromAsync(m_SEAA))
+                        DataReceived(m_socket, m_SEAA);
                 }
                 catch (Exception ex)
                 {
@@ -997,7 +1009,8 @@ namespace GALVILOR.NET
             {
                 try
                 {
-                    m_socket.ReceiveFromAsync(m_SEAA);
+                    if (!m_socket.ReceiveFromAsync(m_SEAA))
+                        DataReceived(m_socket, m_SEAA);
                 }
                 catch(Exception ex)
                 {
@@ -1185,7 +1198,9 @@ namespace GALVILOR.NET
                         _logger.writeToGeneralLog("byte received from Hostend  " + e.BytesTransferred, "DataReceived", Constants.INFOLOGGINGLEVEL.LEVEL_HIGH);
                         
                         m_DataCallback(e.Buffer.Take(e.BytesTransferred).ToArray());
-                        m_socket.ReceiveAsync(m_SEAA);
+                        // False means the receive completed at once and no Completed event follows.
+                        if (!m_socket.ReceiveAsync(m_SEAA))
+                            DataReceived(m_socket, m_SEAA);
                     }
                     else
                     {
@@ -1212,7 +1227,8 @@ namespace GALVILOR.NET
                 try
                 {
                     m_socket.Connect(m_RemoteEP);
-                    m_socket.ReceiveAsync(m_SEAA);
+                    if (!m_socket.ReceiveAsync(m_SEAA))
+                        DataReceived(m_socket, m_SEAA);
                     if (_tcpConfig.BYTES_PER_SECOND > 0)
                         _socketStream = new ThrottledStream(new NetworkStream(m_socket), _tcpConfig.BYTES_PER_SECOND);
                     else
@@ -1258,8 +1274,10 @@ namespace GALVILOR.NET
                 return true;
             }
             /// <summary>
-            /// Writes the whole array through the throttled stream. It throws when the socket is
-            /// missing or not connected, and rethrows write errors after clearing isRunning.
+            /// Writes the whole array through the throttled stream, one writer at a time, so a
+            /// heartbeat and an application message never mix their bytes. It throws when the
+            /// socket is missing or not connected, and rethrows write errors after clearing
+            /// isRunning.
             /// </summary>
             public override bool Send(byte[] Msg)
             {
@@ -1267,7 +1285,10 @@ namespace GALVILOR.NET
                 {
                     if (m_socket != null && m_socket.Connected)
                     {
-                        _socketStream.Write(Msg, 0, Msg.Length);
+                        lock (_socketStream)
+                        {
+                            _socketStream.Write(Msg, 0, Msg.Length);
+                        }
                         // Updating the time after each send delays the next heartbeat, so
                         // heartbeats only fill idle gaps.
                         _lastMsgTime = DateTime.Now;

@@ -44,6 +44,7 @@ namespace GALVILOR.NET
                 // A null Config casts to null without error, but any IConfig that is not a
                 // ConfigNetComm throws InvalidCastException, which the catch below rethrows.
                 m_Config = (ConfigNetComm)Config;
+                _logger = LogWriter.GetInstance();
                 // The defragment and heartbeat managers are passed through unchanged, and the
                 // factory decides what the null defaults mean.
                 m_Comm = CommFactory.GetComm(m_Config, _m_DegragmentManager, heartbeatHandler);
@@ -155,8 +156,9 @@ namespace GALVILOR.NET
             catch (Exception Ex)
             {
                 // Unlike the other overloads, an exception here goes to the logger instead of
-                // reaching the caller.
+                // reaching the caller, who is told the send failed.
                 _logger?.writeToExceptionLog(Ex, "WriteData");
+                return false;
             }
 
             return true;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using GALVILOR.COMMON.Configuration;
 using GALVILOR.MESSAGES;
 using GALVILOR.NET;
@@ -28,6 +29,40 @@ namespace GALVILOR.Tests.Net
                 string body = new string('x', 3000);
                 Assert.True(host.WriteData(NetSupport.Frame(body), 7));
                 Assert.Equal("3004" + body, atDap.NextText());
+                // A client channel has no clients of its own to address.
+                Assert.False(dap.WriteData(NetSupport.Frame("ONE"), 7));
+            }
+        }
+
+        [Fact]
+        public void PacketsAfterACallbackThatThrowsStillArrive()
+        {
+            ConfigManager config = NetSupport.Load(NetSupport.Tcp("QHOST", "server", 18706), NetSupport.Tcp("QDAP", "client", 18706));
+            Inbox atHost = new Inbox();
+            ManualResetEventSlim thrown = new ManualResetEventSlim();
+            using (NetComm host = NetSupport.Start(config, "QHOST", atHost))
+            using (NetComm dap = NetSupport.Start(config, "QDAP", new Inbox()))
+            {
+                host.DataCallback = msg => { if (!thrown.IsSet) { thrown.Set(); throw new InvalidOperationException("first frame"); } atHost.Receive(msg); };
+                dap.WriteData(NetSupport.Frame("FIRST"));
+                Assert.True(thrown.Wait(5000));
+                dap.WriteData(NetSupport.Frame("SECOND"));
+                Assert.Equal("0010SECOND", atHost.NextText());
+            }
+        }
+
+        [Fact]
+        public void StoppedServerClosesItsClients()
+        {
+            ConfigManager config = NetSupport.Load(NetSupport.Tcp("SHOST", "server", 18707), NetSupport.Tcp("SDAP", "client", 18707));
+            Inbox atHost = new Inbox(), atDap = new Inbox();
+            using (NetComm host = NetSupport.Start(config, "SHOST", atHost))
+            using (NetComm dap = NetSupport.Start(config, "SDAP", atDap))
+            {
+                dap.WriteData(NetSupport.Frame("LOGIN"));
+                atHost.Next();
+                host.StopNetwork();
+                Assert.Empty(atDap.Next());
             }
         }
 
