@@ -132,8 +132,9 @@ namespace GALVILOR.CALL.MessageInterpreter
             try
             {
                 // The first call builds the instance. Later calls return that same object and
-                // ignore the config argument.
-                if (objInstance == null)
+                // ignore the config argument, while its session runs; one whose channel never
+                // opened, or whose session has ended, is built again.
+                if (objInstance == null || !objInstance.sessionStarted)
                 {
                     objInstance = new BroadcastInterpreter(broadcastConfig);
                 }

@@ -188,6 +188,35 @@ namespace GALVILOR.Tests.Terminal
         }
 
         [Fact]
+        public void BroadcastServiceNotReachedAtOneSignInIsReachedAtTheNext()
+        {
+            InteractiveInterpreter first = Start("18502", "18599");
+            try
+            {
+                first.Send(Message(213, "DEALER25~20002~secret~"));
+
+                Assert.NotNull(Next(first, "9998 FATL~SGIN~"));
+            }
+            finally
+            {
+                first.Dispose();
+            }
+            InteractiveInterpreter interpreter = Start();
+            try
+            {
+                interpreter.Send(Message(213, "DEALER26~20002~secret~"));
+                string user = Next(interpreter, "0813 DEALER26~").Message.Split('~')[1];
+                interpreter.Send(Message(301, "SELL~5~", user));
+
+                Assert.NotNull(Next(interpreter, "0701 301~SELL~"));
+            }
+            finally
+            {
+                interpreter.Dispose();
+            }
+        }
+
+        [Fact]
         public void AdminFormBesideASignedInSessionLeavesItWorking()
         {
             InteractiveInterpreter interpreter = Start();
