@@ -298,9 +298,12 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     {
                                         try
                                         {
-                                            // On .NET Framework, this raises a
-                                            // ThreadAbortException in the opening thread. Any
-                                            // error from the abort itself is only logged.
+                                            // The client that did not open is released first,
+                                            // so it can neither pile up nor open late. On .NET
+                                            // Framework, t.Abort raises a ThreadAbortException in
+                                            // the opening thread. Any error from either abort is
+                                            // only logged.
+                                            ((ICommunicationObject)BroadcastInterpreterClient).Abort();
                                             t.Abort();
                                         }
                                         catch (Exception ex)

@@ -771,13 +771,15 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         th.Start();
                                         // Open runs on its own thread so a hanging connect cannot
                                         // exceed the interval: the join waits RETRY_INTERVAL
-                                        // seconds, and a thread still running is aborted.
+                                        // seconds, and a client that did not open is aborted,
+                                        // then a thread still running.
                                         bool threadCompleted = th.Join(TimeSpan.FromSeconds(reconWait));
 
                                         if (!threadCompleted || ((ICommunicationObject)MessageInterpreterClient).State != CommunicationState.Opened)
                                         {
                                             try
                                             {
+                                                ((ICommunicationObject)MessageInterpreterClient).Abort();
                                                 th.Abort();
                                             }
                                             catch
