@@ -52,14 +52,14 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// Callback context wrapping this object, passed to every client created from
         /// interactiveConfig so calls made back by the service, such as Receive and
         /// ConnectionStatusChange, reach this instance; the on-demand service methods below build a
-        /// fresh one.
+        /// fresh one for their own clients.
         /// </summary>
         InstanceContext context;
 
          /// <summary>
          /// Static, so the sender thread, heartbeat, registration, deregistration and reconnection
-         /// all share one proxy; reconnection and the on-demand service methods assign a new client
-         /// to this field rather than reopening the old one.
+         /// all share one proxy; reconnection assigns a new client to this field rather than
+         /// reopening the old one, and the on-demand service methods use clients of their own.
          /// </summary>
          static DAPProxy.IDAPService MessageInterpreterClient;
 
@@ -1290,18 +1290,17 @@ namespace GALVILOR.CALL.MessageInterpreter
         #endregion
 
         /// <summary>
-        /// Builds a fresh callback context and client for a one-off query, replacing the shared
-        /// static client field; every failure is logged and rethrown as a generic communication
-        /// error.
+        /// Builds a fresh callback context and client of its own for a one-off query, leaving the
+        /// shared static client to a running session, and aborts it in finally; every failure is
+        /// logged and rethrown as a generic communication error.
         /// </summary>
         public int GetUsersLoggedIn()
         {
+            DAPProxy.IDAPService client = null;
             try
             {
-                context = new InstanceContext(this);
-
-                 MessageInterpreterClient =  WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
-                return MessageInterpreterClient.NofUsersLoggedIn();
+                client = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, new InstanceContext(this));
+                return client.NofUsersLoggedIn();
             }
             catch (FaultException<DAPProxy.DAPException> dapf)
             {
@@ -1313,6 +1312,13 @@ namespace GALVILOR.CALL.MessageInterpreter
             {
                 WriteExceptionLog(ex.Message + ex.StackTrace);
                 throw new Exception("Error in Communication. Try again");
+            }
+            finally
+            {
+                if (client != null)
+                {
+                    ((ICommunicationObject)client).Abort();
+                }
             }
         }
 
@@ -1322,12 +1328,11 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// </summary>
         public string GetCertificateExpiryDetails()
         {
+            DAPProxy.IDAPService client = null;
             try
             {
-                context = new InstanceContext(this);
-
-                MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
-                return MessageInterpreterClient.CertificateExpiryDetails();
+                client = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, new InstanceContext(this));
+                return client.CertificateExpiryDetails();
             }
             catch (FaultException<DAPProxy.DAPException> dapf)
             {
@@ -1340,20 +1345,27 @@ namespace GALVILOR.CALL.MessageInterpreter
                 WriteExceptionLog(ex.Message + ex.StackTrace);
                 throw new Exception("Error in Communication. Try again");
             }
+            finally
+            {
+                if (client != null)
+                {
+                    ((ICommunicationObject)client).Abort();
+                }
+            }
         }
 
         /// <summary>
-        /// Creates a new client for the call and aborts it in finally, whether DAPLogin returned or
-        /// threw; exceptions reach the caller unchanged.
+        /// Creates a new client of its own for the call, leaving the shared static client to a
+        /// running session, and aborts it in finally, whether DAPLogin returned or threw;
+        /// exceptions reach the caller unchanged.
         /// </summary>
         public ErrorCodes LoginDAP()
         {
+            DAPProxy.IDAPService client = null;
             try
             {
-                context = new InstanceContext(this);
-
-                MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
-                return MessageInterpreterClient.DAPLogin();
+                client = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, new InstanceContext(this));
+                return client.DAPLogin();
             }
             catch (FaultException<DAPProxy.DAPException>)
             {
@@ -1365,7 +1377,10 @@ namespace GALVILOR.CALL.MessageInterpreter
             }
             finally
             {
-                ((ICommunicationObject)MessageInterpreterClient).Abort();
+                if (client != null)
+                {
+                    ((ICommunicationObject)client).Abort();
+                }
             }
         }
 
@@ -1374,12 +1389,11 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// </summary>
         public ErrorCodes LogOffDAP()
         {
+            DAPProxy.IDAPService client = null;
             try
             {
-                context = new InstanceContext(this);
-
-                MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
-                return MessageInterpreterClient.DAPLogOff();
+                client = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, new InstanceContext(this));
+                return client.DAPLogOff();
             }
             catch (FaultException<DAPProxy.DAPException>)
             {
@@ -1391,7 +1405,10 @@ namespace GALVILOR.CALL.MessageInterpreter
             }
             finally
             {
-                ((ICommunicationObject)MessageInterpreterClient).Abort();
+                if (client != null)
+                {
+                    ((ICommunicationObject)client).Abort();
+                }
             }
         }
 
