@@ -132,8 +132,9 @@ namespace GALVILOR.CALL.MessageInterpreter
             try
             {
                 // The first call builds the instance. Later calls return that same object and
-                // ignore the config argument.
-                if (objInstance == null)
+                // ignore the config argument, while its session runs; one whose channel never
+                // opened, or whose session has ended, is built again.
+                if (objInstance == null || !objInstance.sessionStarted)
                 {
                     objInstance = new BroadcastInterpreter(broadcastConfig);
                 }
@@ -297,9 +298,12 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     {
                                         try
                                         {
-                                            // On .NET Framework, this raises a
-                                            // ThreadAbortException in the opening thread. Any
-                                            // error from the abort itself is only logged.
+                                            // The client that did not open is released first,
+                                            // so it can neither pile up nor open late. On .NET
+                                            // Framework, t.Abort raises a ThreadAbortException in
+                                            // the opening thread. Any error from either abort is
+                                            // only logged.
+                                            ((ICommunicationObject)BroadcastInterpreterClient).Abort();
                                             t.Abort();
                                         }
                                         catch (Exception ex)
