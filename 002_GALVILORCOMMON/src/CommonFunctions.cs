@@ -78,10 +78,13 @@ namespace GALVILOR.COMMON
 
             public static correlationId getInstance()
             {
-                if (_correlationId == null)
+                lock (syncObject)
                 {
-                    _correlationId = new correlationId();
-                    randomNumber = GetRandom();
+                    if (_correlationId == null)
+                    {
+                        _correlationId = new correlationId();
+                        randomNumber = GetRandom();
+                    }
                 }
                 return _correlationId;
             }
@@ -100,8 +103,8 @@ namespace GALVILOR.COMMON
                     // gives 500001, then 500002.
                     _correlationIdGenerated = randomNumber + 1;
                     randomNumber = _correlationIdGenerated;
+                    return Convert.ToString(_correlationIdGenerated);
                 }
-                return Convert.ToString(_correlationIdGenerated);
             }
         }
     }

@@ -280,15 +280,17 @@ namespace GALVILOR.COMMON
         /// </summary>
         public const Int32 SpaceConstant = 4;
 
+        // Kept for the life of the process, so the collector cannot close the mutex's handle.
+        private static Mutex singleInstanceMutex;
+
         //Locks a single instance of an appication
         public static bool SingleInstanceCheck(string appName)
         {
             bool createdNew = false;
             // The named mutex is requested with initial ownership. createdNew comes back true only
             // when no mutex of that name existed yet. The first process to call with a given
-            // appName gets true, and later callers get false while a handle to that mutex is still
-            // open.
-            new Mutex(true, appName, out createdNew);
+            // appName gets true, and later callers get false while the first process runs.
+            singleInstanceMutex = new Mutex(true, appName, out createdNew);
             return createdNew;
         }
 
@@ -1124,20 +1126,21 @@ namespace GALVILOR.COMMON
                     // follows the current culture.
                     decSplit = number.Split('.');
                     //Zero chack
-                    if (Convert.ToDouble(number) > 0)
+                    if (Convert.ToDouble(number) != 0)
                     {
                         //Negative Check
                         if (number.Contains('-') == false)
                         {
                             if (decSplit.Length > 1)
                             {
-                                // Digits are counted after a round trip through Int32, so leading
-                                // zeros drop out. With beforedec 2 and afterdec 3, 12.345 passes
+                                // Whole digits are counted after a round trip through Int32, so
+                                // leading zeros drop out; decimals are counted as written, so
+                                // 1.0012 has four. With beforedec 2 and afterdec 3, 12.345 passes
                                 // because 12 has two digits and 345 has three, while 123.4 fails
                                 // on the first test.
                                 if (Convert.ToInt32(decSplit[0]).ToString().Length <= beforedec)
                                 {
-                                    if (Convert.ToInt32(decSplit[1]).ToString().Length <= afterdec)
+                                    if (decSplit[1].Length <= afterdec)
                                     {
                                         return true;
                                     }
@@ -1169,9 +1172,9 @@ namespace GALVILOR.COMMON
                             {
                                 if (decSplit.Length > 1)
                                 {
-                                    if (Convert.ToInt32(decSplit[0]).ToString().Length <= beforedec)
+                                    if (Math.Abs(Convert.ToInt32(decSplit[0])).ToString().Length <= beforedec)
                                     {
-                                        if (Convert.ToInt32(decSplit[1]).ToString().Length <= afterdec)
+                                        if (decSplit[1].Length <= afterdec)
                                         {
                                             return true;
                                         }
@@ -1187,7 +1190,7 @@ namespace GALVILOR.COMMON
                                 }
                                 else
                                 {
-                                    if (Convert.ToInt32(decSplit[0]).ToString().Length <= beforedec)
+                                    if (Math.Abs(Convert.ToInt32(decSplit[0])).ToString().Length <= beforedec)
                                     {
                                         return true;
                                     }
@@ -1205,8 +1208,7 @@ namespace GALVILOR.COMMON
                     }
                     else
                     {
-                        // Values that are not greater than zero are decided here by allowzeroFlag
-                        // alone.
+                        // Zero is decided here by allowzeroFlag alone.
                         if (allowzeroFlag == true)
                         {
                             return true;
@@ -1362,16 +1364,16 @@ namespace GALVILOR.COMMON
         }
 
         /// <summary>
-        /// Returns true when input holds only ASCII letters, digits and whitespace. The pattern
-        /// uses *, so an empty string also passes. A null input makes IsMatch throw, and the
-        /// swallowed exception leaves the result false.
+        /// Returns true when input holds only ASCII letters, digits and, when allowSpace is true,
+        /// whitespace. The pattern uses *, so an empty string also passes. A null input makes
+        /// IsMatch throw, and the swallowed exception leaves the result false.
         /// </summary>
         public static bool CheckAlphaNumeric(string input, bool allowSpace)
         {
             bool retVal = false;
             try
             {
-                Regex r = new Regex("^[a-zA-Z0-9\\s]*$");
+                Regex r = new Regex(allowSpace ? "^[a-zA-Z0-9\\s]*$" : "^[a-zA-Z0-9]*$");
                 retVal = r.IsMatch(input);
             }
             catch (Exception)

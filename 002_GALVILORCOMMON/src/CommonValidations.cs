@@ -481,9 +481,9 @@ namespace GALVILOR.COMMON
         {
             bool isValid = true;
 
-            string pattern = @"^^([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.^([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.^([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.^([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])$";
+            string pattern = @"^^([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])\.([06]?\d|[0-9]\d|[0-9]\d\d|[0-9]\d\d\d|655[0-2]\d|6553[0-4])$";
             if (string.IsNullOrEmpty(VERSION)
-                && !System.Text.RegularExpressions.Regex.IsMatch(VERSION, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.CultureInvariant))
+                || !System.Text.RegularExpressions.Regex.IsMatch(VERSION, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.CultureInvariant))
             {
                 isValid = false;
             }
@@ -1817,14 +1817,14 @@ namespace GALVILOR.COMMON
             #region Amount Validations
             if (OrderPrefAmountTypeDefaultValue != "")
             {
-                if (OrderPrefDiscQuanValue != "")
+                if (OrderPrefDiscQuanValue != "" && OrderPrefAmountAbsValue != "")
                 {
                     if (Convert.ToDouble(OrderPrefAmountAbsValue) < Convert.ToDouble(OrderPrefDiscQuanValue))
                     {
                         return "Amount cannot be less than DQ";
                     }
                 }
-                if (OrderPrefMinFillValue != "")
+                if (OrderPrefMinFillValue != "" && OrderPrefAmountAbsValue != "")
                 {
                     if (Convert.ToDouble(OrderPrefAmountAbsValue) < Convert.ToDouble(OrderPrefMinFillValue))
                     {

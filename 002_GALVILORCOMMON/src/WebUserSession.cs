@@ -75,13 +75,13 @@ namespace GALVILOR.COMMON
                 _UserId = sUserId;
                 _MemberNo = sMemberNo;
                 _LoginId = sLoginId;
-                if(!String.IsNullOrEmpty(sLastUnSuccessfulLoginDate.Trim())) {
+                if(!String.IsNullOrWhiteSpace(sLastUnSuccessfulLoginDate)) {
                     _LastUnSuccessfulLoginDate= CommonFunctions.HostFormattoDatetime(sLastUnSuccessfulLoginDate).ToString("dd-MMM-yyyy HH:mm:ss");
                 }
                 else {
                     _LastUnSuccessfulLoginDate = "-";
                 }                
-                if(!String.IsNullOrEmpty((sLastSuccessfulLoginDate.Trim()))) {
+                if(!String.IsNullOrWhiteSpace(sLastSuccessfulLoginDate)) {
                     _LastSuccessfulLoginDate = CommonFunctions.HostFormattoDatetime(sLastSuccessfulLoginDate).ToString("dd-MMM-yyyy HH:mm:ss");
                 }
                 else {

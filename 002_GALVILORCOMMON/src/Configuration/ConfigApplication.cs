@@ -110,12 +110,12 @@ namespace GALVILOR.COMMON.Configuration
 
             // LUDD_NMBR and MEMBER_NMBR are mandatory; an absent element reads as an empty string
             // and reaches the validator like any other value.
-            if (CommonValidations.ValidateMEMBERNO(ConfigConstants.ReadValueAttribute(element.Element("LUDD_NMBR"))))
+            if (CommonValidations.ValidateLUDDNO(ConfigConstants.ReadValueAttribute(element.Element("LUDD_NMBR"))))
                 LUDDNUMBER = ConfigConstants.ReadValueAttribute(element.Element("LUDD_NMBR"));
             else
                 throw new Exception("Invalid LUDD Number");
 
-            if (CommonValidations.ValidateLUDDNO(ConfigConstants.ReadValueAttribute(element.Element("MEMBER_NMBR"))))
+            if (CommonValidations.ValidateMEMBERNO(ConfigConstants.ReadValueAttribute(element.Element("MEMBER_NMBR"))))
                 MEMBERNO = ConfigConstants.ReadValueAttribute(element.Element("MEMBER_NMBR"));
             else
                 throw new Exception("Invalid Member Number");

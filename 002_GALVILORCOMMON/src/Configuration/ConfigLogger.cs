@@ -9,6 +9,7 @@
 namespace GALVILOR.COMMON.Configuration
 {
     using System;
+    using System.IO;
     using System.Reflection;
     using System.Xml.Linq;
 
@@ -73,9 +74,9 @@ namespace GALVILOR.COMMON.Configuration
             }
             else
             {
-                // The fallback is the full path of the entry executable, file name included, not
-                // the folder that holds it.
-                this.LOGPATH = Assembly.GetEntryAssembly().Location;
+                // The fallback is the folder of the entry executable, ending in a separator since
+                // the logger joins file names straight onto it.
+                this.LOGPATH = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + Path.DirectorySeparatorChar;
             }
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("BROADCASTLOGFILENAME"))))
@@ -124,12 +125,9 @@ namespace GALVILOR.COMMON.Configuration
                 this.GENERALLOGFILENAME = "General";
             }
 
-            // The value is read from an element named USERSLOGGEDINFILENAME, without the LOG part
-            // of the field's name, so an element named USERSLOGGEDINLOGFILENAME is not read and
-            // "UsersLoggedIn" is used.
-            if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("USERSLOGGEDINFILENAME"))))
+            if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("USERSLOGGEDINLOGFILENAME"))))
             {
-                this.USERSLOGGEDINLOGFILENAME = ConfigConstants.ReadValueAttribute(element.Element("USERSLOGGEDINFILENAME"));
+                this.USERSLOGGEDINLOGFILENAME = ConfigConstants.ReadValueAttribute(element.Element("USERSLOGGEDINLOGFILENAME"));
             }
             else
             {

@@ -82,7 +82,7 @@ namespace GALVILOR.COMMON.Configuration
                 // the root's first attribute; decrypted content is not checked for it.
                 if (!rvbl_encr_flag)
                 {
-                    if (!(myXmlDocument.Root.FirstAttribute.Name.LocalName.Equals("ENCRYPTFLAG") && myXmlDocument.Root.FirstAttribute.Value.Equals("N")))
+                    if (myXmlDocument.Root.FirstAttribute == null || !(myXmlDocument.Root.FirstAttribute.Name.LocalName.Equals("ENCRYPTFLAG") && myXmlDocument.Root.FirstAttribute.Value.Equals("N")))
                     {
                         throw new ArgumentException("Invalid Configuration File. Please Contact Administrator.");
                     }

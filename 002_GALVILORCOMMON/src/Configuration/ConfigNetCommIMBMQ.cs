@@ -69,7 +69,8 @@ namespace GALVILOR.COMMON.Configuration
             else
                 throw new Exception("Invalid Queue Manager Name");
 
-            if (CommonValidations.ValidateMQManagerName(ConfigConstants.ReadValueAttribute(element.Element("THREAD_SLEEP"))))
+            if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("THREAD_SLEEP")))
+                && CommonValidations.IsNumberOnly(ConfigConstants.ReadValueAttribute(element.Element("THREAD_SLEEP"))))
                 this.THREAD_SLEEP = ConfigConstants.ReadValueAttribute(element.Element("THREAD_SLEEP"));
             else
                 throw new Exception("Invalid Thread Sleep");

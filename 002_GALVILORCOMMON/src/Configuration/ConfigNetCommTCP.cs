@@ -132,14 +132,15 @@ namespace GALVILOR.COMMON.Configuration
             // A failed parse writes 0, which equals the initializer, so no fallback is needed.
             int.TryParse(ConfigConstants.ReadValueAttribute(element.Element("BYTES_PER_SECOND")), out BYTES_PER_SECOND);
 
-            // The empty-string guard keeps the 15000 default when the entry is blank; a non-empty
-            // value that does not parse leaves 0, since TryParse has already written its out
-            // field.
-            if (ConfigConstants.ReadValueAttribute(element.Element("HEARTBEAT_INTERVAL")) != "")
-                int.TryParse(ConfigConstants.ReadValueAttribute(element.Element("HEARTBEAT_INTERVAL")),out this.HeartbeatInterval);
+            // A blank entry, or one that does not parse, keeps the 15000 and 300000 defaults.
+            int interval;
+            if (ConfigConstants.ReadValueAttribute(element.Element("HEARTBEAT_INTERVAL")) != ""
+                && int.TryParse(ConfigConstants.ReadValueAttribute(element.Element("HEARTBEAT_INTERVAL")), out interval))
+                this.HeartbeatInterval = interval;
 
-            if (ConfigConstants.ReadValueAttribute(element.Element("HOST_HEARTBEAT_INTERVAL")) != "")
-                int.TryParse(ConfigConstants.ReadValueAttribute(element.Element("HOST_HEARTBEAT_INTERVAL")), out this.HOST_HEARTBEAT_INTERVAL);
+            if (ConfigConstants.ReadValueAttribute(element.Element("HOST_HEARTBEAT_INTERVAL")) != ""
+                && int.TryParse(ConfigConstants.ReadValueAttribute(element.Element("HOST_HEARTBEAT_INTERVAL")), out interval))
+                this.HOST_HEARTBEAT_INTERVAL = interval;
         }
     }
 }

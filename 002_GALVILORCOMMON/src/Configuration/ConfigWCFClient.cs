@@ -88,9 +88,9 @@ namespace GALVILOR.COMMON.Configuration
             }
             else
             {
-                // "NONE" is stored when no mode is configured, so readers of this field always get
-                // a string.
-                CERTIFICATEVALIDATIONMODE = "NONE";
+                // "CHAINTRUST" is stored when no mode is configured, so readers of this field always
+                // get a string.
+                CERTIFICATEVALIDATIONMODE = "CHAINTRUST";
             }
 
             // Load Endpoint Address

@@ -119,7 +119,7 @@ namespace GALVILOR.COMMON.Configuration
 
                     if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("CERTIFICATEVALIDATIONMODE"))))
                         CERTIFICATEVALIDATIONMODE = ConfigConstants.ReadValueAttribute(element.Element("CERTIFICATEVALIDATIONMODE"));
-                    else CERTIFICATEVALIDATIONMODE = "NONE";
+                    else CERTIFICATEVALIDATIONMODE = "CHAINTRUST";
 
                     if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("CERTIFICATEEXPORTTYPE"))))
                         CERTIFICATEEXPORTTYPE = ConfigConstants.ReadValueAttribute(element.Element("CERTIFICATEEXPORTTYPE"));

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Configuration;
 using Xunit;
@@ -39,6 +41,25 @@ namespace GALVILOR.Tests.Common
             TestConfig.Write("UNMARKED", "<CONFIG ENCRYPTFLAG=\"Y\">" + TestConfig.AppData + "</CONFIG>");
 
             Assert.Throws<ArgumentException>(() => ConfigManager.GetChangedInstance(new ConfigConstants.APPLICATIONS("UNMARKED")));
+        }
+
+        [Fact]
+        public void LuddAndMemberNumbersFollowTheirOwnRules()
+        {
+            ConfigManager config = TestConfig.Load("NUMBERS", TestConfig.AppData.Replace("54321", "AB123"));
+            Exception ex = Assert.Throws<Exception>(() => TestConfig.Load("BADLUDD", TestConfig.AppData.Replace("12345", "AB123")));
+
+            Assert.Equal("AB123", ((ConfigApplication)config.GetConfig(ConfigConstants.CLI_APPDATA)).MEMBERNO);
+            Assert.Equal("Invalid LUDD Number", ex.Message);
+        }
+
+        [Fact]
+        public void LogPathDefaultsToTheProgramFolder()
+        {
+            ConfigLogger logger = new ConfigLogger(XElement.Parse("<Configuration key=\"APPLOGDATA\" type=\"APPLOGGER\"/>"));
+
+            Assert.True(Directory.Exists(logger.LOGPATH));
+            Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), logger.LOGPATH);
         }
 
         [Fact]

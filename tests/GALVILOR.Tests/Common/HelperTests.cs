@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using GALVILOR.COMMON;
 using Xunit;
 
@@ -30,6 +32,8 @@ namespace GALVILOR.Tests.Common
         [InlineData("1.2345", 2, 3, false)]
         [InlineData("0", 2, 3, true)]
         [InlineData("abc", 2, 3, false)]
+        [InlineData("-1.5", 2, 3, false)]
+        [InlineData("1.0012", 2, 3, false)]
         public void PrecisionCheckFollowsDigitAndSignRules(string number, int before, int after, bool expected)
         {
             Assert.Equal(expected, CommonMethods.CheckPrecesion(number, before, after, true, false));
@@ -44,6 +48,7 @@ namespace GALVILOR.Tests.Common
             Assert.Equal("Amount cannot be empty", validate("", "1", "", ""));
             Assert.Equal("Disclosed Quantity cannot be greater than Amount", validate("1000", "2", "1200", ""));
             Assert.Equal("Minimum Fill cannot be zero", validate("1000", "3", "", "0"));
+            Assert.Equal("", CommonValidations.ValidateOrderPreference("", "", "", "", "100", "", "", "", "", "2", "", new string[0], new string[0], new string[0]));
         }
 
         [Fact]
@@ -55,6 +60,33 @@ namespace GALVILOR.Tests.Common
             Assert.False(CommonValidations.ValidateMaxMessageBytes(0));
             Assert.True(CommonValidations.ValidateMaxMessageBytes(2048));
             Assert.False(CommonValidations.ValidateUDPMode("multicast"));
+            Assert.True(CommonValidations.ValidateVERSION("1.0.0.0"));
+            Assert.False(CommonValidations.ValidateVERSION("1.0"));
+            Assert.True(CommonMethods.CheckAlphaNumeric("ab 12", true));
+            Assert.False(CommonMethods.CheckAlphaNumeric("ab 12", false));
+        }
+
+        [Fact]
+        public void CorrelationIdsStayUniqueAcrossThreads()
+        {
+            ConcurrentBag<string> ids = new ConcurrentBag<string>();
+
+            Parallel.For(0, 4, t =>
+            {
+                for (int i = 0; i < 50000; i++)
+                    ids.Add(CommonFunctions.correlationId.getInstance().correlationID());
+            });
+
+            Assert.Equal(ids.Count, ids.Distinct().Count());
+        }
+
+        [Fact]
+        public void SessionOfAUserWithoutLoginDatesShowsDashes()
+        {
+            WebUserSession session = new WebUserSession("U1", "20002", null, null, 0, 30, 'N', "20261218", "", "", "DEALER1");
+
+            Assert.Equal("-", session.LastUnSuccessfulLoginDate);
+            Assert.Equal("-", session.LastSuccessfulLoginDate);
         }
 
         [Fact]
