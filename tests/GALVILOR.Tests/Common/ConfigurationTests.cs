@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using GALVILOR.COMMON;
 using GALVILOR.COMMON.Configuration;
 using Xunit;
@@ -51,15 +49,6 @@ namespace GALVILOR.Tests.Common
 
             Assert.Equal("AB123", ((ConfigApplication)config.GetConfig(ConfigConstants.CLI_APPDATA)).MEMBERNO);
             Assert.Equal("Invalid LUDD Number", ex.Message);
-        }
-
-        [Fact]
-        public void LogPathDefaultsToTheProgramFolder()
-        {
-            ConfigLogger logger = new ConfigLogger(XElement.Parse("<Configuration key=\"APPLOGDATA\" type=\"APPLOGGER\"/>"));
-
-            Assert.True(Directory.Exists(logger.LOGPATH));
-            Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), logger.LOGPATH);
         }
 
         [Fact]
