@@ -42,6 +42,16 @@ namespace GALVILOR.Tests.Common
         }
 
         [Fact]
+        public void LuddAndMemberNumbersFollowTheirOwnRules()
+        {
+            ConfigManager config = TestConfig.Load("NUMBERS", TestConfig.AppData.Replace("54321", "AB123"));
+            Exception ex = Assert.Throws<Exception>(() => TestConfig.Load("BADLUDD", TestConfig.AppData.Replace("12345", "AB123")));
+
+            Assert.Equal("AB123", ((ConfigApplication)config.GetConfig(ConfigConstants.CLI_APPDATA)).MEMBERNO);
+            Assert.Equal("Invalid LUDD Number", ex.Message);
+        }
+
+        [Fact]
         public void MandatoryApplicationValueIsEnforced()
         {
             Exception ex = Assert.Throws<Exception>(() => TestConfig.Load("NOSYSTEM", TestConfig.AppData.Replace("<SYSTEM Value=\"CALL\"/>", "<SYSTEM Value=\"CAL\"/>")));
