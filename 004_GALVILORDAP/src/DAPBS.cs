@@ -94,13 +94,18 @@ namespace GALVILOR.DAP
 
         #region IDisposable Members
         /// <summary>
-        /// Closes the WCF host; failures are logged rather than thrown.
+        /// Closes the WCF host and drops the instance, so the next GetInstance hosts the service
+        /// again; failures are logged rather than thrown.
         /// </summary>
         public void Dispose()
         {
             try
             {
                 _wcfHostHelper.closeHost();
+                lock (_syncLock)
+                {
+                    _instance = null;
+                }
             }
             catch (Exception e)
             {

@@ -483,6 +483,8 @@ namespace GALVILOR.DAP {
           _userId = userName;
           _userName = userName;
           _memberId = membernumber;
+          // a DAPLogOff closed the broadcast service: host it again for this sign-in
+          _bcastHandler = DAPBSHandler.GetInstance();
           var MemberNumber = membernumber.ToString();
           clientConnected = true;
           lock (LoggedinClients) {
@@ -1006,6 +1008,7 @@ namespace GALVILOR.DAP {
 
     public ErrorCodes DAPLogin() {
       try {
+        _bcastHandler = DAPBSHandler.GetInstance();
         return m_HEHandler.LoginDAP(null);
       }
       catch (FaultException<DAPException> e) {
@@ -1021,9 +1024,9 @@ namespace GALVILOR.DAP {
     public ErrorCodes DAPLogOff() {
       try {
         ForceLogout();
-        m_HEHandler.LogOffDAP();
+        ErrorCodes result = m_HEHandler.LogOffDAP();
         _bcastHandler.Dispose();
-        return ErrorCodes.SUCCESS;
+        return result;
       }
       catch (FaultException<DAPException> e) {
         DAPLogger.writeToExceptionLog(e, "DAPLogOff");

@@ -218,8 +218,7 @@ namespace GALVILOR.Tests.Dap
 
                 Assert.Equal(ErrorCodes.SUCCESS, first.Dap.DAPLogOff());
 
-                Assert.Equal(ErrorCodes.SUCCESS, next.Login("DEALER13"));
-                Assert.NotNull(next.Next(813));
+                next.SignIn("DEALER13");
             }
         }
 
@@ -280,7 +279,7 @@ namespace GALVILOR.Tests.Dap
                 Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogin());
                 Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogOff());
 
-                Assert.True(Ends(() => admin.Dap.DAPLogOff()));
+                Assert.True(Ends(() => Assert.Equal(ErrorCodes.ERROR, admin.Dap.DAPLogOff())));
             }
         }
     }
