@@ -184,6 +184,9 @@ namespace GALVILOR.DAP
                 DAPService.DAPLogger.writeToBroadcastLog("Message Received at broadcast for 1 " + memberId);
                 DAPService.DAPLogger.writeToBroadcastLog(data);
 
+                // The member map is taken first, as DAPService.DeRegister takes it before calling
+                // DeRegister here; taking _loggedinClients first would deadlock with a signing-out user.
+                lock (DAPService.MemberUserMap)
                 lock (_loggedinClients)
                 {
                     DAPService.DAPLogger.writeToBroadcastLog("Message Received at broadcast for 2 " + memberId);
@@ -252,11 +255,11 @@ namespace GALVILOR.DAP
         }
 
         /// <summary>
-        /// Called with _loggedinClients already held; Monitor locks are reentrant, so the inner
-        /// lock on it does not block. Looks up the user list for MemberNo in
-        /// DAPService.MemberUserMap and sends only to registered sessions whose user id is in it;
-        /// if the member has no entry, nothing is sent. Unlike the all-clients path, a failing user
-        /// is only logged and stays registered.
+        /// Called with DAPService.MemberUserMap and _loggedinClients already held; Monitor locks
+        /// are reentrant, so the inner locks on them do not block. Looks up the user list for
+        /// MemberNo in DAPService.MemberUserMap and sends only to registered sessions whose user id
+        /// is in it; if the member has no entry, nothing is sent. Unlike the all-clients path, a
+        /// failing user is only logged and stays registered.
         /// </summary>
         private static void SendMessageToMember(byte[] data, string MemberNo)
         {
@@ -459,8 +462,8 @@ namespace GALVILOR.DAP
         /// <summary>
         /// Unhooks both channel events using new delegates, which compare equal to the ones added
         /// because they wrap the same method on the same instance. It then removes this user's
-        /// entry and clears sessionStarted, which ends HeartBeatMonitor's loop the next time it
-        /// wakes.
+        /// entry if it is still this session, and clears sessionStarted, which ends
+        /// HeartBeatMonitor's loop the next time it wakes.
         /// </summary>
         private void Channel_Closing(object sender, EventArgs e)
         {
@@ -480,12 +483,13 @@ namespace GALVILOR.DAP
                         DAPService.DAPLogger.writeToExceptionLog(ex, "Channel_Closing");
                     }
 
-                    if (_loggedinClients.Contains(this._userId))
+                    // A user registered again from a new session keeps that session's entry.
+                    if (_loggedinClients.Contains(this._userId) && _loggedinClients[this._userId] == this)
                     {
                         DAPService.DAPLogger.writeToGeneralLog("Removing user from Broadcast " + this._userId , "Channel_Closing", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
                         _loggedinClients.Remove(_userId);
-                        sessionStarted = false;
                     }
+                    sessionStarted = false;
                 }
             }
             catch (Exception ex)

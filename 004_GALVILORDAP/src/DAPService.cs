@@ -535,8 +535,8 @@ namespace GALVILOR.DAP {
     }
 
     public ErrorCodes Register(string userName, string userNumber, Int32 corelationId) {
-      lock (MemberUserMap) {
-        lock (LoggedinClients) {
+      lock (LoggedinClients) {
+        lock (MemberUserMap) {
           try {
             if (isBroadcastConnected == true && isInteractiveConnected == true) {
               if (LoggedinClients.ContainsKey(userName)) {
@@ -576,6 +576,7 @@ namespace GALVILOR.DAP {
                   "Registering to DAP Failed with - BroadcastConnected : '{0}'," +
                   "InteractiveConnected : '{1}',BroadcastConnected : '{2}'," +
                   "BroadcastConnected : '{3}',", "Register", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
+              return ErrorCodes.ERROR;
             }
           }
           catch (Exception e) {
@@ -589,8 +590,8 @@ namespace GALVILOR.DAP {
     }
 
     public ErrorCodes DeRegister(string userNumber) {
-      lock (MemberUserMap) {
-        lock (LoggedinClients) {
+      lock (LoggedinClients) {
+        lock (MemberUserMap) {
           try {
             if (LoggedinClients.ContainsKey(userNumber)) {
               sessionStarted = false;
@@ -663,6 +664,10 @@ namespace GALVILOR.DAP {
             _userId = oldClient._userId;
             _corelationId = oldClient._corelationId;
             _currLoginStatus = oldClient._currLoginStatus;
+            // messages routed to the old session while the client was away wait in its queue
+            while (oldClient._dataReceiver.Count > 0) {
+              EnqueueData(oldClient._dataReceiver.Dequeue());
+            }
             LoggedinClients.Add(userNumber, this);
             var randomStart = 1;
             var randomStop = Int32.MaxValue;
@@ -794,7 +799,9 @@ namespace GALVILOR.DAP {
                         LoggedinClients.Remove(userid);
                         lock (MemberUserMap) {
                           var MemberNumber = MemberUserMap.Where(x => x.Value.Contains(userid)).SingleOrDefault().Key;
-                          MemberUserMap[MemberNumber].Remove(userid);
+                          if (!string.IsNullOrEmpty(MemberNumber)) {
+                            MemberUserMap[MemberNumber].Remove(userid);
+                          }
                         }
 
                         _currLoginStatus = DAPLoginStatus.LOGGED_OUT;
@@ -845,7 +852,9 @@ namespace GALVILOR.DAP {
                                         "DisconnectNotifyHandler", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
             try {
               var localUsers = new Dictionary<string, DAPService>();
-              localUsers = LoggedinClients;
+              lock (LoggedinClients) {
+                localUsers = new Dictionary<string, DAPService>(LoggedinClients);
+              }
               DAPLogger.writeToGeneralLog("Start Notifying all users of " + connStatus.ToString(),
                                           "DisconnectNotifyHandler", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
               Parallel
@@ -892,9 +901,9 @@ namespace GALVILOR.DAP {
                       DAPLogger.writeToExceptionLog(e, "DisconnectNotifyHandler");
                     }
                   }
-                }
 
-                LoggedinClients.Clear();
+                  LoggedinClients.Clear();
+                }
                 break;
               case ConnectStatus.InteractiveDisconnect:
                 break;
@@ -959,9 +968,9 @@ namespace GALVILOR.DAP {
             DAPLogger.writeToExceptionLog(e, "LogoutNotificationReceiver");
           }
         });
-      }
 
-      LoggedinClients.Clear();
+        LoggedinClients.Clear();
+      }
     }
 
     public static void ForceLogout() {
