@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using GALVILOR.COMMON.NexusSigner;
 using GALVILOR.DAP;
 using GALVILOR.MESSAGES;
@@ -203,6 +204,89 @@ namespace GALVILOR.Tests.Dap
 
                 string[] logins = _gateway.Host.Received.Skip(before).Where(m => m.Header.Substring(10, 4) == "0211").Select(m => m.Message.Split('~')[0]).ToArray();
                 Assert.Equal(new[] { "SGNF", "SGNN" }, logins);
+            }
+        }
+
+        [Fact]
+        public void BroadcastsGoToTheSessionAUserRegisteredFromLast()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                string user = terminal.SignIn("DEALER12");
+                IDAPBSService first = terminal.Broadcast;
+                terminal.Broadcast = TestTerminal.Open<IDAPBSService>(new TestTerminal.BroadcastCallback(terminal), "net.tcp://127.0.0.1:18502/DAPBS/10001/");
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Broadcast.Register(user, 42, terminal.Member));
+                ((ICommunicationObject)first).Abort();
+                Thread.Sleep(1000);
+
+                terminal.Send(301, "BUY~1000~99.50~");
+
+                Assert.NotNull(terminal.Next(701, 10));
+            }
+        }
+
+        [Fact]
+        public void RegisterFailsWhileTheHostLinkIsDown()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Login("DEALER13"));
+                string user = terminal.Next(813).Substring(128).Split('~')[1];
+                // a stopped host takes its channels down and refuses the DAP's reconnects
+                _gateway.Host.Stop();
+                Assert.True(terminal.Event("InteractiveDisconnect"));
+
+                Assert.Equal(ErrorCodes.ERROR, terminal.Dap.Register(terminal.UserName, user, 42));
+            }
+        }
+
+        [Fact]
+        public void MessagesForAnAbsentTerminalArriveAfterItReRegisters()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            using (TestTerminal again = new TestTerminal())
+            {
+                string user = terminal.SignIn("DEALER14");
+                ((ICommunicationObject)terminal.Dap).Abort();
+                Thread.Sleep(1000);
+                _gateway.Host.Command("send 501 RESP 0 " + user + " WHILE-AWAY~");
+                Thread.Sleep(1000);
+
+                Assert.Equal(ReRegisterErrorCodes.SUCCESS, again.Dap.ReRegister(user, 42));
+
+                Assert.Equal("WHILE-AWAY~", again.Next(501, 10)?.Substring(128));
+            }
+        }
+
+        [Fact]
+        public void UserSignsOutWhileMemberMessagesFlow()
+        {
+            using (TestTerminal leaving = new TestTerminal())
+            using (TestTerminal busy = new TestTerminal())
+            using (CancellationTokenSource stop = new CancellationTokenSource())
+            {
+                string leavingUser = leaving.SignIn("DEALER15");
+                string busyUser = busy.SignIn("DEALER16");
+                // each order brings a broadcast for the member, each command an interactive message for it
+                Task orders = Task.Run(() =>
+                {
+                    while (!stop.IsCancellationRequested)
+                    {
+                        busy.Send(301, "BUY~1~1~");
+                        _gateway.Host.Command("send 502 MMBR 20002 0 TO-MEMBER~");
+                        Thread.Sleep(5);
+                    }
+                });
+                Thread.Sleep(500);
+
+                Task<ErrorCodes> signOut = Task.Run(() => leaving.Dap.DeRegister(leavingUser));
+                bool signedOut = signOut.Wait(15000);
+                stop.Cancel();
+                orders.Wait();
+
+                Assert.True(signedOut);
+                Assert.Equal(ErrorCodes.SUCCESS, signOut.Result);
+                Assert.NotNull(Routed("send 501 RESP 0 " + busyUser + " STILL-SERVED~", busy, 501));
             }
         }
     }

@@ -31,7 +31,7 @@ namespace GALVILOR.Tests.Dap
             Dap = Open<IDAPService>(this, "net.tcp://127.0.0.1:18501/DAP/10001/");
         }
 
-        private static T Open<T>(object callback, string address)
+        internal static T Open<T>(object callback, string address)
         {
             return new DuplexChannelFactory<T>(new InstanceContext(callback), new NetTcpBinding(SecurityMode.None), address).CreateChannel();
         }
@@ -141,7 +141,7 @@ namespace GALVILOR.Tests.Dap
         }
 
         [CallbackBehavior(UseSynchronizationContext = false, ConcurrencyMode = ConcurrencyMode.Multiple)]
-        private class BroadcastCallback : IClientBSCallback
+        internal class BroadcastCallback : IClientBSCallback
         {
             private readonly TestTerminal _terminal;
 
