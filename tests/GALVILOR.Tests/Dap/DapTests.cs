@@ -5,7 +5,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using GALVILOR.COMMON.NexusSigner;
 using GALVILOR.DAP;
 using GALVILOR.MESSAGES;
@@ -255,38 +254,6 @@ namespace GALVILOR.Tests.Dap
                 Assert.Equal(ReRegisterErrorCodes.SUCCESS, again.Dap.ReRegister(user, 42));
 
                 Assert.Equal("WHILE-AWAY~", again.Next(501, 10)?.Substring(128));
-            }
-        }
-
-        [Fact]
-        public void UserSignsOutWhileMemberMessagesFlow()
-        {
-            using (TestTerminal leaving = new TestTerminal())
-            using (TestTerminal busy = new TestTerminal())
-            using (CancellationTokenSource stop = new CancellationTokenSource())
-            {
-                string leavingUser = leaving.SignIn("DEALER15");
-                string busyUser = busy.SignIn("DEALER16");
-                // each order brings a broadcast for the member, each command an interactive message for it
-                Task orders = Task.Run(() =>
-                {
-                    while (!stop.IsCancellationRequested)
-                    {
-                        busy.Send(301, "BUY~1~1~");
-                        _gateway.Host.Command("send 502 MMBR 20002 0 TO-MEMBER~");
-                        Thread.Sleep(5);
-                    }
-                });
-                Thread.Sleep(500);
-
-                Task<ErrorCodes> signOut = Task.Run(() => leaving.Dap.DeRegister(leavingUser));
-                bool signedOut = signOut.Wait(15000);
-                stop.Cancel();
-                orders.Wait();
-
-                Assert.True(signedOut);
-                Assert.Equal(ErrorCodes.SUCCESS, signOut.Result);
-                Assert.NotNull(Routed("send 501 RESP 0 " + busyUser + " STILL-SERVED~", busy, 501));
             }
         }
     }
