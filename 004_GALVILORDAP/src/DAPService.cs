@@ -537,8 +537,8 @@ namespace GALVILOR.DAP {
     }
 
     public ErrorCodes Register(string userName, string userNumber, Int32 corelationId) {
-      lock (MemberUserMap) {
-        lock (LoggedinClients) {
+      lock (LoggedinClients) {
+        lock (MemberUserMap) {
           try {
             if (isBroadcastConnected == true && isInteractiveConnected == true) {
               if (LoggedinClients.ContainsKey(userName)) {
@@ -578,6 +578,7 @@ namespace GALVILOR.DAP {
                   "Registering to DAP Failed with - BroadcastConnected : '{0}'," +
                   "InteractiveConnected : '{1}',BroadcastConnected : '{2}'," +
                   "BroadcastConnected : '{3}',", "Register", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
+              return ErrorCodes.ERROR;
             }
           }
           catch (Exception e) {
@@ -591,8 +592,8 @@ namespace GALVILOR.DAP {
     }
 
     public ErrorCodes DeRegister(string userNumber) {
-      lock (MemberUserMap) {
-        lock (LoggedinClients) {
+      lock (LoggedinClients) {
+        lock (MemberUserMap) {
           try {
             if (LoggedinClients.ContainsKey(userNumber)) {
               sessionStarted = false;
@@ -665,6 +666,10 @@ namespace GALVILOR.DAP {
             _userId = oldClient._userId;
             _corelationId = oldClient._corelationId;
             _currLoginStatus = oldClient._currLoginStatus;
+            // messages routed to the old session while the client was away wait in its queue
+            while (oldClient._dataReceiver.Count > 0) {
+              EnqueueData(oldClient._dataReceiver.Dequeue());
+            }
             LoggedinClients.Add(userNumber, this);
             var randomStart = 1;
             var randomStop = Int32.MaxValue;
@@ -796,7 +801,9 @@ namespace GALVILOR.DAP {
                         LoggedinClients.Remove(userid);
                         lock (MemberUserMap) {
                           var MemberNumber = MemberUserMap.Where(x => x.Value.Contains(userid)).SingleOrDefault().Key;
-                          MemberUserMap[MemberNumber].Remove(userid);
+                          if (!string.IsNullOrEmpty(MemberNumber)) {
+                            MemberUserMap[MemberNumber].Remove(userid);
+                          }
                         }
 
                         _currLoginStatus = DAPLoginStatus.LOGGED_OUT;
@@ -847,7 +854,9 @@ namespace GALVILOR.DAP {
                                         "DisconnectNotifyHandler", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
             try {
               var localUsers = new Dictionary<string, DAPService>();
-              localUsers = LoggedinClients;
+              lock (LoggedinClients) {
+                localUsers = new Dictionary<string, DAPService>(LoggedinClients);
+              }
               DAPLogger.writeToGeneralLog("Start Notifying all users of " + connStatus.ToString(),
                                           "DisconnectNotifyHandler", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
               Parallel
@@ -894,9 +903,9 @@ namespace GALVILOR.DAP {
                       DAPLogger.writeToExceptionLog(e, "DisconnectNotifyHandler");
                     }
                   }
-                }
 
-                LoggedinClients.Clear();
+                  LoggedinClients.Clear();
+                }
                 break;
               case ConnectStatus.InteractiveDisconnect:
                 break;
@@ -961,9 +970,9 @@ namespace GALVILOR.DAP {
             DAPLogger.writeToExceptionLog(e, "LogoutNotificationReceiver");
           }
         });
-      }
 
-      LoggedinClients.Clear();
+        LoggedinClients.Clear();
+      }
     }
 
     public static void ForceLogout() {

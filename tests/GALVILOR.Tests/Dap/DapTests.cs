@@ -260,6 +260,24 @@ namespace GALVILOR.Tests.Dap
         }
 
         [Fact]
+        public void BroadcastsGoToTheSessionAUserRegisteredFromLast()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                string user = terminal.SignIn("DEALER12");
+                IDAPBSService first = terminal.Broadcast;
+                terminal.Broadcast = TestTerminal.Open<IDAPBSService>(new TestTerminal.BroadcastCallback(terminal), "net.tcp://127.0.0.1:18502/DAPBS/10001/");
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Broadcast.Register(user, 42, terminal.Member));
+                ((ICommunicationObject)first).Abort();
+                Thread.Sleep(1000);
+
+                terminal.Send(301, "BUY~1000~99.50~");
+
+                Assert.NotNull(terminal.Next(701, 10));
+            }
+        }
+
+        [Fact]
         public void DapLogOffEndsWhenTheHostDropsBeforeItsReply()
         {
             using (TestTerminal admin = new TestTerminal())
@@ -272,6 +290,21 @@ namespace GALVILOR.Tests.Dap
         }
 
         [Fact]
+        public void RegisterFailsWhileTheHostLinkIsDown()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            {
+                Assert.Equal(ErrorCodes.SUCCESS, terminal.Login("DEALER13"));
+                string user = terminal.Next(813).Substring(128).Split('~')[1];
+                // a stopped host takes its channels down and refuses the DAP's reconnects
+                _gateway.Host.Stop();
+                Assert.True(terminal.Event("InteractiveDisconnect"));
+
+                Assert.Equal(ErrorCodes.ERROR, terminal.Dap.Register(terminal.UserName, user, 42));
+            }
+        }
+
+        [Fact]
         public void DapLogOffOfALoggedOffDapEnds()
         {
             using (TestTerminal admin = new TestTerminal())
@@ -280,6 +313,24 @@ namespace GALVILOR.Tests.Dap
                 Assert.Equal(ErrorCodes.SUCCESS, admin.Dap.DAPLogOff());
 
                 Assert.True(Ends(() => Assert.Equal(ErrorCodes.ERROR, admin.Dap.DAPLogOff())));
+            }
+        }
+
+        [Fact]
+        public void MessagesForAnAbsentTerminalArriveAfterItReRegisters()
+        {
+            using (TestTerminal terminal = new TestTerminal())
+            using (TestTerminal again = new TestTerminal())
+            {
+                string user = terminal.SignIn("DEALER14");
+                ((ICommunicationObject)terminal.Dap).Abort();
+                Thread.Sleep(1000);
+                _gateway.Host.Command("send 501 RESP 0 " + user + " WHILE-AWAY~");
+                Thread.Sleep(1000);
+
+                Assert.Equal(ReRegisterErrorCodes.SUCCESS, again.Dap.ReRegister(user, 42));
+
+                Assert.Equal("WHILE-AWAY~", again.Next(501, 10)?.Substring(128));
             }
         }
     }
