@@ -45,7 +45,7 @@ namespace GALVILOR.NET
         /// Assigned only when QUEUE_DATA is set and null otherwise, so every use in this class sits
         /// behind that check.
         /// </summary>
-        private IDefragmentManager m_DegragmentManager;
+        private IDefragmentManager m_DefragmentManager;
 
         #endregion
 
@@ -82,7 +82,7 @@ namespace GALVILOR.NET
         /// </summary>
         private bool m_IsDirty = true;
 
-        public Comm(IConfig Config, IDefragmentManager _m_DegragmentManager)
+        public Comm(IConfig Config, IDefragmentManager defragmentManager)
         {
             _logger = LOGGER.LogWriter.GetInstance();
             // Validation of Configuration is left to the corresponding Layer
@@ -102,10 +102,10 @@ namespace GALVILOR.NET
             if (m_Config.QUEUE_DATA)
             {
                 // Set our queue manager and register our queue manager callback.
-                m_DegragmentManager = _m_DegragmentManager;
+                m_DefragmentManager = defragmentManager;
                 // At this point the receiver is still the dummy callback, until a client assigns
                 // Callback.
-                m_DegragmentManager.DefragmentedDataReceiver = m_ClientCallback;
+                m_DefragmentManager.DefragmentedDataReceiver = m_ClientCallback;
 
                 // Set our Data callback.
                 m_DataCallback = new NetDataCallback(QueueData);
@@ -139,7 +139,7 @@ namespace GALVILOR.NET
                 // callback.
                 if (m_Config.QUEUE_DATA)
                 {
-                    m_DegragmentManager.DefragmentedDataReceiver = m_ClientCallback;
+                    m_DefragmentManager.DefragmentedDataReceiver = m_ClientCallback;
                 }
                 else
                 {
@@ -224,7 +224,7 @@ namespace GALVILOR.NET
                     {
                         try
                         {
-                            m_DegragmentManager.GetMessages(m_IncomingData.Dequeue());
+                            m_DefragmentManager.GetMessages(m_IncomingData.Dequeue());
                         }
                         catch (Exception ex)
                         {

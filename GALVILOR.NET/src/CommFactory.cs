@@ -153,7 +153,7 @@ namespace GALVILOR.NET
         /// case) gives the client class and any other value gives the server class. The heartbeat
         /// handler only reaches the TCP client.
         /// </summary>
-        public static Comm GetComm(ConfigNetComm Config, IDefragmentManager _m_DegragmentManager,IHearbeatManager heartbeatHandler=null)
+        public static Comm GetComm(ConfigNetComm Config, IDefragmentManager defragmentManager,IHearbeatManager heartbeatHandler=null)
         {
             Comm _m_comm = null;
 
@@ -165,18 +165,18 @@ namespace GALVILOR.NET
                     // ToUpper makes the role check case-insensitive, so "client" and "Client" both
                     // select Tcp. A null COMM_TYPE throws here.
                     if (Config.COMM_TYPE.ToUpper() == "CLIENT")
-                        _m_comm = new Tcp(Config, _m_DegragmentManager,heartbeatHandler);
+                        _m_comm = new Tcp(Config, defragmentManager,heartbeatHandler);
                     else
-                        _m_comm = new TcpServer(Config, _m_DegragmentManager);
+                        _m_comm = new TcpServer(Config, defragmentManager);
                     break;
                 case "IBMMQ":
-                    _m_comm = new IBMMQ(Config, _m_DegragmentManager);
+                    _m_comm = new IBMMQ(Config, defragmentManager);
                     break;
                 case "UDP":
                     if (Config.COMM_TYPE.ToUpper() == "CLIENT")
-                        _m_comm = new Udp(Config, _m_DegragmentManager);
+                        _m_comm = new Udp(Config, defragmentManager);
                     else
-                        _m_comm = new UdpServer(Config, _m_DegragmentManager);
+                        _m_comm = new UdpServer(Config, defragmentManager);
                     break;
 
             }
@@ -615,7 +615,7 @@ namespace GALVILOR.NET
             /// timing, and prepares one reusable accept operation. Binding and listening wait for
             /// Connect.
             /// </summary>
-            public TcpServer(IConfig Config,IDefragmentManager _m_DegragmentManager):base(Config, _m_DegragmentManager)
+            public TcpServer(IConfig Config,IDefragmentManager defragmentManager):base(Config, defragmentManager)
             {
                 ConfigNetCommTCP _netConfig;
                 _netConfig = (ConfigNetCommTCP)Config;
@@ -946,7 +946,7 @@ namespace GALVILOR.NET
             private Socket m_socket;
             private IPEndPoint m_EP;
             private SocketAsyncEventArgs m_SEAA;
-            public Udp(IConfig Config, IDefragmentManager _m_DegragmentManager) : base(Config, _m_DegragmentManager)
+            public Udp(IConfig Config, IDefragmentManager defragmentManager) : base(Config, defragmentManager)
             {
 
                 ConfigNetCommUDP _netConfig;
@@ -1040,7 +1040,7 @@ namespace GALVILOR.NET
         {
             private Socket m_socket;
             private SocketAsyncEventArgs m_SEAA;
-            public UdpServer(IConfig Config, IDefragmentManager _m_DegragmentManager) : base(Config, _m_DegragmentManager)
+            public UdpServer(IConfig Config, IDefragmentManager defragmentManager) : base(Config, defragmentManager)
             {
                 ConfigNetCommUDP _netConfig;
                 _netConfig = (ConfigNetCommUDP)Config;
@@ -1142,7 +1142,7 @@ namespace GALVILOR.NET
             /// 0, which lets the system choose the local port. Keep-alive and the receive buffer
             /// are set up here, and the connection itself waits for Connect.
             /// </summary>
-            public Tcp(IConfig Config, IDefragmentManager _m_DegragmentManager,IHearbeatManager heartbeatHandler=null) : base(Config, _m_DegragmentManager)
+            public Tcp(IConfig Config, IDefragmentManager defragmentManager,IHearbeatManager heartbeatHandler=null) : base(Config, defragmentManager)
             {
                 _tcpConfig =(ConfigNetCommTCP) Config;
                 try
