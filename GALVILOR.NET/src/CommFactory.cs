@@ -461,9 +461,8 @@ namespace GALVILOR.NET
             {
                 try
                 {
-                    // 2 is the MQ failed completion code. The queue is only read when its last
-                    // call did not fail.
-                    if ((m_ReceiverQueue.IsOpen) && (m_ReceiverQueue.CompletionCode != 2))
+                    // The queue is only read when its last call did not fail.
+                    if ((m_ReceiverQueue.IsOpen) && (m_ReceiverQueue.CompletionCode != MQC.MQCC_FAILED))
                     {
                         if (m_ReceiverQueue.CurrentDepth > 0)
                         {
@@ -505,7 +504,7 @@ namespace GALVILOR.NET
                     {
                         try
                         {
-                            if ((m_ReceiverQueue.IsOpen) && (m_ReceiverQueue.CompletionCode != 2))
+                            if ((m_ReceiverQueue.IsOpen) && (m_ReceiverQueue.CompletionCode != MQC.MQCC_FAILED))
                             {
                                 if (m_ReceiverQueue.CurrentDepth > 0)
                                 {
