@@ -186,12 +186,10 @@ namespace GALVILOR.NET
 
         private static AddressFamily GetAddressFamily(String ServerIP)
         {
-            AddressFamily AF = AddressFamily.InterNetwork;
             // IPAddress.Parse accepts only literal addresses and throws FormatException for a host
             // name. An IPv6 literal yields InterNetworkV6, so the listening socket is created in
             // the matching family.
-            AF = IPAddress.Parse(ServerIP).AddressFamily;
-            return AF;
+            return IPAddress.Parse(ServerIP).AddressFamily;
         }
        #region IBM_MQ_COMM
         /// <summary>
@@ -554,10 +552,7 @@ namespace GALVILOR.NET
                             {
                                 // A failed completion code keeps the read branch closed. Clearing
                                 // it lets the next pass try the queue again.
-                                int iCode = m_ReceiverQueue.CompletionCode;
-
-
-                                if(iCode == MQC.MQCC_FAILED)
+                                if(m_ReceiverQueue.CompletionCode == MQC.MQCC_FAILED)
                                 {
                                     m_ReceiverQueue.ClearErrorCodes();
                                 }
@@ -846,8 +841,6 @@ namespace GALVILOR.NET
                 }
                 catch (Exception ex)
                 {
-                    string MSG = ex.Message;
-
                     _logger.writeToExceptionLog(ex, "Send");
                 }
             }
