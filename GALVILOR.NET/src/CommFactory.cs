@@ -155,7 +155,7 @@ namespace GALVILOR.NET
         /// </summary>
         public static Comm GetComm(ConfigNetComm Config, IDefragmentManager defragmentManager,IHearbeatManager heartbeatHandler=null)
         {
-            Comm _m_comm = null;
+            Comm comm = null;
 
             switch (Config.PROTOCOL_IDNT)
             {
@@ -165,22 +165,22 @@ namespace GALVILOR.NET
                     // ToUpper makes the role check case-insensitive, so "client" and "Client" both
                     // select Tcp. A null COMM_TYPE throws here.
                     if (Config.COMM_TYPE.ToUpper() == "CLIENT")
-                        _m_comm = new Tcp(Config, defragmentManager,heartbeatHandler);
+                        comm = new Tcp(Config, defragmentManager,heartbeatHandler);
                     else
-                        _m_comm = new TcpServer(Config, defragmentManager);
+                        comm = new TcpServer(Config, defragmentManager);
                     break;
                 case "IBMMQ":
-                    _m_comm = new IBMMQ(Config, defragmentManager);
+                    comm = new IBMMQ(Config, defragmentManager);
                     break;
                 case "UDP":
                     if (Config.COMM_TYPE.ToUpper() == "CLIENT")
-                        _m_comm = new Udp(Config, defragmentManager);
+                        comm = new Udp(Config, defragmentManager);
                     else
-                        _m_comm = new UdpServer(Config, defragmentManager);
+                        comm = new UdpServer(Config, defragmentManager);
                     break;
 
             }
-            return _m_comm;
+            return comm;
         }
         
 
@@ -238,18 +238,18 @@ namespace GALVILOR.NET
             {
                 try
                 {
-                    ConfigNetCommIMBMQ m_temp = (ConfigNetCommIMBMQ)_objconfig;
-                    threadSleep = m_temp.THREAD_SLEEP;
-                    queueManagerName = m_temp.MQ_MANAGER_NAME;
-                    senderQueueName = m_temp.REMOTE_SENDER_QUEUE;
-                    nmSenderQueueName = m_temp.NMON_REMOTE_SENDER_QUEUE;
-                    receiverQueueName = m_temp.LOCAL_RECEIVER_QUEUE;
+                    ConfigNetCommIMBMQ mqConfig = (ConfigNetCommIMBMQ)_objconfig;
+                    threadSleep = mqConfig.THREAD_SLEEP;
+                    queueManagerName = mqConfig.MQ_MANAGER_NAME;
+                    senderQueueName = mqConfig.REMOTE_SENDER_QUEUE;
+                    nmSenderQueueName = mqConfig.NMON_REMOTE_SENDER_QUEUE;
+                    receiverQueueName = mqConfig.LOCAL_RECEIVER_QUEUE;
                     // Builds the MQ connection name in host(port) form from SERVER_IP and
                     // SERVER_PORT.
-                    connectionName = m_temp.SERVER_IP + "(" + m_temp.SERVER_PORT + ")";
-                    transportType = m_temp.PROTOCOL_IDNT;
-                    serverConnectionChannelName = m_temp.SERVER_CONNECTION_CHANNEL;
-                    MQFMT_Type = m_temp.MQ_FMTType;
+                    connectionName = mqConfig.SERVER_IP + "(" + mqConfig.SERVER_PORT + ")";
+                    transportType = mqConfig.PROTOCOL_IDNT;
+                    serverConnectionChannelName = mqConfig.SERVER_CONNECTION_CHANNEL;
+                    MQFMT_Type = mqConfig.MQ_FMTType;
                 }
                 catch (Exception ex)
                 {
