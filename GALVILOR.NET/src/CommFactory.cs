@@ -138,12 +138,12 @@ namespace GALVILOR.NET
             {
                 // A fixed buffer cannot be handed to IOControl as a byte[], so the 12 bytes are
                 // copied one by one into a managed array.
-                byte[] buff1= new byte[12];
+                byte[] keepAliveBytes= new byte[12];
                 for(int i=0; i<12;i++)
                 {
-                    buff1[i] = (Tcp_KeepAlive.Bytes[i]);
+                    keepAliveBytes[i] = (Tcp_KeepAlive.Bytes[i]);
                 }
-                retVal=(Socket.IOControl(IOControlCode.KeepAliveValues,buff1,null));
+                retVal=(Socket.IOControl(IOControlCode.KeepAliveValues,keepAliveBytes,null));
             }
             return retVal;
         }
@@ -518,19 +518,19 @@ namespace GALVILOR.NET
                                         queueMessage.Format = "MQSTR   ";
                                         m_ReceiverQueue.Get(queueMessage, m_queueGetMessageOptions);
                                         int msglength = queueMessage.MessageLength;
-                                        string M0 = queueMessage.ReadString(msglength);
-                                        Byte[] M1 = new Byte[128 + msglength];
+                                        string body = queueMessage.ReadString(msglength);
+                                        Byte[] frame = new Byte[128 + msglength];
                                         // Joins the three header fields and the body in the same
                                         // order that Send(byte[]) reads them, so a received frame
                                         // can go back out through that overload.
                                         message = queueMessage.ReplyToQueueName.ToString() ;
                                         message= message +queueMessage.ReplyToQueueManagerName.ToString();
                                         message = message+ queueMessage.ApplicationIdData.ToString();
-                                        message = message + M0;
+                                        message = message + body;
                                         // GetBytes returns a new array sized to the joined text,
                                         // replacing the one allocated above.
-                                        M1 = Encoding.ASCII.GetBytes(message);
-                                        this.m_DataCallback(M1);
+                                        frame = Encoding.ASCII.GetBytes(message);
+                                        this.m_DataCallback(frame);
                                     }
                                     catch (Exception mqEx)
                                     {
