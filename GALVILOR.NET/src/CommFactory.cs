@@ -621,13 +621,13 @@ namespace GALVILOR.NET
                     if(_netConfig.IsKeepAliveOn)
                     {
                         m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
-                        TcpKeepAliveValues TcpKeepAlive = new TcpKeepAliveValues();
-                        TcpKeepAlive.On_Off = true;
-                        TcpKeepAlive.KeepAliveInterval = _netConfig.KeepAliveInterval;
-                        TcpKeepAlive.KeepAliveTime = _netConfig.KeepAliveTime;
+                        TcpKeepAliveValues keepAlive = new TcpKeepAliveValues();
+                        keepAlive.On_Off = true;
+                        keepAlive.KeepAliveInterval = _netConfig.KeepAliveInterval;
+                        keepAlive.KeepAliveTime = _netConfig.KeepAliveTime;
                         // Sends the 12-byte block built above, applying the configured idle time
                         // and probe interval to this socket.
-                        m_socket.IOControl(IOControlCode.KeepAliveValues, TcpKeepAlive.Bytes, null);
+                        m_socket.IOControl(IOControlCode.KeepAliveValues, keepAlive.Bytes, null);
                     }
                     
                     m_LocalEP = new IPEndPoint(IPAddress.Parse(_netConfig.SERVER_IP), _netConfig.SERVER_PORT);
@@ -1151,11 +1151,11 @@ namespace GALVILOR.NET
                     if(_tcpConfig.IsKeepAliveOn)
                     {
                         m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
-                        TcpKeepAliveValues TcpKeepAlive = new TcpKeepAliveValues();
-                        TcpKeepAlive.On_Off = true;
-                        TcpKeepAlive.KeepAliveInterval = _tcpConfig.KeepAliveInterval;
-                        TcpKeepAlive.KeepAliveTime = _tcpConfig.KeepAliveTime;
-                        m_socket.IOControl(IOControlCode.KeepAliveValues, TcpKeepAlive.Bytes, null);
+                        TcpKeepAliveValues keepAlive = new TcpKeepAliveValues();
+                        keepAlive.On_Off = true;
+                        keepAlive.KeepAliveInterval = _tcpConfig.KeepAliveInterval;
+                        keepAlive.KeepAliveTime = _tcpConfig.KeepAliveTime;
+                        m_socket.IOControl(IOControlCode.KeepAliveValues, keepAlive.Bytes, null);
                     }
                     // Each receive reads at most MAX_MESSAGE_BYTES. A larger host message arrives
                     // over several callbacks.
