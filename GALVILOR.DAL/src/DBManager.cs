@@ -22,12 +22,12 @@ namespace GALVILOR.DAL
 {
     public class DBManager : IDisposable
     {
-        string[] n;
+        string[] _paramStr;
         public string[] param_str
         {
             get
-            { return n; }
-            set { n = value; }
+            { return _paramStr; }
+            set { _paramStr = value; }
         }
 
         //Constants to hold XML tag or attribute values
