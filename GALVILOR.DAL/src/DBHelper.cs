@@ -166,8 +166,8 @@ namespace GALVILOR.DAL
                 // the string comparison is ordinal and case-sensitive.
                 foreach (DataRow dr in oDataSet.Tables[0].Rows)
                 {
-                    string s = dr["InvariantName"] as string;
-                    if (s == _providerName)
+                    string invariantName = dr["InvariantName"] as string;
+                    if (invariantName == _providerName)
                     {
                         addProvider = false;
                         break;
@@ -260,8 +260,8 @@ namespace GALVILOR.DAL
 
                 foreach (DataRow dr in oDataSet.Tables[0].Rows)
                 {
-                    string s = dr["InvariantName"] as string;
-                    if (s == _providerName)
+                    string invariantName = dr["InvariantName"] as string;
+                    if (invariantName == _providerName)
                     {
                         addProvider = false;
                         break;
@@ -446,8 +446,8 @@ namespace GALVILOR.DAL
                     if (parameter.IsOraclecursor)
                     {
                         var type = _assemblyProvider.Factory.GetType().Assembly.GetTypes().First(c => c.Name == "OracleParameter");
-                        var prop = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
-                        _param= (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(prop, "RefCursor"),ParameterDirection.Output);
+                        var oracleDbType = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
+                        _param= (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(oracleDbType, "RefCursor"),ParameterDirection.Output);
                     }
                     else if (paramValues != null && paramValues.ContainsKey(parameter.paramKey))
                     {
@@ -472,8 +472,8 @@ namespace GALVILOR.DAL
                         if (parameter.IsOraclecursor)
                         {
                             var type = _assemblyProvider.Factory.GetType().Assembly.GetTypes().First(c => c.Name == "OracleParameter");
-                            var prop = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
-                          DbParameter  _param = (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(prop, "RefCursor"), ParameterDirection.Output);
+                            var oracleDbType = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
+                          DbParameter  _param = (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(oracleDbType, "RefCursor"), ParameterDirection.Output);
                             if (localCommand == null)
                             {
                                 _command.Parameters.Add(_param);
