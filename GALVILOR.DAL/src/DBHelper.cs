@@ -403,8 +403,7 @@ namespace GALVILOR.DAL
         {
            // Parameters come from the same factory as the command, so their concrete type matches
            // the command's parameter collection.
-           DbParameter parameter = _assemblyProvider.Factory.CreateParameter();
-            return parameter;
+            return _assemblyProvider.Factory.CreateParameter();
         }
 
         private void addParameters(DBParameterCollection _parameterList, string _placeHolder="")

@@ -237,7 +237,7 @@ namespace GALVILOR.DAL
             reader.ReadRow(row);
             Dictionary<string, string> _parameterDictionery = new Dictionary<string, string>();
             for (int i = 0; i < row.Count; i++)
-                _parameterDictionery.Add(row[i].ToString(), "");
+                _parameterDictionery.Add(row[i], "");
 
             _dbHelper.BeginTransaction();
             // ReadRow refills the same row object, so the dictionary values are emptied and
