@@ -1245,9 +1245,6 @@ namespace GALVILOR.DAL
         /// </summary>
         ~DBHelper()
         {
-            if (_connection != null)
-            {
-            }
             // Do not re-create Dispose clean-up code here.
             // Calling Dispose(true) is optimal in terms of
             // readability and maintainability.
