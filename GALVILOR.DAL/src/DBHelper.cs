@@ -166,8 +166,8 @@ namespace GALVILOR.DAL
                 // the string comparison is ordinal and case-sensitive.
                 foreach (DataRow dr in oDataSet.Tables[0].Rows)
                 {
-                    string s = dr["InvariantName"] as string;
-                    if (s == _providerName)
+                    string invariantName = dr["InvariantName"] as string;
+                    if (invariantName == _providerName)
                     {
                         addProvider = false;
                         break;
@@ -260,8 +260,8 @@ namespace GALVILOR.DAL
 
                 foreach (DataRow dr in oDataSet.Tables[0].Rows)
                 {
-                    string s = dr["InvariantName"] as string;
-                    if (s == _providerName)
+                    string invariantName = dr["InvariantName"] as string;
+                    if (invariantName == _providerName)
                     {
                         addProvider = false;
                         break;
@@ -403,8 +403,7 @@ namespace GALVILOR.DAL
         {
            // Parameters come from the same factory as the command, so their concrete type matches
            // the command's parameter collection.
-           DbParameter parameter = _assemblyProvider.Factory.CreateParameter();
-            return parameter;
+            return _assemblyProvider.Factory.CreateParameter();
         }
 
         private void addParameters(DBParameterCollection _parameterList, string _placeHolder="")
@@ -446,8 +445,8 @@ namespace GALVILOR.DAL
                     if (parameter.IsOraclecursor)
                     {
                         var type = _assemblyProvider.Factory.GetType().Assembly.GetTypes().First(c => c.Name == "OracleParameter");
-                        var prop = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
-                        _param= (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(prop, "RefCursor"),ParameterDirection.Output);
+                        var oracleDbType = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
+                        _param= (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(oracleDbType, "RefCursor"),ParameterDirection.Output);
                     }
                     else if (paramValues != null && paramValues.ContainsKey(parameter.paramKey))
                     {
@@ -472,8 +471,8 @@ namespace GALVILOR.DAL
                         if (parameter.IsOraclecursor)
                         {
                             var type = _assemblyProvider.Factory.GetType().Assembly.GetTypes().First(c => c.Name == "OracleParameter");
-                            var prop = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
-                          DbParameter  _param = (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(prop, "RefCursor"), ParameterDirection.Output);
+                            var oracleDbType = type.Assembly.GetTypes().First(c => c.Name == "OracleDbType");
+                          DbParameter  _param = (DbParameter)Activator.CreateInstance(type, parameter.Param, System.Enum.Parse(oracleDbType, "RefCursor"), ParameterDirection.Output);
                             if (localCommand == null)
                             {
                                 _command.Parameters.Add(_param);
@@ -1246,9 +1245,6 @@ namespace GALVILOR.DAL
         /// </summary>
         ~DBHelper()
         {
-            if (_connection != null)
-            {
-            }
             // Do not re-create Dispose clean-up code here.
             // Calling Dispose(true) is optimal in terms of
             // readability and maintainability.
