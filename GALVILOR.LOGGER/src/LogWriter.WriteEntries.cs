@@ -366,15 +366,15 @@ namespace GALVILOR.LOGGER
                 // off the first 26 bytes.
                 string strTime = DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss.ffffff");
                 byte[] byTime = Encoding.ASCII.GetBytes(strTime);
-                string data_1 = returnByteString(byTime, data);
+                string base64Line = returnByteString(byTime, data);
 
                 if (this.isLogEncrypted)
                 {
-                    this.BroadcastFileStream.WriteLine(TripleDES.Encrypt(data_1, true));
+                    this.BroadcastFileStream.WriteLine(TripleDES.Encrypt(base64Line, true));
                 }
                 else
                 {
-                    this.BroadcastFileStream.WriteLine(data_1);
+                    this.BroadcastFileStream.WriteLine(base64Line);
                 }
             }
             catch (Exception ex)
@@ -430,15 +430,15 @@ namespace GALVILOR.LOGGER
 
                 string strTime = DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss.ffffff");
                 byte[] byTime = Encoding.ASCII.GetBytes(strTime);
-                string data_1 = returnByteString(byTime, data);
+                string base64Line = returnByteString(byTime, data);
 
                 if (this.isLogEncrypted)
                 {
-                    this.QueryFileStream.WriteLine(TripleDES.Encrypt(data_1, true));
+                    this.QueryFileStream.WriteLine(TripleDES.Encrypt(base64Line, true));
                 }
                 else
                 {
-                    this.QueryFileStream.WriteLine(data_1);
+                    this.QueryFileStream.WriteLine(base64Line);
                 }
             }
             catch (Exception ex)
