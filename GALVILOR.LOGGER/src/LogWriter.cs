@@ -214,8 +214,8 @@ namespace GALVILOR.LOGGER
                 // This is the delay to the next local midnight. At 22:30:00 the next midnight is
                 // 1.5 hours away, so dur is 5,400,000 ms; after the first tick the timer repeats
                 // every day.
-                DateTime todaysDay = DateTime.Today.AddDays(1);
-                double dur = (todaysDay - DateTime.Now).TotalMilliseconds;
+                DateTime nextMidnight = DateTime.Today.AddDays(1);
+                double dur = (nextMidnight - DateTime.Now).TotalMilliseconds;
 
                 // The timer field is static, so each start disposes the earlier timer before
                 // storing a new one. That includes the restart made from inside
