@@ -271,10 +271,10 @@ namespace GALVILOR.LOGGER
                 bool lockIsTaken = false;
                 // The lock object is copied to a local, so Enter and Exit work on the same
                 // reference.
-                object obj = syncLoggingGeneral;
+                object lockObject = syncLoggingGeneral;
                 try
                 {
-                    System.Threading.Monitor.Enter(obj, ref lockIsTaken);
+                    System.Threading.Monitor.Enter(lockObject, ref lockIsTaken);
                     GeneralInfoFile.WriteLine(DateTime.Now.ToLongDateString() + "," + DateTime.Now.ToString("HH.mm.ss.ffffff") + " , " + str);
                 }
                 catch (Exception ex)
@@ -285,7 +285,7 @@ namespace GALVILOR.LOGGER
                 {
                     if (lockIsTaken)
                     {
-                        System.Threading.Monitor.Exit(obj);
+                        System.Threading.Monitor.Exit(lockObject);
                     }
                 }
             }
