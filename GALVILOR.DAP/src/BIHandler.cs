@@ -64,8 +64,8 @@ namespace GALVILOR.DAP
             {
                 int retryLimit = 10;
                 int retryInterval = 20000;
-                int timeOffset = 5000;
-                GALVILOR.COMMON.CommonMethods.GetAutoReconnectSettings(ref retryLimit, ref retryInterval, ref timeOffset);
+                int openTimeOut = 5000;
+                GALVILOR.COMMON.CommonMethods.GetAutoReconnectSettings(ref retryLimit, ref retryInterval, ref openTimeOut);
                 do
                 {
                     try

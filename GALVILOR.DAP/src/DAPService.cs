@@ -758,9 +758,9 @@ namespace GALVILOR.DAP {
               _dataReceiver.Set();
               var autoReconnectnAttempts = 5;
               var autoReconnectInitialInterval = 1500;
-              var autoReconnectMaxInterval = 5000;
+              var openTimeOut = 5000;
               CommonMethods.GetAutoReconnectSettings(ref autoReconnectnAttempts, ref autoReconnectInitialInterval,
-                                                     ref autoReconnectMaxInterval);
+                                                     ref openTimeOut);
               int totalReconWait = autoReconnectnAttempts * autoReconnectInitialInterval +
                                    autoReconnectInitialInterval;
               DAPLogger.writeToGeneralLog(

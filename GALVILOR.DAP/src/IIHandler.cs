@@ -304,8 +304,8 @@ namespace GALVILOR.DAP
                 DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                 int Retries = 10;
                 int waitRetry = 20000;
-                int firstWaitBeforeReconnect = 5000;
-                CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry, ref firstWaitBeforeReconnect);
+                int openTimeOut = 5000;
+                CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry, ref openTimeOut);
                 bool reconnected;
 
                 // Each attempt calls Connect, which builds a fresh NetComm with the login
