@@ -191,8 +191,8 @@ namespace GALVILOR.DAP {
             }
             else {
               _userId = objCallMessage.Message.Substring(0, index);
-              var strFields1 = objCallMessage.Message.Split('~');
-              if (Convert.ToInt32(strFields1[strFields1.Length - 2].ToString()) != 0) {
+              var replyFields = objCallMessage.Message.Split('~');
+              if (Convert.ToInt32(replyFields[replyFields.Length - 2].ToString()) != 0) {
                 // If ReturnStatus != 0
                 LoggedinClients[_userId].CurrLoginStatus = DAPLoginStatus.LOGGED_IN;
               }

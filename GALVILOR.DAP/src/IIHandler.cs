@@ -135,12 +135,12 @@ namespace GALVILOR.DAP
                     {
                         // Uses the security manager created during ConnectSecurely, so it relies
                         // on the secure handshake having completed for this session.
-                        string hashBytes = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage.ToString()));
-                        secureSggHashMessage = hashBytes;
+                        string encryptedMessage = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage.ToString()));
+                        secureSggHashMessage = encryptedMessage;
                         hashLength = secureSggHashMessage.Length;
                         // An empty result from the encryption step counts as failure and becomes a
                         // FaultException, which the first catch below passes on to the caller.
-                        if (hashBytes.Length == 0)
+                        if (encryptedMessage.Length == 0)
                         {
                             Exception Ex = new Exception("Error in Encryption of Message");
                             DAPService.DAPLogger.writeToExceptionLog(Ex, "SendData");
@@ -379,10 +379,10 @@ namespace GALVILOR.DAP
 
                     if (ValidateMessageReceived(msg.Header))
                     {
-                        byte[] data1234 = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
+                        byte[] headerAndBody = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
                         // Decrypts only when the gateway is untrusted and the header's encryption
                         // flag is 'Y'.
-                        if (HEHandler.LuddTrustedFlag == 'N'&& GALVILOR.MESSAGES.MessageHelper.GetEncryptionFlagfromMessage(data1234) == 'Y')
+                        if (HEHandler.LuddTrustedFlag == 'N'&& GALVILOR.MESSAGES.MessageHelper.GetEncryptionFlagfromMessage(headerAndBody) == 'Y')
                         {
                             DAPService.DAPLogger.writeToGeneralLog("STart Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
                             string msgIncpt = string.Empty;
@@ -414,11 +414,11 @@ namespace GALVILOR.DAP
                             }
                             DAPService.DAPLogger.writeToGeneralLog("End Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
                             msg.Message = msgIncpt;
-                            data1234 = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
+                            headerAndBody = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
                         }
                         DAPService.DAPLogger.writeToInteractiveLog("Message after decryption..");
-                        DAPService.DAPLogger.writeToInteractiveLog(data1234);
-                        _interactiveCallback(data1234);
+                        DAPService.DAPLogger.writeToInteractiveLog(headerAndBody);
+                        _interactiveCallback(headerAndBody);
                     }
                 }
                 else
@@ -837,12 +837,12 @@ namespace GALVILOR.DAP
         private byte[] ConnectSecurely()
         {
             _waitForSecureConnection = new ManualResetEventSlim(false);
-            byte[] connectSecfRequest = null;
+            byte[] connectSecureRequest = null;
             try
             {
                 _SecurityManager = new GALVILORSecurityManager(DAPService.DAPLogger.writeToGeneralLog);
 
-                connectSecfRequest = SendRSARequest();
+                connectSecureRequest = SendRSARequest();
 
             }
             catch (Exception)
@@ -850,7 +850,7 @@ namespace GALVILOR.DAP
                 _lastError = 1;
                 _waitForResponse.Set();
             }
-            return connectSecfRequest;
+            return connectSecureRequest;
         }
 
         /// <summary>

@@ -87,13 +87,13 @@ namespace GALVILOR.DAP
                 _SecurityManager = new GALVILORSecurityManager(DAPService.DAPLogger.writeToGeneralLog);
 
                 //Send RSA Request To Server
-                byte[] strData = SendRSARequest();
+                byte[] rsaRequest = SendRSARequest();
 
                 // The request bytes are built before the network starts, so a failure while
                 // building them leaves by an exception before any connection is opened.
                 _commChannel.StartNetwork();
 
-                _commChannel.WriteData(strData);
+                _commChannel.WriteData(rsaRequest);
 
                 DAPService.DAPLogger.writeToGeneralLog("ConnectSecure message sent for " + connKey, "ConnectSecure", INFOLOGGINGLEVEL.DetailedCessation);
 
