@@ -383,7 +383,7 @@ namespace GALVILOR.DAP
                                 // dictionary. OrderedDictionary.Insert accepts 0 through Count, so
                                 // with 3 sessions registered the index must be 0 to 3, and
                                 // anything larger throws into the catch below.
-                                int randomIndex = Convert.ToInt32(GALVILOR.COMMON.CommonFunctions.GenerateRandomNumber(0, (_loggedinClients.Count + 1)));
+                                int randomIndex = GALVILOR.COMMON.CommonFunctions.GenerateRandomNumber(0, (_loggedinClients.Count + 1));
 
                                 _loggedinClients.Insert(randomIndex, userId, this);
                                 lastMessageTime = DateTime.Now;
@@ -422,7 +422,7 @@ namespace GALVILOR.DAP
                                 // Abort waits for under _loggedinClients, so the handler runs on its own task.
                                 OperationContext.Current.InstanceContext.Closing += (sender, args) => Task.Run(() => Channel_Closing(sender, args));
 
-                                int randomIndex = Convert.ToInt32(GALVILOR.COMMON.CommonFunctions.GenerateRandomNumber(0, (_loggedinClients.Count + 1)));
+                                int randomIndex = GALVILOR.COMMON.CommonFunctions.GenerateRandomNumber(0, (_loggedinClients.Count + 1));
 
                                 _loggedinClients.Insert(randomIndex, userId, this);
                                 lastMessageTime = DateTime.Now;

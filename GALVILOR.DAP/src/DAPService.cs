@@ -192,14 +192,14 @@ namespace GALVILOR.DAP {
             else {
               _userId = objCallMessage.Message.Substring(0, index);
               var replyFields = objCallMessage.Message.Split('~');
-              if (Convert.ToInt32(replyFields[replyFields.Length - 2].ToString()) != 0) {
+              if (Convert.ToInt32(replyFields[replyFields.Length - 2]) != 0) {
                 // If ReturnStatus != 0
                 LoggedinClients[_userId].CurrLoginStatus = DAPLoginStatus.LOGGED_IN;
               }
             }
 
             var strFields = objCallMessage.Message.Split('~');
-            if (Convert.ToInt32(strFields[strFields.Length - 2].ToString()) != 0 &&
+            if (Convert.ToInt32(strFields[strFields.Length - 2]) != 0 &&
                 LoggedinClients.ContainsKey(_userId)) {
               LoggedinClients[_userId].EnqueueData(Data);
               LoggedinClients.Remove(_userId);
@@ -226,7 +226,7 @@ namespace GALVILOR.DAP {
             var objCallMessage = MessageHelper.GetMessageFromBytes(Data);
             if (LoggedinClients.ContainsKey(_userId)) {
               LoggedinClients[_userId].EnqueueData(Data);
-              if (objCallMessage.Message.Split('~')[2].ToString() != "SUSP") {
+              if (objCallMessage.Message.Split('~')[2] != "SUSP") {
                 DAPLogger.writeToGeneralLog("user " + _userId +
                                             " LogOff Message received...So Removing Dealer from DAP",
                                             "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
@@ -255,8 +255,8 @@ namespace GALVILOR.DAP {
                                         "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
             var objCallMessage = MessageHelper.GetMessageFromBytes(Data);
             var strFields = objCallMessage.Message.Split('~');
-            if (Convert.ToInt32(strFields[strFields.Length - 2].ToString()) == 0 &&
-                strFields[0].ToString() == "SGNF") {
+            if (Convert.ToInt32(strFields[strFields.Length - 2]) == 0 &&
+                strFields[0] == "SGNF") {
               foreach (var user in LoggedinClients.Keys) {
                 try {
                   LoggedinClients[user]._clientContext.Channel.Faulted -=
@@ -673,7 +673,7 @@ namespace GALVILOR.DAP {
             LoggedinClients.Add(userNumber, this);
             var randomStart = 1;
             var randomStop = Int32.MaxValue;
-            _disconnectTS = Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
+            _disconnectTS = CommonFunctions.GenerateRandomNumber(randomStart, randomStop);
             OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
             OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
             OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
@@ -750,7 +750,7 @@ namespace GALVILOR.DAP {
           int randomStart = 1;
           int randomStop = int.MaxValue;
           var disconnectTS = _disconnectTS =
-                               Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
+                               CommonFunctions.GenerateRandomNumber(randomStart, randomStop);
           Task.Run(() => {
             try {
               DAPLogger.writeToGeneralLog(String.Format("Client '{0}' Channel Faulted", userid), "ChannelClosing",
@@ -775,7 +775,7 @@ namespace GALVILOR.DAP {
                   disconnectTS == localUsers[userid]._disconnectTS) {
                 DAPLogger.writeToGeneralLog(String.Format("Client '{0}' reconnection fail", userid), "ChannelClosing",
                                             Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-                if (!string.IsNullOrEmpty(userid.ToString())) {
+                if (!string.IsNullOrEmpty(userid)) {
                   if (!isInteractiveConnected && localUsers[userid].CurrLoginStatus == DAPLoginStatus.LOGGED_IN) {
                     var stopwatch = Stopwatch.StartNew();
                     while (!isInteractiveConnected && stopwatch.ElapsedMilliseconds <

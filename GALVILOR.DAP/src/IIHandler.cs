@@ -135,7 +135,7 @@ namespace GALVILOR.DAP
                     {
                         // Uses the security manager created during ConnectSecurely, so it relies
                         // on the secure handshake having completed for this session.
-                        string encryptedMessage = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage.ToString()));
+                        string encryptedMessage = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage));
                         secureSggHashMessage = encryptedMessage;
                         hashLength = secureSggHashMessage.Length;
                         // An empty result from the encryption step counts as failure and becomes a
@@ -390,7 +390,7 @@ namespace GALVILOR.DAP
                             // '~' makes strDecr[1] throw, and the message is dropped by the outer
                             // catch.
                             string[] strDecr = msg.Message.Split('~');
-                            msgIncpt = secureDataReceiver(Convert.FromBase64String(strDecr[0].ToString()), Convert.FromBase64String(strDecr[1].ToString()));
+                            msgIncpt = secureDataReceiver(Convert.FromBase64String(strDecr[0]), Convert.FromBase64String(strDecr[1]));
 
                             {
                                 // Cuts trailing padding at the first NUL character or, failing
@@ -542,11 +542,11 @@ namespace GALVILOR.DAP
             {
                 if (Data.Length > 0)
                 {
-                    CallMessage msg = (CallMessage)GALVILOR.MESSAGES.MessageHelper.GetMessageStructurefromTcpMessage(Data);
+                    CallMessage msg = GALVILOR.MESSAGES.MessageHelper.GetMessageStructurefromTcpMessage(Data);
                     if (GALVILOR.MESSAGES.MessageHelper.GetMessageNumberfromHostMessage(msg.Header) == 811)
                     {
                         LuddLoginResponse LuddLoginResponse = new LuddLoginResponse();
-                        LuddLoginResponse = (LuddLoginResponse)LuddLoginResponse.GetLoginResponse(msg.Message);
+                        LuddLoginResponse = LuddLoginResponse.GetLoginResponse(msg.Message);
                         if (LuddLoginResponse.ActivityIndicator == "SGNF" && LuddLoginResponse.ExceptionNumber == 0)
                         {
                             DAPService.DAPLogger.writeToGeneralLog("LUDD Logged Off successfully..", "processLogOffResponse", INFOLOGGINGLEVEL.DetailLogging);
@@ -594,7 +594,7 @@ namespace GALVILOR.DAP
                     if (GALVILOR.MESSAGES.MessageHelper.GetMessageNumberfromHostMessage(msg.Header) == 811)
                     {
                         LuddLoginResponse LuddLoginResponse = new LuddLoginResponse();
-                        LuddLoginResponse = (LuddLoginResponse)LuddLoginResponse.GetLoginResponse(msg.Message);
+                        LuddLoginResponse = LuddLoginResponse.GetLoginResponse(msg.Message);
                         if (LuddLoginResponse.ActivityIndicator == "SGNN" && LuddLoginResponse.ExceptionNumber == 0)
                         {
                             DAPService.DAPLogger.writeToInteractiveLog("LUDD Logged in successfully..");

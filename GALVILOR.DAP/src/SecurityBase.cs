@@ -168,7 +168,7 @@ namespace GALVILOR.DAP
                     MessageLength = callMsg.Message.Length.ToString(), // Length of just the message (without header), excluding LLLL and CRC
                     MessageEncryptionFlag = 'Y',
                     MessageCode = "10",
-                    MessageNumber = ((short)1).ToString(),
+                    MessageNumber = "1",
                     LuddNumber = cfg.LUDDNUMBER,
                     IP = HEHandler.DAPIPAddress = cfg.CONNECTIONIP,
                     MessageType = "RESP",
@@ -263,7 +263,7 @@ namespace GALVILOR.DAP
                     MessageLength = callMsg.Message.Length.ToString(), // Length of just the message (without header), excluding LLLL and CRC
                     MessageEncryptionFlag = 'Y',
                     MessageCode = "10",
-                    MessageNumber = ((short)2).ToString(),
+                    MessageNumber = "2",
                     LuddNumber = cfg.LUDDNUMBER,
                     IP = HEHandler.DAPIPAddress = cfg.CONNECTIONIP,
                     MessageType = "RESP",
