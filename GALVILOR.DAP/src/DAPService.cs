@@ -671,9 +671,7 @@ namespace GALVILOR.DAP {
               EnqueueData(oldClient._dataReceiver.Dequeue());
             }
             LoggedinClients.Add(userNumber, this);
-            var randomStart = 1;
-            var randomStop = Int32.MaxValue;
-            _disconnectTS = CommonFunctions.GenerateRandomNumber(randomStart, randomStop);
+            _disconnectTS = CommonFunctions.GenerateRandomNumber(1, Int32.MaxValue);
             OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
             OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
             OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
@@ -747,10 +745,8 @@ namespace GALVILOR.DAP {
 
           sessionStarted = false;
           clientConnected = false;
-          int randomStart = 1;
-          int randomStop = int.MaxValue;
           var disconnectTS = _disconnectTS =
-                               CommonFunctions.GenerateRandomNumber(randomStart, randomStop);
+                               CommonFunctions.GenerateRandomNumber(1, int.MaxValue);
           Task.Run(() => {
             try {
               DAPLogger.writeToGeneralLog(String.Format("Client '{0}' Channel Faulted", userid), "ChannelClosing",
@@ -769,8 +765,7 @@ namespace GALVILOR.DAP {
               Thread.Sleep(TimeSpan.FromMilliseconds(totalReconWait));
               DAPLogger.writeToGeneralLog(String.Format("Client '{0}' out of sleep after {1} ", userid, totalReconWait),
                                           "ChannelClosing", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-              var localUsers = new Dictionary<string, DAPService>();
-              localUsers = LoggedinClients;
+              var localUsers = LoggedinClients;
               if (localUsers.ContainsKey(userid) && !localUsers[userid].clientConnected &&
                   disconnectTS == localUsers[userid]._disconnectTS) {
                 DAPLogger.writeToGeneralLog(String.Format("Client '{0}' reconnection fail", userid), "ChannelClosing",
@@ -1002,8 +997,7 @@ namespace GALVILOR.DAP {
       message.Timestamp = "";
       message.MessageCode = "";
       message.MessageType = "";
-      var header = new byte[128];
-      header = Encoding.ASCII.GetBytes(message.GetHeaderForDAPLogin());
+      var header = Encoding.ASCII.GetBytes(message.GetHeaderForDAPLogin());
       header = IIHandler.MakeHeader(header, 214, messageBody.Length);
       var fullMessageBody = new byte[128 + messageBody.Length];
       Buffer.BlockCopy(header, 0, fullMessageBody, 0, 128);

@@ -812,7 +812,6 @@ namespace GALVILOR.DAP
                 // digits.
                 msg.Length = (msg.Header.Length + msg.Message.Length + 4).ToString().PadLeft(4, '0');
                 byte[] bytes = GALVILOR.MESSAGES.MessageHelper.ConvertMessagetoTcpMessage(msg);
-                string str = System.Text.Encoding.ASCII.GetString(bytes);
 
                 DAPService.DAPLogger.writeToInteractiveLog("Sendng Ludd Login Request...");
                 DAPService.DAPLogger.writeToInteractiveLog(msg.Header);
@@ -1025,14 +1024,12 @@ namespace GALVILOR.DAP
         /// </summary>
         protected byte[] secureSendData(byte[] msgdata)
         {
-            byte[] byTCPMessage = _SecurityManager.ProcessMessageEncryption(msgdata);
-            return byTCPMessage;
+            return _SecurityManager.ProcessMessageEncryption(msgdata);
         }
 
         protected string secureSendDataHash(byte[] msgdata)
         {
-            string byTCPMessage = _SecurityManager.ProcessMessageEncryptionWithHash(msgdata);
-            return byTCPMessage;
+            return _SecurityManager.ProcessMessageEncryptionWithHash(msgdata);
         }
 
         /// <summary>
