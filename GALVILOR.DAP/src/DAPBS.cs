@@ -184,7 +184,7 @@ namespace GALVILOR.DAP
                 // ends, because removing from _loggedinClients while its Values are being
                 // enumerated would throw.
                 List<string> removeList = new List<string>();
-                int memberId = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(data, 0, 128).Substring(48, 8).Trim());
+                int memberId = Convert.ToInt32(System.Text.Encoding.ASCII.GetString(data, 0, HeaderLength).Substring(48, 8).Trim());
                 
                 DAPService.DAPLogger.writeToBroadcastLog("Message Received at broadcast for 1 " + memberId);
                 DAPService.DAPLogger.writeToBroadcastLog(data);
@@ -223,7 +223,7 @@ namespace GALVILOR.DAP
                                 eachClient._clientCallback.Receive(dataEncrypted);
 
                                 DAPService.DAPLogger.writeToBroadcastLog(("Message After encryption" + dataEncrypted));
-                                string sMsgHeader = System.Text.Encoding.ASCII.GetString(dataCopy, 0, 128);
+                                string sMsgHeader = System.Text.Encoding.ASCII.GetString(dataCopy, 0, HeaderLength);
                                 // The transaction code, the four characters at offset 10 of the
                                 // stamped header, is read only for the log line.
                                 int iTxnCode = Convert.ToInt16(sMsgHeader.Substring(10, 4).Trim());
@@ -294,7 +294,7 @@ namespace GALVILOR.DAP
                                 byte[] dataEncrypted = encrDecr.EncryptBytes(dataCopy);
                                 DAPService.DAPLogger.writeToBroadcastLog(("Message after encryption" + dataEncrypted));
                                 eachClient._clientCallback.Receive(dataEncrypted);
-                                string sMsgHeader = System.Text.Encoding.ASCII.GetString(dataCopy, 0, 128);
+                                string sMsgHeader = System.Text.Encoding.ASCII.GetString(dataCopy, 0, HeaderLength);
                                 int iTxnCode = Convert.ToInt16(sMsgHeader.Substring(10, 4).Trim());
                                 DAPService.DAPLogger.writeToGeneralLog(iTxnCode + "   broadcast is sending  to user :" + eachClient._userId, "SendMessageToMember", GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL.INFOEXTREME);
 

@@ -175,7 +175,7 @@ namespace GALVILOR.DAP {
           lastInteractiveMessageTime = DateTime.Now;
           var _userId = MessageHelper.GetUserNumberFromHeader(Data).ToString();
           Int16 _messageNumber = MessageHelper.GetMessageNumberfromHostMessage(Data);
-          var _memberNumber = Convert.ToInt32(Encoding.ASCII.GetString(Data, 0, 128).Substring(48, 8).Trim());
+          var _memberNumber = Convert.ToInt32(Encoding.ASCII.GetString(Data, 0, MessageHelper.HeaderLength).Substring(48, 8).Trim());
           Buffer.BlockCopy(Data, 34, taskTime, 0, 4);
           if (_messageNumber == 8888) {
             return;
@@ -999,9 +999,9 @@ namespace GALVILOR.DAP {
       message.MessageType = "";
       var header = Encoding.ASCII.GetBytes(message.GetHeaderForDAPLogin());
       header = IIHandler.MakeHeader(header, 214, messageBody.Length);
-      var fullMessageBody = new byte[128 + messageBody.Length];
-      Buffer.BlockCopy(header, 0, fullMessageBody, 0, 128);
-      Buffer.BlockCopy(Encoding.ASCII.GetBytes(messageBody), 0, fullMessageBody, 128,
+      var fullMessageBody = new byte[MessageHelper.HeaderLength + messageBody.Length];
+      Buffer.BlockCopy(header, 0, fullMessageBody, 0, MessageHelper.HeaderLength);
+      Buffer.BlockCopy(Encoding.ASCII.GetBytes(messageBody), 0, fullMessageBody, MessageHelper.HeaderLength,
                        messageBody.Length);
       return fullMessageBody;
     }

@@ -110,7 +110,7 @@ namespace GALVILOR.DAP
                 int signHashLng = 0;
 
                 byte[] signLength = new byte[4];
-                byte[] Header = new byte[128];
+                byte[] Header = new byte[MessageHelper.HeaderLength];
                 // Only the header is copied out; MakeHeader later overwrites fields in this copy
                 // and leaves the caller's array unchanged.
                 Array.Copy(data, Header, Header.Length);
@@ -897,8 +897,8 @@ namespace GALVILOR.DAP
                 string strData = Encoding.ASCII.GetString(msgData);
                 strData = strData.Substring(4, strData.Length - 4);
                 DAPService.DAPLogger.writeToInteractiveLog(strData);
-                string strHeader = strData.Substring(0, 128);
-                string strMessage = strData.Substring(128);
+                string strHeader = strData.Substring(0, MessageHelper.HeaderLength);
+                string strMessage = strData.Substring(MessageHelper.HeaderLength);
                 int iMessageNumber = Convert.ToInt32(strHeader.Substring(10, 4).Trim());
 
                 if (iMessageNumber == 8888)
