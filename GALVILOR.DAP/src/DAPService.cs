@@ -171,12 +171,10 @@ namespace GALVILOR.DAP {
                                     "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
         DAPLogger.writeToInteractiveLog(Data);
         lock (LoggedinClients) {
-          byte[] taskTime = new byte[4];
           lastInteractiveMessageTime = DateTime.Now;
           var _userId = MessageHelper.GetUserNumberFromHeader(Data).ToString();
           Int16 _messageNumber = MessageHelper.GetMessageNumberfromHostMessage(Data);
           var _memberNumber = Convert.ToInt32(Encoding.ASCII.GetString(Data, 0, MessageHelper.HeaderLength).Substring(48, 8).Trim());
-          Buffer.BlockCopy(Data, 34, taskTime, 0, 4);
           if (_messageNumber == 8888) {
             return;
           }
