@@ -449,7 +449,7 @@ namespace GALVILOR.DAP {
       catch (Exception e) {
         DAPLogger.writeToExceptionLog(e, "Send");
         var exInfo = new DAPException();
-        exInfo.ErrorCode = 2;
+        exInfo.ErrorCode = (short)ErrorCodes.DAPError;
         exInfo.Message = e.Message;
         if (e.InnerException != null) {
           exInfo.InnerExceptionMessage = e.InnerException.ToString();
@@ -523,7 +523,7 @@ namespace GALVILOR.DAP {
       catch (Exception e) {
         DAPLogger.writeToExceptionLog(e, "Login");
         var exInfo = new DAPException();
-        exInfo.ErrorCode = 2;
+        exInfo.ErrorCode = (short)ErrorCodes.DAPError;
         exInfo.Message = e.Message;
         if (e.InnerException != null) {
           exInfo.InnerExceptionMessage = e.InnerException.ToString();

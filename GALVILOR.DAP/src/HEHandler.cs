@@ -205,7 +205,7 @@ namespace GALVILOR.DAP
                         // uses the same code when either channel flag is down.
                         DAPException dapException = new DAPException
                         {
-                            ErrorCode = 2,
+                            ErrorCode = (short)ErrorCodes.DAPError,
                             Message = "Error occured in connecting to Broadcast server",
                             StackTrace = Environment.StackTrace
                         };
@@ -247,7 +247,7 @@ namespace GALVILOR.DAP
                     DAPService.LoggedinClients.Clear();
                     DAPException dapException = new DAPException
                     {
-                        ErrorCode = 2,
+                        ErrorCode = (short)ErrorCodes.DAPError,
                         Message = "Error occured in connecting to Interactive server",
                         StackTrace = Environment.StackTrace
                     };
@@ -356,7 +356,7 @@ namespace GALVILOR.DAP
 
                             DAPException dapException = new DAPException
                             {
-                                ErrorCode = 2,
+                                ErrorCode = (short)ErrorCodes.DAPError,
                                 Message = "Error occured in connecting to Broadcast server",
                                 StackTrace = Environment.StackTrace
                             };
@@ -397,7 +397,7 @@ namespace GALVILOR.DAP
                     DAPService.LoggedinClients.Clear();
                     DAPException dapException = new DAPException
                     {
-                        ErrorCode = 2,
+                        ErrorCode = (short)ErrorCodes.DAPError,
                         Message = "Error occured in connecting to Interactive server",
                         StackTrace = Environment.StackTrace
                     };
@@ -467,7 +467,7 @@ namespace GALVILOR.DAP
                 }
                 else
                 {
-                    throw new FaultException<DAPException>(new DAPException { ErrorCode = 2, Message = "Error in Communication..Interactive Connected : " + DAPService.isInteractiveConnected + " , Broadcast Connected : " + DAPService.isBroadcastConnected, StackTrace = "" }, new FaultReason("Error occured in Communication"));
+                    throw new FaultException<DAPException>(new DAPException { ErrorCode = (short)ErrorCodes.DAPError, Message = "Error in Communication..Interactive Connected : " + DAPService.isInteractiveConnected + " , Broadcast Connected : " + DAPService.isBroadcastConnected, StackTrace = "" }, new FaultReason("Error occured in Communication"));
                 }
             }
             catch (FaultException<DAPException> faulex)

@@ -144,7 +144,7 @@ namespace GALVILOR.DAP
                         {
                             Exception Ex = new Exception("Error in Encryption of Message");
                             DAPService.DAPLogger.writeToExceptionLog(Ex, "SendData");
-                            throw new FaultException<DAPException>(new DAPException { ErrorCode = 2, Message = Ex.Message, StackTrace = "" }, new FaultReason("Unable to Login.Certificate not found/ Certificate Expired."));
+                            throw new FaultException<DAPException>(new DAPException { ErrorCode = (short)ErrorCodes.DAPError, Message = Ex.Message, StackTrace = "" }, new FaultReason("Unable to Login.Certificate not found/ Certificate Expired."));
                         }
 
                         // The header length field must carry the encrypted length rather than the
