@@ -385,35 +385,35 @@ namespace GALVILOR.DAP
                         if (HEHandler.LuddTrustedFlag == 'N'&& GALVILOR.MESSAGES.MessageHelper.GetEncryptionFlagfromMessage(headerAndBody) == 'Y')
                         {
                             DAPService.DAPLogger.writeToGeneralLog("STart Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
-                            string msgIncpt = string.Empty;
+                            string decryptedMessage = string.Empty;
                             // An encrypted body is "base64 payload~base64 hash"; a body with no
                             // '~' makes strDecr[1] throw, and the message is dropped by the outer
                             // catch.
                             string[] strDecr = msg.Message.Split('~');
-                            msgIncpt = secureDataReceiver(Convert.FromBase64String(strDecr[0]), Convert.FromBase64String(strDecr[1]));
+                            decryptedMessage = secureDataReceiver(Convert.FromBase64String(strDecr[0]), Convert.FromBase64String(strDecr[1]));
 
                             {
                                 // Cuts trailing padding at the first NUL character or, failing
                                 // that, at the literal text "NUL"; for example "ABC\0\0" becomes
                                 // "ABC".
-                                if (msgIncpt.ToCharArray().Contains('\0'))
+                                if (decryptedMessage.ToCharArray().Contains('\0'))
                                 {
-                                    msgIncpt = msgIncpt.Remove(msgIncpt.IndexOf("\0"));
+                                    decryptedMessage = decryptedMessage.Remove(decryptedMessage.IndexOf("\0"));
                                 }
-                                else if (msgIncpt.Contains("NUL"))
+                                else if (decryptedMessage.Contains("NUL"))
                                 {
-                                    msgIncpt = msgIncpt.Remove(msgIncpt.IndexOf("NUL"));
+                                    decryptedMessage = decryptedMessage.Remove(decryptedMessage.IndexOf("NUL"));
                                 }
                             }
                             // secureDataReceiver returns an empty string on any failure, so an
                             // empty result means the message is dropped here.
-                            if (string.IsNullOrEmpty(msgIncpt))
+                            if (string.IsNullOrEmpty(decryptedMessage))
                             {
                                 DAPService.DAPLogger.writeToGeneralLog("Message not decrypted properly", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
                                 return;
                             }
                             DAPService.DAPLogger.writeToGeneralLog("End Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
-                            msg.Message = msgIncpt;
+                            msg.Message = decryptedMessage;
                             headerAndBody = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
                         }
                         DAPService.DAPLogger.writeToInteractiveLog("Message after decryption..");
