@@ -1176,8 +1176,7 @@ namespace GALVILOR.DAP {
     public string GetChallenge() {
       string challenge = "";
       try {
-        string uri = "";
-        uri = ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS
+        string uri = ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS
                                                                                               .ContainsKey("NEXUS_URI")
                     ? ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS[
                         "NEXUS_URI"]
