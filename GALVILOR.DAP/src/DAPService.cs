@@ -171,12 +171,10 @@ namespace GALVILOR.DAP {
                                     "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
         DAPLogger.writeToInteractiveLog(Data);
         lock (LoggedinClients) {
-          byte[] taskTime = new byte[4];
           lastInteractiveMessageTime = DateTime.Now;
           var _userId = MessageHelper.GetUserNumberFromHeader(Data).ToString();
           Int16 _messageNumber = MessageHelper.GetMessageNumberfromHostMessage(Data);
-          var _memberNumber = Convert.ToInt32(Encoding.ASCII.GetString(Data, 0, 128).Substring(48, 8).Trim());
-          Buffer.BlockCopy(Data, 34, taskTime, 0, 4);
+          var _memberNumber = Convert.ToInt32(Encoding.ASCII.GetString(Data, 0, MessageHelper.HeaderLength).Substring(48, 8).Trim());
           if (_messageNumber == 8888) {
             return;
           }
@@ -191,15 +189,15 @@ namespace GALVILOR.DAP {
             }
             else {
               _userId = objCallMessage.Message.Substring(0, index);
-              var strFields1 = objCallMessage.Message.Split('~');
-              if (Convert.ToInt32(strFields1[strFields1.Length - 2].ToString()) != 0) {
+              var replyFields = objCallMessage.Message.Split('~');
+              if (Convert.ToInt32(replyFields[replyFields.Length - 2]) != 0) {
                 // If ReturnStatus != 0
                 LoggedinClients[_userId].CurrLoginStatus = DAPLoginStatus.LOGGED_IN;
               }
             }
 
             var strFields = objCallMessage.Message.Split('~');
-            if (Convert.ToInt32(strFields[strFields.Length - 2].ToString()) != 0 &&
+            if (Convert.ToInt32(strFields[strFields.Length - 2]) != 0 &&
                 LoggedinClients.ContainsKey(_userId)) {
               LoggedinClients[_userId].EnqueueData(Data);
               LoggedinClients.Remove(_userId);
@@ -226,7 +224,7 @@ namespace GALVILOR.DAP {
             var objCallMessage = MessageHelper.GetMessageFromBytes(Data);
             if (LoggedinClients.ContainsKey(_userId)) {
               LoggedinClients[_userId].EnqueueData(Data);
-              if (objCallMessage.Message.Split('~')[2].ToString() != "SUSP") {
+              if (objCallMessage.Message.Split('~')[2] != "SUSP") {
                 DAPLogger.writeToGeneralLog("user " + _userId +
                                             " LogOff Message received...So Removing Dealer from DAP",
                                             "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
@@ -255,8 +253,8 @@ namespace GALVILOR.DAP {
                                         "InteraciveDataReceiver", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
             var objCallMessage = MessageHelper.GetMessageFromBytes(Data);
             var strFields = objCallMessage.Message.Split('~');
-            if (Convert.ToInt32(strFields[strFields.Length - 2].ToString()) == 0 &&
-                strFields[0].ToString() == "SGNF") {
+            if (Convert.ToInt32(strFields[strFields.Length - 2]) == 0 &&
+                strFields[0] == "SGNF") {
               foreach (var user in LoggedinClients.Keys) {
                 try {
                   LoggedinClients[user]._clientContext.Channel.Faulted -=
@@ -451,7 +449,7 @@ namespace GALVILOR.DAP {
       catch (Exception e) {
         DAPLogger.writeToExceptionLog(e, "Send");
         var exInfo = new DAPException();
-        exInfo.ErrorCode = 2;
+        exInfo.ErrorCode = (short)ErrorCodes.DAPError;
         exInfo.Message = e.Message;
         if (e.InnerException != null) {
           exInfo.InnerExceptionMessage = e.InnerException.ToString();
@@ -525,7 +523,7 @@ namespace GALVILOR.DAP {
       catch (Exception e) {
         DAPLogger.writeToExceptionLog(e, "Login");
         var exInfo = new DAPException();
-        exInfo.ErrorCode = 2;
+        exInfo.ErrorCode = (short)ErrorCodes.DAPError;
         exInfo.Message = e.Message;
         if (e.InnerException != null) {
           exInfo.InnerExceptionMessage = e.InnerException.ToString();
@@ -671,9 +669,7 @@ namespace GALVILOR.DAP {
               EnqueueData(oldClient._dataReceiver.Dequeue());
             }
             LoggedinClients.Add(userNumber, this);
-            var randomStart = 1;
-            var randomStop = Int32.MaxValue;
-            _disconnectTS = Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
+            _disconnectTS = CommonFunctions.GenerateRandomNumber(1, Int32.MaxValue);
             OperationContext.Current.Channel.Faulted += new EventHandler(ChannelFaulted);
             OperationContext.Current.Channel.Closing += new EventHandler(ChannelClosing);
             OperationContext.Current.InstanceContext.Closing += new EventHandler(ChannelClosing);
@@ -747,10 +743,8 @@ namespace GALVILOR.DAP {
 
           sessionStarted = false;
           clientConnected = false;
-          int randomStart = 1;
-          int randomStop = int.MaxValue;
           var disconnectTS = _disconnectTS =
-                               Convert.ToInt32(CommonFunctions.GenerateRandomNumber(randomStart, randomStop));
+                               CommonFunctions.GenerateRandomNumber(1, int.MaxValue);
           Task.Run(() => {
             try {
               DAPLogger.writeToGeneralLog(String.Format("Client '{0}' Channel Faulted", userid), "ChannelClosing",
@@ -758,9 +752,9 @@ namespace GALVILOR.DAP {
               _dataReceiver.Set();
               var autoReconnectnAttempts = 5;
               var autoReconnectInitialInterval = 1500;
-              var autoReconnectMaxInterval = 5000;
+              var openTimeOut = 5000;
               CommonMethods.GetAutoReconnectSettings(ref autoReconnectnAttempts, ref autoReconnectInitialInterval,
-                                                     ref autoReconnectMaxInterval);
+                                                     ref openTimeOut);
               int totalReconWait = autoReconnectnAttempts * autoReconnectInitialInterval +
                                    autoReconnectInitialInterval;
               DAPLogger.writeToGeneralLog(
@@ -769,13 +763,12 @@ namespace GALVILOR.DAP {
               Thread.Sleep(TimeSpan.FromMilliseconds(totalReconWait));
               DAPLogger.writeToGeneralLog(String.Format("Client '{0}' out of sleep after {1} ", userid, totalReconWait),
                                           "ChannelClosing", Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-              var localUsers = new Dictionary<string, DAPService>();
-              localUsers = LoggedinClients;
+              var localUsers = LoggedinClients;
               if (localUsers.ContainsKey(userid) && !localUsers[userid].clientConnected &&
                   disconnectTS == localUsers[userid]._disconnectTS) {
                 DAPLogger.writeToGeneralLog(String.Format("Client '{0}' reconnection fail", userid), "ChannelClosing",
                                             Constants.INFOLOGGINGLEVEL.ILOG_HIGH);
-                if (!string.IsNullOrEmpty(userid.ToString())) {
+                if (!string.IsNullOrEmpty(userid)) {
                   if (!isInteractiveConnected && localUsers[userid].CurrLoginStatus == DAPLoginStatus.LOGGED_IN) {
                     var stopwatch = Stopwatch.StartNew();
                     while (!isInteractiveConnected && stopwatch.ElapsedMilliseconds <
@@ -1002,12 +995,11 @@ namespace GALVILOR.DAP {
       message.Timestamp = "";
       message.MessageCode = "";
       message.MessageType = "";
-      var header = new byte[128];
-      header = Encoding.ASCII.GetBytes(message.GetHeaderForDAPLogin());
+      var header = Encoding.ASCII.GetBytes(message.GetHeaderForDAPLogin());
       header = IIHandler.MakeHeader(header, 214, messageBody.Length);
-      var fullMessageBody = new byte[128 + messageBody.Length];
-      Buffer.BlockCopy(header, 0, fullMessageBody, 0, 128);
-      Buffer.BlockCopy(Encoding.ASCII.GetBytes(messageBody), 0, fullMessageBody, 128,
+      var fullMessageBody = new byte[MessageHelper.HeaderLength + messageBody.Length];
+      Buffer.BlockCopy(header, 0, fullMessageBody, 0, MessageHelper.HeaderLength);
+      Buffer.BlockCopy(Encoding.ASCII.GetBytes(messageBody), 0, fullMessageBody, MessageHelper.HeaderLength,
                        messageBody.Length);
       return fullMessageBody;
     }
@@ -1184,8 +1176,7 @@ namespace GALVILOR.DAP {
     public string GetChallenge() {
       string challenge = "";
       try {
-        string uri = "";
-        uri = ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS
+        string uri = ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS
                                                                                               .ContainsKey("NEXUS_URI")
                     ? ((ConfigApplication) ConfigManager.GetCurrentInstance().AppConfig["CLIAPPDATA"]).APP_PARAMS[
                         "NEXUS_URI"]

@@ -110,7 +110,7 @@ namespace GALVILOR.DAP
                 int signHashLng = 0;
 
                 byte[] signLength = new byte[4];
-                byte[] Header = new byte[128];
+                byte[] Header = new byte[MessageHelper.HeaderLength];
                 // Only the header is copied out; MakeHeader later overwrites fields in this copy
                 // and leaves the caller's array unchanged.
                 Array.Copy(data, Header, Header.Length);
@@ -135,16 +135,16 @@ namespace GALVILOR.DAP
                     {
                         // Uses the security manager created during ConnectSecurely, so it relies
                         // on the secure handshake having completed for this session.
-                        string hashBytes = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage.ToString()));
-                        secureSggHashMessage = hashBytes;
+                        string encryptedMessage = secureSendDataHash(System.Text.Encoding.ASCII.GetBytes(SGGSndMessage));
+                        secureSggHashMessage = encryptedMessage;
                         hashLength = secureSggHashMessage.Length;
                         // An empty result from the encryption step counts as failure and becomes a
                         // FaultException, which the first catch below passes on to the caller.
-                        if (hashBytes.Length == 0)
+                        if (encryptedMessage.Length == 0)
                         {
                             Exception Ex = new Exception("Error in Encryption of Message");
                             DAPService.DAPLogger.writeToExceptionLog(Ex, "SendData");
-                            throw new FaultException<DAPException>(new DAPException { ErrorCode = 2, Message = Ex.Message, StackTrace = "" }, new FaultReason("Unable to Login.Certificate not found/ Certificate Expired."));
+                            throw new FaultException<DAPException>(new DAPException { ErrorCode = (short)ErrorCodes.DAPError, Message = Ex.Message, StackTrace = "" }, new FaultReason("Unable to Login.Certificate not found/ Certificate Expired."));
                         }
 
                         // The header length field must carry the encrypted length rather than the
@@ -304,8 +304,8 @@ namespace GALVILOR.DAP
                 DAPService.AppConfigManager.GetConfig(Configuration.ConfigConstants.CLI_APPDATA);
                 int Retries = 10;
                 int waitRetry = 20000;
-                int firstWaitBeforeReconnect = 5000;
-                CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry, ref firstWaitBeforeReconnect);
+                int openTimeOut = 5000;
+                CommonMethods.GetAutoReconnectSettings(ref Retries, ref waitRetry, ref openTimeOut);
                 bool reconnected;
 
                 // Each attempt calls Connect, which builds a fresh NetComm with the login
@@ -379,46 +379,46 @@ namespace GALVILOR.DAP
 
                     if (ValidateMessageReceived(msg.Header))
                     {
-                        byte[] data1234 = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
+                        byte[] headerAndBody = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
                         // Decrypts only when the gateway is untrusted and the header's encryption
                         // flag is 'Y'.
-                        if (HEHandler.LuddTrustedFlag == 'N'&& GALVILOR.MESSAGES.MessageHelper.GetEncryptionFlagfromMessage(data1234) == 'Y')
+                        if (HEHandler.LuddTrustedFlag == 'N'&& GALVILOR.MESSAGES.MessageHelper.GetEncryptionFlagfromMessage(headerAndBody) == 'Y')
                         {
                             DAPService.DAPLogger.writeToGeneralLog("STart Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
-                            string msgIncpt = string.Empty;
+                            string decryptedMessage = string.Empty;
                             // An encrypted body is "base64 payload~base64 hash"; a body with no
                             // '~' makes strDecr[1] throw, and the message is dropped by the outer
                             // catch.
                             string[] strDecr = msg.Message.Split('~');
-                            msgIncpt = secureDataReceiver(Convert.FromBase64String(strDecr[0].ToString()), Convert.FromBase64String(strDecr[1].ToString()));
+                            decryptedMessage = secureDataReceiver(Convert.FromBase64String(strDecr[0]), Convert.FromBase64String(strDecr[1]));
 
                             {
                                 // Cuts trailing padding at the first NUL character or, failing
                                 // that, at the literal text "NUL"; for example "ABC\0\0" becomes
                                 // "ABC".
-                                if (msgIncpt.ToCharArray().Contains('\0'))
+                                if (decryptedMessage.ToCharArray().Contains('\0'))
                                 {
-                                    msgIncpt = msgIncpt.Remove(msgIncpt.IndexOf("\0"));
+                                    decryptedMessage = decryptedMessage.Remove(decryptedMessage.IndexOf("\0"));
                                 }
-                                else if (msgIncpt.Contains("NUL"))
+                                else if (decryptedMessage.Contains("NUL"))
                                 {
-                                    msgIncpt = msgIncpt.Remove(msgIncpt.IndexOf("NUL"));
+                                    decryptedMessage = decryptedMessage.Remove(decryptedMessage.IndexOf("NUL"));
                                 }
                             }
                             // secureDataReceiver returns an empty string on any failure, so an
                             // empty result means the message is dropped here.
-                            if (string.IsNullOrEmpty(msgIncpt))
+                            if (string.IsNullOrEmpty(decryptedMessage))
                             {
                                 DAPService.DAPLogger.writeToGeneralLog("Message not decrypted properly", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
                                 return;
                             }
                             DAPService.DAPLogger.writeToGeneralLog("End Decryption", "interaciveDataReceiver", INFOLOGGINGLEVEL.DetailLogging);
-                            msg.Message = msgIncpt;
-                            data1234 = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
+                            msg.Message = decryptedMessage;
+                            headerAndBody = System.Text.Encoding.ASCII.GetBytes(msg.Header + msg.Message);
                         }
                         DAPService.DAPLogger.writeToInteractiveLog("Message after decryption..");
-                        DAPService.DAPLogger.writeToInteractiveLog(data1234);
-                        _interactiveCallback(data1234);
+                        DAPService.DAPLogger.writeToInteractiveLog(headerAndBody);
+                        _interactiveCallback(headerAndBody);
                     }
                 }
                 else
@@ -542,11 +542,11 @@ namespace GALVILOR.DAP
             {
                 if (Data.Length > 0)
                 {
-                    CallMessage msg = (CallMessage)GALVILOR.MESSAGES.MessageHelper.GetMessageStructurefromTcpMessage(Data);
+                    CallMessage msg = GALVILOR.MESSAGES.MessageHelper.GetMessageStructurefromTcpMessage(Data);
                     if (GALVILOR.MESSAGES.MessageHelper.GetMessageNumberfromHostMessage(msg.Header) == 811)
                     {
                         LuddLoginResponse LuddLoginResponse = new LuddLoginResponse();
-                        LuddLoginResponse = (LuddLoginResponse)LuddLoginResponse.GetLoginResponse(msg.Message);
+                        LuddLoginResponse = LuddLoginResponse.GetLoginResponse(msg.Message);
                         if (LuddLoginResponse.ActivityIndicator == "SGNF" && LuddLoginResponse.ExceptionNumber == 0)
                         {
                             DAPService.DAPLogger.writeToGeneralLog("LUDD Logged Off successfully..", "processLogOffResponse", INFOLOGGINGLEVEL.DetailLogging);
@@ -594,7 +594,7 @@ namespace GALVILOR.DAP
                     if (GALVILOR.MESSAGES.MessageHelper.GetMessageNumberfromHostMessage(msg.Header) == 811)
                     {
                         LuddLoginResponse LuddLoginResponse = new LuddLoginResponse();
-                        LuddLoginResponse = (LuddLoginResponse)LuddLoginResponse.GetLoginResponse(msg.Message);
+                        LuddLoginResponse = LuddLoginResponse.GetLoginResponse(msg.Message);
                         if (LuddLoginResponse.ActivityIndicator == "SGNN" && LuddLoginResponse.ExceptionNumber == 0)
                         {
                             DAPService.DAPLogger.writeToInteractiveLog("LUDD Logged in successfully..");
@@ -812,7 +812,6 @@ namespace GALVILOR.DAP
                 // digits.
                 msg.Length = (msg.Header.Length + msg.Message.Length + 4).ToString().PadLeft(4, '0');
                 byte[] bytes = GALVILOR.MESSAGES.MessageHelper.ConvertMessagetoTcpMessage(msg);
-                string str = System.Text.Encoding.ASCII.GetString(bytes);
 
                 DAPService.DAPLogger.writeToInteractiveLog("Sendng Ludd Login Request...");
                 DAPService.DAPLogger.writeToInteractiveLog(msg.Header);
@@ -837,12 +836,12 @@ namespace GALVILOR.DAP
         private byte[] ConnectSecurely()
         {
             _waitForSecureConnection = new ManualResetEventSlim(false);
-            byte[] connectSecfRequest = null;
+            byte[] connectSecureRequest = null;
             try
             {
                 _SecurityManager = new GALVILORSecurityManager(DAPService.DAPLogger.writeToGeneralLog);
 
-                connectSecfRequest = SendRSARequest();
+                connectSecureRequest = SendRSARequest();
 
             }
             catch (Exception)
@@ -850,7 +849,7 @@ namespace GALVILOR.DAP
                 _lastError = 1;
                 _waitForResponse.Set();
             }
-            return connectSecfRequest;
+            return connectSecureRequest;
         }
 
         /// <summary>
@@ -898,8 +897,8 @@ namespace GALVILOR.DAP
                 string strData = Encoding.ASCII.GetString(msgData);
                 strData = strData.Substring(4, strData.Length - 4);
                 DAPService.DAPLogger.writeToInteractiveLog(strData);
-                string strHeader = strData.Substring(0, 128);
-                string strMessage = strData.Substring(128);
+                string strHeader = strData.Substring(0, MessageHelper.HeaderLength);
+                string strMessage = strData.Substring(MessageHelper.HeaderLength);
                 int iMessageNumber = Convert.ToInt32(strHeader.Substring(10, 4).Trim());
 
                 if (iMessageNumber == 8888)
@@ -1025,14 +1024,12 @@ namespace GALVILOR.DAP
         /// </summary>
         protected byte[] secureSendData(byte[] msgdata)
         {
-            byte[] byTCPMessage = _SecurityManager.ProcessMessageEncryption(msgdata);
-            return byTCPMessage;
+            return _SecurityManager.ProcessMessageEncryption(msgdata);
         }
 
         protected string secureSendDataHash(byte[] msgdata)
         {
-            string byTCPMessage = _SecurityManager.ProcessMessageEncryptionWithHash(msgdata);
-            return byTCPMessage;
+            return _SecurityManager.ProcessMessageEncryptionWithHash(msgdata);
         }
 
         /// <summary>

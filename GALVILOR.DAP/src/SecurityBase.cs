@@ -87,13 +87,13 @@ namespace GALVILOR.DAP
                 _SecurityManager = new GALVILORSecurityManager(DAPService.DAPLogger.writeToGeneralLog);
 
                 //Send RSA Request To Server
-                byte[] strData = SendRSARequest();
+                byte[] rsaRequest = SendRSARequest();
 
                 // The request bytes are built before the network starts, so a failure while
                 // building them leaves by an exception before any connection is opened.
                 _commChannel.StartNetwork();
 
-                _commChannel.WriteData(strData);
+                _commChannel.WriteData(rsaRequest);
 
                 DAPService.DAPLogger.writeToGeneralLog("ConnectSecure message sent for " + connKey, "ConnectSecure", INFOLOGGINGLEVEL.DetailedCessation);
 
@@ -168,7 +168,7 @@ namespace GALVILOR.DAP
                     MessageLength = callMsg.Message.Length.ToString(), // Length of just the message (without header), excluding LLLL and CRC
                     MessageEncryptionFlag = 'Y',
                     MessageCode = "10",
-                    MessageNumber = ((short)1).ToString(),
+                    MessageNumber = "1",
                     LuddNumber = cfg.LUDDNUMBER,
                     IP = HEHandler.DAPIPAddress = cfg.CONNECTIONIP,
                     MessageType = "RESP",
@@ -263,7 +263,7 @@ namespace GALVILOR.DAP
                     MessageLength = callMsg.Message.Length.ToString(), // Length of just the message (without header), excluding LLLL and CRC
                     MessageEncryptionFlag = 'Y',
                     MessageCode = "10",
-                    MessageNumber = ((short)2).ToString(),
+                    MessageNumber = "2",
                     LuddNumber = cfg.LUDDNUMBER,
                     IP = HEHandler.DAPIPAddress = cfg.CONNECTIONIP,
                     MessageType = "RESP",
