@@ -392,7 +392,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             // The header is right-padded with spaces to 128 characters before the
                             // body is appended, which matches the 128-byte header split done in
                             // CheckForRecievedMessages; a longer header is not truncated.
-                            byte[] byData = System.Text.Encoding.ASCII.GetBytes(msg.Header.PadRight(128, ' ') + msg.Message);
+                            byte[] byData = System.Text.Encoding.ASCII.GetBytes(msg.Header.PadRight(MessageHelper.HeaderLength, ' ') + msg.Message);
                             WriteLog("Message  before encryption ");
                             byte[] byEncryptedData = e.EncryptBytes(byData);
                             WriteLog("Message  After encryption ");
@@ -572,9 +572,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                     // A packet shorter than 128 bytes makes GetString throw; the catch then queues
                     // a failure notice, and the caller still gets dataExists true with an empty
                     // CallMessage.
-                    message.Header = System.Text.Encoding.ASCII.GetString(data, 0, 128);
+                    message.Header = System.Text.Encoding.ASCII.GetString(data, 0, MessageHelper.HeaderLength);
 
-                    message.Message = System.Text.Encoding.ASCII.GetString(data, 128, data.Length - 128);
+                    message.Message = System.Text.Encoding.ASCII.GetString(data, MessageHelper.HeaderLength, data.Length - MessageHelper.HeaderLength);
 
                     // 813, 815 and 827 are the responses to sign-ins 213, 215 and 227;
                     // registration happens only on these.
