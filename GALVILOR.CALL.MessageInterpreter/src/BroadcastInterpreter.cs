@@ -249,7 +249,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                     reconStarted = true;
                     WriteLog("DAPBroadcastFaulted event called ");
                     isRunning = false;
-                    interactiveInterpreterClient.SendConnectionChangedMessage("DISC", "BCST");
+                    interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.DISCONNECTED, InteractiveInterpreter.DAPBROADCAST);
                     DateTime openTime = DateTime.Now;
                     // RETRY_INTERVAL is in seconds: it is used as the Join timeout and multiplied
                     // by 1000 for the sleep. RETRY_COUNT is the number of attempts. With
@@ -329,9 +329,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         // Reports all three links as connected, then attaches the
                                         // handlers to the new client so a later drop is detected
                                         // again.
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "HEBC");
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "HOST");
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "BCST");
+                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTBROADCAST);
+                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTINTERACTIVE);
+                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.DAPBROADCAST);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Faulted += new EventHandler(DAPBroadcastFaulted);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Closing += new EventHandler(DAPBroadcastClosing);
                                         return;
@@ -358,7 +358,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             {
                                 reconStarted = false;
                                 WriteLog(" Registering to Broadcast failed..Sending LogOff to Exe");
-                                interactiveInterpreterClient.SendConnectionChangedMessage("FAIL", "BCST");
+                                interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.FAILED, InteractiveInterpreter.DAPBROADCAST);
                             }
                         }
                         catch (Exception ex)
