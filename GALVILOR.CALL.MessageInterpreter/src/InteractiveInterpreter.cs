@@ -412,16 +412,16 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // correlation id 55 give U155, and the member id must be the
                                     // numeric second field; a non-numeric value throws, and the
                                     // general catch reports that as a fatal sign-in failure.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0].ToString() + _corelationId;
+                                    string user_Name_Messagenumber = msg.Message.Split('~')[0] + _corelationId;
                                     userName = user_Name_Messagenumber;
                                     userNumber = user_Name_Messagenumber;
-                                    memberId = Convert.ToInt32(msg.Message.Split('~')[1].ToString());
+                                    memberId = Convert.ToInt32(msg.Message.Split('~')[1]);
                                 }
                                 else
                                 {
                                     // A 215 sign-in uses the bare first field and leaves memberId
                                     // at whatever an earlier 213 or 227 set, or zero.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0].ToString();
+                                    string user_Name_Messagenumber = msg.Message.Split('~')[0];
                                     userName = user_Name_Messagenumber;
                                     userNumber = user_Name_Messagenumber;
                                 }
@@ -580,21 +580,21 @@ namespace GALVILOR.CALL.MessageInterpreter
                     // registration happens only on these.
                     if (MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 813 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 815 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 827)
                     {
-                        string[] valuesArray = message.Message.Split('~').ToArray();
+                        string[] valuesArray = message.Message.Split('~');
                         // The second-to-last tilde field must be 0; for example ABC~123~0~ splits
                         // into ABC, 123, 0 and an empty string, so index 2 is checked.
-                        if (valuesArray[valuesArray.Length - 2].ToString().Trim() == "0")
+                        if (valuesArray[valuesArray.Length - 2].Trim() == "0")
                         {
                             if (MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 813 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 827)
                             {
                                 // Login responses to 213 and 227 carry the user number in the
                                 // second field, and those to 215 carry it in the first, replacing
                                 // the provisional value set by sendMessage.
-                                userNumber = valuesArray[1].ToString();
+                                userNumber = valuesArray[1];
                             }
                             else
                             {
-                                userNumber = valuesArray[0].ToString();
+                                userNumber = valuesArray[0];
                             }
 
 
