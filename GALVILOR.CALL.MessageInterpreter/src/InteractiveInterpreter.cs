@@ -412,18 +412,18 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // correlation id 55 give U155, and the member id must be the
                                     // numeric second field; a non-numeric value throws, and the
                                     // general catch reports that as a fatal sign-in failure.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0] + _corelationId;
-                                    userName = user_Name_Messagenumber;
-                                    userNumber = user_Name_Messagenumber;
+                                    string signInName = msg.Message.Split('~')[0] + _corelationId;
+                                    userName = signInName;
+                                    userNumber = signInName;
                                     memberId = Convert.ToInt32(msg.Message.Split('~')[1]);
                                 }
                                 else
                                 {
                                     // A 215 sign-in uses the bare first field and leaves memberId
                                     // at whatever an earlier 213 or 227 set, or zero.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0];
-                                    userName = user_Name_Messagenumber;
-                                    userNumber = user_Name_Messagenumber;
+                                    string signInName = msg.Message.Split('~')[0];
+                                    userName = signInName;
+                                    userNumber = signInName;
                                 }
 
                                 // code added for Nexus Implementation
