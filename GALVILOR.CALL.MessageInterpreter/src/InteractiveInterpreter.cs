@@ -745,7 +745,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             try
                             {
 
-                                DateTime thisCurTime = DateTime.Now;
+                                DateTime openTime = DateTime.Now;
                                 for (int i = 1; i <= reconCount; i++)
                                 {
                                     try
@@ -754,7 +754,7 @@ namespace GALVILOR.CALL.MessageInterpreter
 
                                         // Each attempt builds a brand-new client around the same
                                         // callback context, replacing the shared static field.
-                                        thisCurTime = DateTime.Now;
+                                        openTime = DateTime.Now;
                                         MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
                                         ThreadStart ts = () =>
                                         {
@@ -791,7 +791,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                             // that failed after 1200 ms, it sleeps 3800 ms, and
                                             // continue skips the sleep at the bottom of the loop.
                                             double reconwaitTime = reconWait * 1000;
-                                            double timeDiff = reconwaitTime - (DateTime.Now.Subtract(thisCurTime)).TotalMilliseconds;
+                                            double timeDiff = reconwaitTime - (DateTime.Now.Subtract(openTime)).TotalMilliseconds;
                                             WriteLog("Interactive thread sleeping for " + timeDiff);
                                             System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(timeDiff > 0 ? timeDiff : 0));
                                             continue;
@@ -804,10 +804,10 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         // NoError restores isRunning, reattaches both handlers,
                                         // tells the Exe that all three links are connected and
                                         // ends the loop.
-                                        DAPProxy.ReRegisterErrorCodes ReRegister =
+                                        DAPProxy.ReRegisterErrorCodes reRegisterResult =
                                             MessageInterpreterClient.ReRegister(userNumber, randomNumber);
 
-                                        if (ReRegister == DAPProxy.ReRegisterErrorCodes.SUCCESS)
+                                        if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.SUCCESS)
                                         {
                                             WriteLog("Reregistering successful for User Number  : " + userNumber);
                                             isRunning = true;
@@ -824,22 +824,22 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         }
                                         else
                                         {
-                                            WriteLog("ReRegister Failed " + ReRegister.ToString());
+                                            WriteLog("ReRegister Failed " + reRegisterResult.ToString());
                                             ((ICommunicationObject)MessageInterpreterClient).Abort();
                                             // On a failed re-registration the new client is
                                             // aborted, the Exe is told which host links are down,
                                             // and the loop falls through to the interval sleep
                                             // before retrying.
-                                            if (ReRegister == DAPProxy.ReRegisterErrorCodes.II_BB_DISC)
+                                            if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.II_BB_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTBROADCAST);
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTINTERACTIVE);
                                             }
-                                            else if (ReRegister == DAPProxy.ReRegisterErrorCodes.BROADCAST_DISC)
+                                            else if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.BROADCAST_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTBROADCAST);
                                             }
-                                            else if (ReRegister == DAPProxy.ReRegisterErrorCodes.INTERACTIVE_DISC)
+                                            else if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.INTERACTIVE_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTINTERACTIVE);
                                             }
@@ -854,7 +854,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // Same spacing rule as above, applied after a failed
                                     // re-registration or an exception; a negative remainder
                                     // becomes no sleep.
-                                    int waitTime = Convert.ToInt32((reconWait * 1000) - (DateTime.Now.Subtract(thisCurTime)).TotalMilliseconds);
+                                    int waitTime = Convert.ToInt32((reconWait * 1000) - (DateTime.Now.Subtract(openTime)).TotalMilliseconds);
                                     WriteLog("Interactive thread sleeping for " + waitTime);
                                     System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(waitTime > 0 ? waitTime : 0));
                                 }
