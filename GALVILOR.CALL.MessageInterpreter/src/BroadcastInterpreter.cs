@@ -194,11 +194,11 @@ namespace GALVILOR.CALL.MessageInterpreter
                 EncryptDecrypt encryptDecrypt = new EncryptDecrypt();
 
                 WriteLog("Message before Decryption");
-                byte[] intData = encryptDecrypt.DecryptBytes(Data);
+                byte[] decryptedData = encryptDecrypt.DecryptBytes(Data);
                 WriteLog("Message After decryption");
                 // The decrypted bytes go to the interactive interpreter's queue. Nothing is
                 // processed on this callback thread beyond decryption.
-                interactiveInterpreterClient.EnqueuReceiver(intData);
+                interactiveInterpreterClient.EnqueuReceiver(decryptedData);
             }
             catch (Exception ex)
             {
@@ -290,11 +290,11 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         }
                                     });
                                     t.Start();
-                                    var resp = t.Join(TimeSpan.FromSeconds(reconWait));
+                                    var threadCompleted = t.Join(TimeSpan.FromSeconds(reconWait));
                                     // The attempt counts as failed if the Join timed out, or if
                                     // Open ended without reaching Opened, for example when Open
                                     // threw inside the thread.
-                                    if (!resp || ((ICommunicationObject)BroadcastInterpreterClient).State != CommunicationState.Opened)
+                                    if (!threadCompleted || ((ICommunicationObject)BroadcastInterpreterClient).State != CommunicationState.Opened)
                                     {
                                         try
                                         {
