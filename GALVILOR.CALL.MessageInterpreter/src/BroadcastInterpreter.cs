@@ -166,8 +166,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 userNumber = userId;
                 memberId = membernumber;
                 this.corelationId = corelationId;
-                ErrorCodes errorCode = ErrorCodes.DAPError;
-                errorCode = BroadcastInterpreterClient.Register(userId, corelationId, membernumber);
+                ErrorCodes errorCode = BroadcastInterpreterClient.Register(userId, corelationId, membernumber);
                 // Only a Success result turns on heartbeats and reconnection handling. Any other
                 // code is returned to the caller unchanged.
                 if (errorCode == ErrorCodes.SUCCESS)

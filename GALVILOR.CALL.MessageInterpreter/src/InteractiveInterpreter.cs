@@ -448,18 +448,14 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     }
                                     else
                                     {
-                                        string messageDescription = System.Text.Encoding.ASCII.GetString(byEncryptedData);
-
-                                        WriteLog("Message  " + messageDescription);
+                                        WriteLog("Message  " + System.Text.Encoding.ASCII.GetString(byEncryptedData));
                                         result = MessageInterpreterClient.Login(userName, byEncryptedData, memberId);
                                     }
 
                             }
                             else
                             {
-                                string messageDescription = System.Text.Encoding.ASCII.GetString(byEncryptedData);
-
-                                WriteLog("Message  " + messageDescription);
+                                WriteLog("Message  " + System.Text.Encoding.ASCII.GetString(byEncryptedData));
                                 msgType = "MESG";
                                 result = MessageInterpreterClient.Send(byEncryptedData);
                             }
@@ -909,8 +905,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N109999" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
 
               
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -930,8 +925,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 appDataConfig = (COMMON.Configuration.ConfigApplication)r_AppConfig.AppConfig["CLIAPPDATA"];
                 msg.Message = errorLevel + "~" + errorIndicator + "~" + errorMessage + "~";
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N109998" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -1029,9 +1023,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 lastMessageTime = DateTime.Now;
                 WriteLog("Message " + System.Text.Encoding.ASCII.GetString(byDecryptedData, 10, 4) + " received from DAP");
                 receiverQueue.Enqueue(byDecryptedData);
-                string messageDescription = System.Text.Encoding.ASCII.GetString(byDecryptedData);
-
-                WriteLog(messageDescription);
+                WriteLog(System.Text.Encoding.ASCII.GetString(byDecryptedData));
             }
             catch (Exception ex)
             {
@@ -1078,8 +1070,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 msg.Message = userNumber + "~USER~MSVR~";
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N100161" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
 
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -1232,9 +1223,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                         // setting loaded when the object was constructed.
                         if (isLogEncrypted)
                         {
-                            StringBuilder tripleDesString = new StringBuilder();
-                            tripleDesString.Append(TripleDES.Encrypt(sbString.ToString(), true));
-                            logWriter.WriteLine(tripleDesString.ToString());
+                            logWriter.WriteLine(TripleDES.Encrypt(sbString.ToString(), true));
                         }
                         else
                         {
@@ -1269,9 +1258,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                         sbString.AppendLine("");
                         if (isLogEncrypted)
                         {
-                            StringBuilder tripleDesString = new StringBuilder();
-                            tripleDesString.Append(TripleDES.Encrypt(sbString.ToString(), true));
-                            exceptionLogWriter.WriteLine(tripleDesString.ToString());
+                            exceptionLogWriter.WriteLine(TripleDES.Encrypt(sbString.ToString(), true));
                         }
                         else
                         {
