@@ -1042,8 +1042,6 @@ namespace GALVILOR.CALL.MessageInterpreter
                 // without decryption; unlike Receive, it does not update lastMessageTime.
                 try
                 {
-                    EncryptDecrypt e = new EncryptDecrypt();
-
                     //Broadcast messages need not be decryted as the total message is in encrypted format 
                     // as sent from OUC
 
