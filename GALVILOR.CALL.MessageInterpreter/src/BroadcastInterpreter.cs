@@ -36,7 +36,7 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// UnSubscribe and Dispose always act on the newest channel.
         /// </summary>
         private static IDAPBSService BroadcastInterpreterClient;
-        private static InteractiveInterpreter interactiveInterpreterClient;
+        private static InteractiveInterpreter interactiveInterpreter;
         private ConfigWCFClient bcastConfig;
         /// <summary>
         /// userNumber and memberId, together with corelationId, are kept from RegisterBroadcast so
@@ -85,7 +85,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 // including the ones built during reconnection, come back here.
                 context = new InstanceContext(this);
                 objInstance = this;
-                interactiveInterpreterClient = InteractiveInterpreter.GetInstance(r_AppConfig, "");
+                interactiveInterpreter = InteractiveInterpreter.GetInstance(r_AppConfig, "");
                 bcastConfig = (ConfigWCFClient)r_AppConfig.AppConfig["CLIDAPBCONN"];
                 // The event handlers are attached before Open, so a failure during Open already
                 // goes through DAPBroadcastFaulted and DAPBroadcastClosing.
@@ -107,12 +107,12 @@ namespace GALVILOR.CALL.MessageInterpreter
                 WriteLog(ex.Message + ex.Source + ex.StackTrace);
                 // A missing endpoint is reported to the interactive side as a fatal sign-in
                 // failure. The exception is not rethrown, so the caller still gets an object.
-                interactiveInterpreterClient.SendMessageSendingFailureMessage("SGIN", "Broadcast DAP Service is not started. Please start DAP", ErrorLevel.FATL);
+                interactiveInterpreter.SendMessageSendingFailureMessage("SGIN", "Broadcast DAP Service is not started. Please start DAP", ErrorLevel.FATL);
             }
             catch (Exception ex)
             {
                 WriteLog(ex.Message + ex.Source + ex.StackTrace);
-                interactiveInterpreterClient.SendMessageSendingFailureMessage("SGIN", ex.Message, ErrorLevel.FATL);
+                interactiveInterpreter.SendMessageSendingFailureMessage("SGIN", ex.Message, ErrorLevel.FATL);
             }
         }
 
@@ -197,7 +197,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 WriteLog("Message After decryption");
                 // The decrypted bytes go to the interactive interpreter's queue. Nothing is
                 // processed on this callback thread beyond decryption.
-                interactiveInterpreterClient.EnqueuReceiver(decryptedData);
+                interactiveInterpreter.EnqueuReceiver(decryptedData);
             }
             catch (Exception ex)
             {
@@ -248,7 +248,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                     reconStarted = true;
                     WriteLog("DAPBroadcastFaulted event called ");
                     isRunning = false;
-                    interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.DISCONNECTED, InteractiveInterpreter.DAPBROADCAST);
+                    interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.DISCONNECTED, InteractiveInterpreter.DAPBROADCAST);
                     DateTime openTime = DateTime.Now;
                     // RETRY_INTERVAL is in seconds: it is used as the Join timeout and multiplied
                     // by 1000 for the sleep. RETRY_COUNT is the number of attempts. With
@@ -328,9 +328,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         // Reports all three links as connected, then attaches the
                                         // handlers to the new client so a later drop is detected
                                         // again.
-                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTBROADCAST);
-                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTINTERACTIVE);
-                                        interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.DAPBROADCAST);
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTBROADCAST);
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTINTERACTIVE);
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.DAPBROADCAST);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Faulted += new EventHandler(DAPBroadcastFaulted);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Closing += new EventHandler(DAPBroadcastClosing);
                                         return;
@@ -357,7 +357,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             {
                                 reconStarted = false;
                                 WriteLog(" Registering to Broadcast failed..Sending LogOff to Exe");
-                                interactiveInterpreterClient.SendConnectionChangedMessage(InteractiveInterpreter.FAILED, InteractiveInterpreter.DAPBROADCAST);
+                                interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.FAILED, InteractiveInterpreter.DAPBROADCAST);
                             }
                         }
                         catch (Exception ex)
@@ -473,12 +473,12 @@ namespace GALVILOR.CALL.MessageInterpreter
 
 
         /// <summary>
-        /// All logging goes through the interactive interpreter, so logging depends on that client
+        /// All logging goes through the interactive interpreter, so logging depends on that interpreter
         /// being set.
         /// </summary>
         private void WriteLog(string LogtoWrite)
         {
-            interactiveInterpreterClient.WriteLog(LogtoWrite);
+            interactiveInterpreter.WriteLog(LogtoWrite);
         }
 
 
