@@ -346,9 +346,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                                 }
                                 // After a registration failure or an exception, the attempt waits
                                 // out the rest of the interval, measured from openTime.
-                                var waitTime2 = reconWait * 1000 - DateTime.Now.Subtract(openTime).TotalMilliseconds;
-                                WriteLog("Broadcast thread sleeping for " + waitTime2);
-                                Thread.Sleep(TimeSpan.FromMilliseconds(waitTime2 > 0 ? waitTime2 : 0));
+                                var remainingWait = reconWait * 1000 - DateTime.Now.Subtract(openTime).TotalMilliseconds;
+                                WriteLog("Broadcast thread sleeping for " + remainingWait);
+                                Thread.Sleep(TimeSpan.FromMilliseconds(remainingWait > 0 ? remainingWait : 0));
                             }
                             // Runs only when every attempt has been used up. It clears
                             // reconStarted so a later Closing event can try again, and reports
