@@ -36,7 +36,7 @@ namespace GALVILOR.CALL.MessageInterpreter
         /// UnSubscribe and Dispose always act on the newest channel.
         /// </summary>
         private static IDAPBSService BroadcastInterpreterClient;
-        private static InteractiveInterpreter interactiveInterpreterClient;
+        private static InteractiveInterpreter interactiveInterpreter;
         private ConfigWCFClient bcastConfig;
         /// <summary>
         /// userNumber and memberId, together with corelationId, are kept from RegisterBroadcast so
@@ -85,7 +85,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 // including the ones built during reconnection, come back here.
                 context = new InstanceContext(this);
                 objInstance = this;
-                interactiveInterpreterClient = InteractiveInterpreter.GetInstance(r_AppConfig, "");
+                interactiveInterpreter = InteractiveInterpreter.GetInstance(r_AppConfig, "");
                 bcastConfig = (ConfigWCFClient)r_AppConfig.AppConfig["CLIDAPBCONN"];
                 // The event handlers are attached before Open, so a failure during Open already
                 // goes through DAPBroadcastFaulted and DAPBroadcastClosing.
@@ -107,12 +107,12 @@ namespace GALVILOR.CALL.MessageInterpreter
                 WriteLog(ex.Message + ex.Source + ex.StackTrace);
                 // A missing endpoint is reported to the interactive side as a fatal sign-in
                 // failure. The exception is not rethrown, so the caller still gets an object.
-                interactiveInterpreterClient.SendMessageSendingFailureMessage("SGIN", "Broadcast DAP Service is not started. Please start DAP", ErrorLevel.FATL);
+                interactiveInterpreter.SendMessageSendingFailureMessage("SGIN", "Broadcast DAP Service is not started. Please start DAP", ErrorLevel.FATL);
             }
             catch (Exception ex)
             {
                 WriteLog(ex.Message + ex.Source + ex.StackTrace);
-                interactiveInterpreterClient.SendMessageSendingFailureMessage("SGIN", ex.Message, ErrorLevel.FATL);
+                interactiveInterpreter.SendMessageSendingFailureMessage("SGIN", ex.Message, ErrorLevel.FATL);
             }
         }
 
@@ -166,8 +166,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 userNumber = userId;
                 memberId = membernumber;
                 this.corelationId = corelationId;
-                ErrorCodes errorCode = ErrorCodes.DAPError;
-                errorCode = BroadcastInterpreterClient.Register(userId, corelationId, membernumber);
+                ErrorCodes errorCode = BroadcastInterpreterClient.Register(userId, corelationId, membernumber);
                 // Only a Success result turns on heartbeats and reconnection handling. Any other
                 // code is returned to the caller unchanged.
                 if (errorCode == ErrorCodes.SUCCESS)
@@ -194,11 +193,11 @@ namespace GALVILOR.CALL.MessageInterpreter
                 EncryptDecrypt encryptDecrypt = new EncryptDecrypt();
 
                 WriteLog("Message before Decryption");
-                byte[] intData = encryptDecrypt.DecryptBytes(Data);
+                byte[] decryptedData = encryptDecrypt.DecryptBytes(Data);
                 WriteLog("Message After decryption");
                 // The decrypted bytes go to the interactive interpreter's queue. Nothing is
                 // processed on this callback thread beyond decryption.
-                interactiveInterpreterClient.EnqueuReceiver(intData);
+                interactiveInterpreter.EnqueuReceiver(decryptedData);
             }
             catch (Exception ex)
             {
@@ -249,7 +248,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                     reconStarted = true;
                     WriteLog("DAPBroadcastFaulted event called ");
                     isRunning = false;
-                    interactiveInterpreterClient.SendConnectionChangedMessage("DISC", "BCST");
+                    interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.DISCONNECTED, InteractiveInterpreter.DAPBROADCAST);
                     DateTime openTime = DateTime.Now;
                     // RETRY_INTERVAL is in seconds: it is used as the Join timeout and multiplied
                     // by 1000 for the sleep. RETRY_COUNT is the number of attempts. With
@@ -290,11 +289,11 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         }
                                     });
                                     t.Start();
-                                    var resp = t.Join(TimeSpan.FromSeconds(reconWait));
+                                    var threadCompleted = t.Join(TimeSpan.FromSeconds(reconWait));
                                     // The attempt counts as failed if the Join timed out, or if
                                     // Open ended without reaching Opened, for example when Open
                                     // threw inside the thread.
-                                    if (!resp || ((ICommunicationObject)BroadcastInterpreterClient).State != CommunicationState.Opened)
+                                    if (!threadCompleted || ((ICommunicationObject)BroadcastInterpreterClient).State != CommunicationState.Opened)
                                     {
                                         try
                                         {
@@ -329,9 +328,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         // Reports all three links as connected, then attaches the
                                         // handlers to the new client so a later drop is detected
                                         // again.
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "HEBC");
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "HOST");
-                                        interactiveInterpreterClient.SendConnectionChangedMessage("CONN", "BCST");
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTBROADCAST);
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.HOSTINTERACTIVE);
+                                        interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.CONNECTED, InteractiveInterpreter.DAPBROADCAST);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Faulted += new EventHandler(DAPBroadcastFaulted);
                                         ((ICommunicationObject)BroadcastInterpreterClient).Closing += new EventHandler(DAPBroadcastClosing);
                                         return;
@@ -347,9 +346,9 @@ namespace GALVILOR.CALL.MessageInterpreter
                                 }
                                 // After a registration failure or an exception, the attempt waits
                                 // out the rest of the interval, measured from openTime.
-                                var waitTime2 = reconWait * 1000 - DateTime.Now.Subtract(openTime).TotalMilliseconds;
-                                WriteLog("Broadcast thread sleeping for " + waitTime2);
-                                Thread.Sleep(TimeSpan.FromMilliseconds(waitTime2 > 0 ? waitTime2 : 0));
+                                var remainingWait = reconWait * 1000 - DateTime.Now.Subtract(openTime).TotalMilliseconds;
+                                WriteLog("Broadcast thread sleeping for " + remainingWait);
+                                Thread.Sleep(TimeSpan.FromMilliseconds(remainingWait > 0 ? remainingWait : 0));
                             }
                             // Runs only when every attempt has been used up. It clears
                             // reconStarted so a later Closing event can try again, and reports
@@ -358,7 +357,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             {
                                 reconStarted = false;
                                 WriteLog(" Registering to Broadcast failed..Sending LogOff to Exe");
-                                interactiveInterpreterClient.SendConnectionChangedMessage("FAIL", "BCST");
+                                interactiveInterpreter.SendConnectionChangedMessage(InteractiveInterpreter.FAILED, InteractiveInterpreter.DAPBROADCAST);
                             }
                         }
                         catch (Exception ex)
@@ -474,12 +473,12 @@ namespace GALVILOR.CALL.MessageInterpreter
 
 
         /// <summary>
-        /// All logging goes through the interactive interpreter, so logging depends on that client
+        /// All logging goes through the interactive interpreter, so logging depends on that interpreter
         /// being set.
         /// </summary>
         private void WriteLog(string LogtoWrite)
         {
-            interactiveInterpreterClient.WriteLog(LogtoWrite);
+            interactiveInterpreter.WriteLog(LogtoWrite);
         }
 
 

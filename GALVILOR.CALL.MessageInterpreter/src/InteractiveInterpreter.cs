@@ -392,7 +392,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             // The header is right-padded with spaces to 128 characters before the
                             // body is appended, which matches the 128-byte header split done in
                             // CheckForRecievedMessages; a longer header is not truncated.
-                            byte[] byData = System.Text.Encoding.ASCII.GetBytes(msg.Header.PadRight(128, ' ') + msg.Message);
+                            byte[] byData = System.Text.Encoding.ASCII.GetBytes(msg.Header.PadRight(MessageHelper.HeaderLength, ' ') + msg.Message);
                             WriteLog("Message  before encryption ");
                             byte[] byEncryptedData = e.EncryptBytes(byData);
                             WriteLog("Message  After encryption ");
@@ -412,18 +412,18 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // correlation id 55 give U155, and the member id must be the
                                     // numeric second field; a non-numeric value throws, and the
                                     // general catch reports that as a fatal sign-in failure.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0].ToString() + _corelationId;
-                                    userName = user_Name_Messagenumber;
-                                    userNumber = user_Name_Messagenumber;
-                                    memberId = Convert.ToInt32(msg.Message.Split('~')[1].ToString());
+                                    string signInName = msg.Message.Split('~')[0] + _corelationId;
+                                    userName = signInName;
+                                    userNumber = signInName;
+                                    memberId = Convert.ToInt32(msg.Message.Split('~')[1]);
                                 }
                                 else
                                 {
                                     // A 215 sign-in uses the bare first field and leaves memberId
                                     // at whatever an earlier 213 or 227 set, or zero.
-                                    string user_Name_Messagenumber = msg.Message.Split('~')[0].ToString();
-                                    userName = user_Name_Messagenumber;
-                                    userNumber = user_Name_Messagenumber;
+                                    string signInName = msg.Message.Split('~')[0];
+                                    userName = signInName;
+                                    userNumber = signInName;
                                 }
 
                                 // code added for Nexus Implementation
@@ -448,18 +448,14 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     }
                                     else
                                     {
-                                        string messageDescription = System.Text.Encoding.ASCII.GetString(byEncryptedData);
-
-                                        WriteLog("Message  " + messageDescription);
+                                        WriteLog("Message  " + System.Text.Encoding.ASCII.GetString(byEncryptedData));
                                         result = MessageInterpreterClient.Login(userName, byEncryptedData, memberId);
                                     }
 
                             }
                             else
                             {
-                                string messageDescription = System.Text.Encoding.ASCII.GetString(byEncryptedData);
-
-                                WriteLog("Message  " + messageDescription);
+                                WriteLog("Message  " + System.Text.Encoding.ASCII.GetString(byEncryptedData));
                                 msgType = "MESG";
                                 result = MessageInterpreterClient.Send(byEncryptedData);
                             }
@@ -572,29 +568,29 @@ namespace GALVILOR.CALL.MessageInterpreter
                     // A packet shorter than 128 bytes makes GetString throw; the catch then queues
                     // a failure notice, and the caller still gets dataExists true with an empty
                     // CallMessage.
-                    message.Header = System.Text.Encoding.ASCII.GetString(data, 0, 128);
+                    message.Header = System.Text.Encoding.ASCII.GetString(data, 0, MessageHelper.HeaderLength);
 
-                    message.Message = System.Text.Encoding.ASCII.GetString(data, 128, data.Length - 128);
+                    message.Message = System.Text.Encoding.ASCII.GetString(data, MessageHelper.HeaderLength, data.Length - MessageHelper.HeaderLength);
 
                     // 813, 815 and 827 are the responses to sign-ins 213, 215 and 227;
                     // registration happens only on these.
                     if (MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 813 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 815 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 827)
                     {
-                        string[] valuesArray = message.Message.Split('~').ToArray();
+                        string[] valuesArray = message.Message.Split('~');
                         // The second-to-last tilde field must be 0; for example ABC~123~0~ splits
                         // into ABC, 123, 0 and an empty string, so index 2 is checked.
-                        if (valuesArray[valuesArray.Length - 2].ToString().Trim() == "0")
+                        if (valuesArray[valuesArray.Length - 2].Trim() == "0")
                         {
                             if (MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 813 || MessageHelper.GetMessageNumberfromHostMessage(message.Header) == 827)
                             {
                                 // Login responses to 213 and 227 carry the user number in the
                                 // second field, and those to 215 carry it in the first, replacing
                                 // the provisional value set by sendMessage.
-                                userNumber = valuesArray[1].ToString();
+                                userNumber = valuesArray[1];
                             }
                             else
                             {
-                                userNumber = valuesArray[0].ToString();
+                                userNumber = valuesArray[0];
                             }
 
 
@@ -745,7 +741,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                             try
                             {
 
-                                DateTime thisCurTime = DateTime.Now;
+                                DateTime openTime = DateTime.Now;
                                 for (int i = 1; i <= reconCount; i++)
                                 {
                                     try
@@ -754,7 +750,7 @@ namespace GALVILOR.CALL.MessageInterpreter
 
                                         // Each attempt builds a brand-new client around the same
                                         // callback context, replacing the shared static field.
-                                        thisCurTime = DateTime.Now;
+                                        openTime = DateTime.Now;
                                         MessageInterpreterClient = WCFHelper.getWCFClient<DAPProxy.IDAPService>(interactiveConfig, context);
                                         ThreadStart ts = () =>
                                         {
@@ -791,7 +787,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                             // that failed after 1200 ms, it sleeps 3800 ms, and
                                             // continue skips the sleep at the bottom of the loop.
                                             double reconwaitTime = reconWait * 1000;
-                                            double timeDiff = reconwaitTime - (DateTime.Now.Subtract(thisCurTime)).TotalMilliseconds;
+                                            double timeDiff = reconwaitTime - (DateTime.Now.Subtract(openTime)).TotalMilliseconds;
                                             WriteLog("Interactive thread sleeping for " + timeDiff);
                                             System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(timeDiff > 0 ? timeDiff : 0));
                                             continue;
@@ -804,10 +800,10 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         // NoError restores isRunning, reattaches both handlers,
                                         // tells the Exe that all three links are connected and
                                         // ends the loop.
-                                        DAPProxy.ReRegisterErrorCodes ReRegister =
+                                        DAPProxy.ReRegisterErrorCodes reRegisterResult =
                                             MessageInterpreterClient.ReRegister(userNumber, randomNumber);
 
-                                        if (ReRegister == DAPProxy.ReRegisterErrorCodes.SUCCESS)
+                                        if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.SUCCESS)
                                         {
                                             WriteLog("Reregistering successful for User Number  : " + userNumber);
                                             isRunning = true;
@@ -824,22 +820,22 @@ namespace GALVILOR.CALL.MessageInterpreter
                                         }
                                         else
                                         {
-                                            WriteLog("ReRegister Failed " + ReRegister.ToString());
+                                            WriteLog("ReRegister Failed " + reRegisterResult.ToString());
                                             ((ICommunicationObject)MessageInterpreterClient).Abort();
                                             // On a failed re-registration the new client is
                                             // aborted, the Exe is told which host links are down,
                                             // and the loop falls through to the interval sleep
                                             // before retrying.
-                                            if (ReRegister == DAPProxy.ReRegisterErrorCodes.II_BB_DISC)
+                                            if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.II_BB_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTBROADCAST);
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTINTERACTIVE);
                                             }
-                                            else if (ReRegister == DAPProxy.ReRegisterErrorCodes.BROADCAST_DISC)
+                                            else if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.BROADCAST_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTBROADCAST);
                                             }
-                                            else if (ReRegister == DAPProxy.ReRegisterErrorCodes.INTERACTIVE_DISC)
+                                            else if (reRegisterResult == DAPProxy.ReRegisterErrorCodes.INTERACTIVE_DISC)
                                             {
                                                 SendConnectionChangedMessage(DISCONNECTED, HOSTINTERACTIVE);
                                             }
@@ -854,7 +850,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                                     // Same spacing rule as above, applied after a failed
                                     // re-registration or an exception; a negative remainder
                                     // becomes no sleep.
-                                    int waitTime = Convert.ToInt32((reconWait * 1000) - (DateTime.Now.Subtract(thisCurTime)).TotalMilliseconds);
+                                    int waitTime = Convert.ToInt32((reconWait * 1000) - (DateTime.Now.Subtract(openTime)).TotalMilliseconds);
                                     WriteLog("Interactive thread sleeping for " + waitTime);
                                     System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(waitTime > 0 ? waitTime : 0));
                                 }
@@ -909,8 +905,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N109999" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
 
               
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -930,8 +925,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 appDataConfig = (COMMON.Configuration.ConfigApplication)r_AppConfig.AppConfig["CLIAPPDATA"];
                 msg.Message = errorLevel + "~" + errorIndicator + "~" + errorMessage + "~";
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N109998" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -1029,9 +1023,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 lastMessageTime = DateTime.Now;
                 WriteLog("Message " + System.Text.Encoding.ASCII.GetString(byDecryptedData, 10, 4) + " received from DAP");
                 receiverQueue.Enqueue(byDecryptedData);
-                string messageDescription = System.Text.Encoding.ASCII.GetString(byDecryptedData);
-
-                WriteLog(messageDescription);
+                WriteLog(System.Text.Encoding.ASCII.GetString(byDecryptedData));
             }
             catch (Exception ex)
             {
@@ -1050,8 +1042,6 @@ namespace GALVILOR.CALL.MessageInterpreter
                 // without decryption; unlike Receive, it does not update lastMessageTime.
                 try
                 {
-                    EncryptDecrypt e = new EncryptDecrypt();
-
                     //Broadcast messages need not be decryted as the total message is in encrypted format 
                     // as sent from OUC
 
@@ -1078,8 +1068,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                 msg.Message = userNumber + "~USER~MSVR~";
                 msg.Header = appDataConfig.SYSTEMINDICATOR + appDataConfig.ENVIRONMENT + appDataConfig.INSTANCE + msg.Message.Length.ToString().PadRight(4) + "N100161" + new string(' ', 20) + "PUSH" + new string(' ', 26) + "00123456" + new string(' ', 26);
 
-                byte[] byReceived = MessageHelper.ConvertMessagetoBytes(msg);
-                receiverQueue.Enqueue(byReceived);
+                receiverQueue.Enqueue(MessageHelper.ConvertMessagetoBytes(msg));
             }
             catch (Exception ex)
             {
@@ -1232,9 +1221,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                         // setting loaded when the object was constructed.
                         if (isLogEncrypted)
                         {
-                            StringBuilder tripleDesString = new StringBuilder();
-                            tripleDesString.Append(TripleDES.Encrypt(sbString.ToString(), true));
-                            logWriter.WriteLine(tripleDesString.ToString());
+                            logWriter.WriteLine(TripleDES.Encrypt(sbString.ToString(), true));
                         }
                         else
                         {
@@ -1269,9 +1256,7 @@ namespace GALVILOR.CALL.MessageInterpreter
                         sbString.AppendLine("");
                         if (isLogEncrypted)
                         {
-                            StringBuilder tripleDesString = new StringBuilder();
-                            tripleDesString.Append(TripleDES.Encrypt(sbString.ToString(), true));
-                            exceptionLogWriter.WriteLine(tripleDesString.ToString());
+                            exceptionLogWriter.WriteLine(TripleDES.Encrypt(sbString.ToString(), true));
                         }
                         else
                         {
