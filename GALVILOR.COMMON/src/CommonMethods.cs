@@ -338,7 +338,6 @@ namespace GALVILOR.COMMON
                 // looks up App.Core.Codes. If no such type exists, t is null and the GetFields
                 // call below throws, which reaches the caller through the rethrow.
                 Type t = assembly.GetType(sAssemblyName + "." + sTypeName);
-                var g=Type.GetType(sAssemblyName);
                FieldInfo[] fi = t.GetFields();
                 pMessageNumberList = fi.Where(c => c.FieldType == typeof(CMessageNumber))
                     .Where(c => ((CMessageNumber)c.GetValue(null)).IsResponse && (((CMessageNumber)c.GetValue(null)).AppType == appType || ((CMessageNumber)c.GetValue(null)).AppType == ApplicationType.FORXCommon))

@@ -116,7 +116,6 @@ namespace GALVILOR.COMMON
 
             qmStatusDir = Config.QMSTATUSPATH;
 
-             var encoding = new UTF8Encoding();
             rvst_sndr_stat = "";
             finaloutputdata = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllText(qmStatusDir + @"\output_sndr.txt");
             if (Strings.InStr(finaloutputdata, "STATUS(RUNNING)", CompareMethod.Text) > 0)
@@ -185,7 +184,6 @@ namespace GALVILOR.COMMON
             string finaloutputdata = null;
 
             qmStatusDir = Config.QMSTATUSPATH;
-            var encoding = new UTF8Encoding();
             rvst_rcvr_stat = "";
             finaloutputdata = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllText(qmStatusDir + @"\output_rcvr.txt");
             if (Strings.InStr(finaloutputdata, "STATUS(RUNNING)", CompareMethod.Text) > 0)

@@ -73,7 +73,6 @@ namespace GALVILOR.COMMON
                     _configServer.configureThrottling(_host);
                     if (_configServer.IsIdentityRequired == true)
                     {
-                        ServiceCredentials _serviceCredentials = new ServiceCredentials();
                         _host.Credentials.UserNameAuthentication.UserNamePasswordValidationMode = CommonMethods.GetUserNamePasswordValidationMode(_configServer.USERNAMEPASSWORDVALIDATIONMODE);
                         _host.Credentials.UserNameAuthentication.CustomUserNamePasswordValidator = new ServiceAuthValidation();
 
@@ -146,7 +145,6 @@ namespace GALVILOR.COMMON
                     _configServer.configureThrottling(_host);
                     if (_configServer.IsIdentityRequired == true)
                     {
-                        ServiceCredentials _serviceCredentials = new ServiceCredentials();
                         _host.Credentials.UserNameAuthentication.UserNamePasswordValidationMode = CommonMethods.GetUserNamePasswordValidationMode(_configServer.USERNAMEPASSWORDVALIDATIONMODE);
                         _host.Credentials.UserNameAuthentication.CustomUserNamePasswordValidator = new ServiceAuthValidation();
 
