@@ -36,9 +36,8 @@ namespace GALVILOR.COMMON
         /// </summary>
         public static DateTime HostFormattoDatetime(string sHostDateTime)
         {
-            DateTime dt = new DateTime(Convert.ToInt32(sHostDateTime.Substring(0, 4)),
+            return new DateTime(Convert.ToInt32(sHostDateTime.Substring(0, 4)),
                 Convert.ToInt32(sHostDateTime.Substring(4, 2)), Convert.ToInt32(sHostDateTime.Substring(6, 2)), Convert.ToInt32(sHostDateTime.Substring(8, 2)), Convert.ToInt32(sHostDateTime.Substring(10, 2)), Convert.ToInt32(sHostDateTime.Substring(12, 2)));
-            return dt;
         }
 
         public static long DateTimeToUnixTimestampMicro(DateTime dateTime)

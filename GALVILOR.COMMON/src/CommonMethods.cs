@@ -360,7 +360,6 @@ namespace GALVILOR.COMMON
         /// <param name="appName">Application Name</param>
         public static Boolean LogToEventViewer(Exception ex, string appName)
         {
-            bool flag = false;
             try
             {
                 // An EventLog with an empty log name is used only as a writer. The log an entry
@@ -394,7 +393,7 @@ namespace GALVILOR.COMMON
                 // caller always continues once the box is closed.
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -403,7 +402,6 @@ namespace GALVILOR.COMMON
         /// </summary>
         public static Boolean LogToEventViewer(Exception ex)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -423,7 +421,7 @@ namespace GALVILOR.COMMON
             {
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -432,7 +430,6 @@ namespace GALVILOR.COMMON
         /// <param name="LogMessage"></param>
         public static Boolean LogToEventViewer(string LogMessage, string appName)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -451,7 +448,7 @@ namespace GALVILOR.COMMON
             {
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -460,7 +457,6 @@ namespace GALVILOR.COMMON
         /// </summary>
         public static Boolean LogToEventViewer(string LogMessage)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -478,7 +474,7 @@ namespace GALVILOR.COMMON
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
 
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -730,8 +726,7 @@ namespace GALVILOR.COMMON
             // Keeps only the text before the first comma: 12,Trade gives 12, and a string without
             // a comma is returned whole. A null argument throws.
             string[] ids = strMenuId.Split(',');
-            string menuId = ids[0];
-            return menuId;
+            return ids[0];
         }
 
         /// <summary>
@@ -751,8 +746,7 @@ namespace GALVILOR.COMMON
             // GetBytes throw ArgumentNullException.
             MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(_data));
 
-            T _finalData = (T)deserializer.ReadObject(ms);
-            return _finalData;
+            return (T)deserializer.ReadObject(ms);
 
         }
 

@@ -2226,8 +2226,7 @@ namespace GALVILOR.COMMON
             // Codes 501 to 548 map in consecutive blocks of four to flags 1 to 12, which equals
             // (code - 501) / 4 + 1 with integer division. Any other code, including 500 and 549,
             // gives 0. Example: 510 gives 9 / 4 + 1 = 3, and 548 gives 47 / 4 + 1 = 12.
-            int code = softRejectionCode;
-            switch (code)
+            switch (softRejectionCode)
             {
                 case 501:
                     return 1;

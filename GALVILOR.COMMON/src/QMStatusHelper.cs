@@ -110,7 +110,6 @@ namespace GALVILOR.COMMON
 
         public static string rvvd_chck_sndr_stat()
         {
-            string s = null;
             string qmStatusDir = null;
             string finaloutputdata = null;
 
@@ -173,13 +172,11 @@ namespace GALVILOR.COMMON
                 rvst_sndr_stat = "Queue manager does not exist.";
             }
 
-            s = rvst_sndr_stat;
-            return s;
+            return rvst_sndr_stat;
         }
 
         public static string rvvd_chck_rcvr_stat()
         {
-            string s = null;
             string qmStatusDir = null;
             string finaloutputdata = null;
 
@@ -243,8 +240,7 @@ namespace GALVILOR.COMMON
                 rvst_rcvr_stat = "Queue manager does not exist";
                 rvst_rcvr_labl_text_colr = "Red";
             }
-            s = rvst_rcvr_stat;
-            return s;
+            return rvst_rcvr_stat;
         }
 
         private void checkChannelStatus(object sender, EventArgs e)
