@@ -131,7 +131,7 @@ namespace GALVILOR.COMMON
             {
                 m = Convert.ToInt16(Convert.ToInt32(Math.Floor(Convert.ToDecimal(n / keyLen))));
                 pw = Convert.ToInt16((n % keyLen));
-                r = (int)(len * (Convert.ToInt32(KeyArray[pw]) - 1) + m);
+                r = len * (Convert.ToInt32(KeyArray[pw]) - 1) + m;
                 outArry[r] = inArry[n];
             }
 
@@ -231,7 +231,7 @@ namespace GALVILOR.COMMON
             {
                 m = Convert.ToInt16(Convert.ToInt32(Math.Floor(Convert.ToDecimal(n / keyLen))));
                 pw = Convert.ToInt16((n % keyLen));
-                r = (int)(len * (Convert.ToInt32(KeyArray[pw]) - 1) + m);
+                r = len * (Convert.ToInt32(KeyArray[pw]) - 1) + m;
                 outArray[n] = encArray[r];
             }
 
