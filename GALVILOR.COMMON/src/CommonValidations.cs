@@ -905,8 +905,8 @@ namespace GALVILOR.COMMON
 
             // Only ASCII letters match, and empty text passes because of the * quantifier; digits,
             // spaces and accented letters fail.
-            System.Text.RegularExpressions.Regex AlfaNumeric = new System.Text.RegularExpressions.Regex("^[a-zA-Z]*$");
-            if (AlfaNumeric.IsMatch(StringValue))
+            System.Text.RegularExpressions.Regex Alphabetic = new System.Text.RegularExpressions.Regex("^[a-zA-Z]*$");
+            if (Alphabetic.IsMatch(StringValue))
             {
                 isValid = true;
             }
@@ -926,14 +926,14 @@ namespace GALVILOR.COMMON
 
             // Each match is a single character outside ASCII letters and digits; IgnoreCase has no
             // effect on this class because both cases are already listed.
-            System.Text.RegularExpressions.Match regex = System.Text.RegularExpressions.Regex.Match(StringValue, @"[^a-zA-Z0-9]", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(StringValue, @"[^a-zA-Z0-9]", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             // Walks the special characters in order and stops at the first one missing from
             // SpclCharValue. Text with no special characters never enters the loop and stays
             // valid. Example: "AB-1_2" with "-_" passes, while "AB@1" with "-_" fails on '@'.
-            while (regex.Success)
+            while (match.Success)
             {
-                string specChar = regex.ToString();
-                regex = regex.NextMatch();
+                string specChar = match.ToString();
+                match = match.NextMatch();
 
                 // String.Contains tests the one-character match as a substring, so SpclCharValue
                 // works as an unordered set of allowed characters and its order or repeats do not

@@ -20,11 +20,11 @@ namespace GALVILOR.COMMON
         /// <returns></returns>
         public static Boolean CheckPassword(string inputPassword)
         {
-            bool b = false;
+            bool isValid = false;
             if (inputPassword.Where(c => !_encryptionCharSet.Contains(c)).Count() <= 0)
-                b = true;
+                isValid = true;
 
-            return b;
+            return isValid;
         }
 
         /// <summary>
