@@ -389,7 +389,7 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex2)
             {
-                // Logging failures are shown in a WPF message box and are never rethrown, so the
+                // Logging failures are shown in a message box and are never rethrown, so the
                 // caller always continues once the box is closed.
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
