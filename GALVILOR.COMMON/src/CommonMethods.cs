@@ -18,7 +18,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using static GALVILOR.COMMON.Constants;
-using Y=System.Xml.XPath.Extensions;
 using System.Windows;
 
 namespace GALVILOR.COMMON
