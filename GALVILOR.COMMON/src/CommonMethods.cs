@@ -665,23 +665,23 @@ namespace GALVILOR.COMMON
             // Every character of delimiter acts as a separator on its own, so passing a comma
             // followed by a space splits on commas and on spaces alike. No quoting is recognised,
             // so a delimiter inside a quoted value still splits it.
-            char[] delimanarr = delimiter.ToCharArray();
-            string[] headerCells = lines[0].Split(delimanarr);
+            char[] delimiters = delimiter.ToCharArray();
+            string[] headerCells = lines[0].Split(delimiters);
 
             foreach (string h in headerCells)
             {
-                bool dirtyHeader = false;
-                string cleanHeader = "";
+                bool headerAdded = false;
+                string suffix = "";
                 int dupCount = 0;
-                // Loops until a free column name is found; dirtyHeader becomes true once the
+                // Loops until a free column name is found; headerAdded becomes true once the
                 // column has been added.
-                while (!dirtyHeader)
+                while (!headerAdded)
                 {
                     // The suffix is appended before the #, ' and & characters are stripped, and
                     // the stripped text is what gets checked for duplicates. Headers A#, A and A
                     // become columns A, A_1 and A_2: the first loses its #, the second collides
                     // with A and gets _1, and the third collides with A and A_1 and gets _2.
-                    string tmp = h + cleanHeader;
+                    string tmp = h + suffix;
                     tmp = tmp.Replace("#", "");
                     tmp = tmp.Replace("'", "");
                     tmp = tmp.Replace("&", "");
@@ -690,14 +690,14 @@ namespace GALVILOR.COMMON
                     if (!dt.Columns.Contains(tmp))
                     {
                         dt.Columns.Add(tmp);
-                        dirtyHeader = true;
+                        headerAdded = true;
                     }
                     else
                     {
                         dupCount++;
                         // The suffix is rebuilt from the counter on each pass rather than
                         // appended, so it grows _1, _2, _3 instead of _1_2.
-                        cleanHeader = "_" + dupCount.ToString();
+                        suffix = "_" + dupCount.ToString();
                     }
                 }
 
@@ -709,7 +709,7 @@ namespace GALVILOR.COMMON
                 // A line with more values than there are columns makes Rows.Add throw, while a
                 // line with fewer leaves the remaining columns at their default. A blank line
                 // still yields one empty value and becomes a row.
-                string[] vals = lines[i].Split(delimanarr);
+                string[] vals = lines[i].Split(delimiters);
                 dt.Rows.Add(vals);
             }
             return dt;
