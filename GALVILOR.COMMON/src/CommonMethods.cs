@@ -18,7 +18,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using static GALVILOR.COMMON.Constants;
-using Y=System.Xml.XPath.Extensions;
 using System.Windows;
 
 namespace GALVILOR.COMMON
@@ -338,7 +337,6 @@ namespace GALVILOR.COMMON
                 // looks up App.Core.Codes. If no such type exists, t is null and the GetFields
                 // call below throws, which reaches the caller through the rethrow.
                 Type t = assembly.GetType(sAssemblyName + "." + sTypeName);
-                var g=Type.GetType(sAssemblyName);
                FieldInfo[] fi = t.GetFields();
                 pMessageNumberList = fi.Where(c => c.FieldType == typeof(CMessageNumber))
                     .Where(c => ((CMessageNumber)c.GetValue(null)).IsResponse && (((CMessageNumber)c.GetValue(null)).AppType == appType || ((CMessageNumber)c.GetValue(null)).AppType == ApplicationType.FORXCommon))
@@ -361,7 +359,6 @@ namespace GALVILOR.COMMON
         /// <param name="appName">Application Name</param>
         public static Boolean LogToEventViewer(Exception ex, string appName)
         {
-            bool flag = false;
             try
             {
                 // An EventLog with an empty log name is used only as a writer. The log an entry
@@ -391,11 +388,11 @@ namespace GALVILOR.COMMON
             }
             catch (Exception ex2)
             {
-                // Logging failures are shown in a WPF message box and are never rethrown, so the
+                // Logging failures are shown in a message box and are never rethrown, so the
                 // caller always continues once the box is closed.
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -404,7 +401,6 @@ namespace GALVILOR.COMMON
         /// </summary>
         public static Boolean LogToEventViewer(Exception ex)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -424,7 +420,7 @@ namespace GALVILOR.COMMON
             {
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -433,7 +429,6 @@ namespace GALVILOR.COMMON
         /// <param name="LogMessage"></param>
         public static Boolean LogToEventViewer(string LogMessage, string appName)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -452,7 +447,7 @@ namespace GALVILOR.COMMON
             {
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -461,7 +456,6 @@ namespace GALVILOR.COMMON
         /// </summary>
         public static Boolean LogToEventViewer(string LogMessage)
         {
-            bool flag = false;
             try
             {
                 EventLog evtLog = new EventLog("");
@@ -479,7 +473,7 @@ namespace GALVILOR.COMMON
                 System.Windows.Forms.MessageBox.Show("Exception occured in " + Assembly.GetEntryAssembly().ManifestModule.Name + " : " + ex2.Message);
             }
 
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -671,23 +665,23 @@ namespace GALVILOR.COMMON
             // Every character of delimiter acts as a separator on its own, so passing a comma
             // followed by a space splits on commas and on spaces alike. No quoting is recognised,
             // so a delimiter inside a quoted value still splits it.
-            char[] delimanarr = delimiter.ToCharArray();
-            string[] headerCells = lines[0].Split(delimanarr);
+            char[] delimiters = delimiter.ToCharArray();
+            string[] headerCells = lines[0].Split(delimiters);
 
             foreach (string h in headerCells)
             {
-                bool dirtyHeader = false;
-                string cleanHeader = "";
+                bool headerAdded = false;
+                string suffix = "";
                 int dupCount = 0;
-                // Loops until a free column name is found; dirtyHeader becomes true once the
+                // Loops until a free column name is found; headerAdded becomes true once the
                 // column has been added.
-                while (!dirtyHeader)
+                while (!headerAdded)
                 {
                     // The suffix is appended before the #, ' and & characters are stripped, and
                     // the stripped text is what gets checked for duplicates. Headers A#, A and A
                     // become columns A, A_1 and A_2: the first loses its #, the second collides
                     // with A and gets _1, and the third collides with A and A_1 and gets _2.
-                    string tmp = h + cleanHeader;
+                    string tmp = h + suffix;
                     tmp = tmp.Replace("#", "");
                     tmp = tmp.Replace("'", "");
                     tmp = tmp.Replace("&", "");
@@ -696,14 +690,14 @@ namespace GALVILOR.COMMON
                     if (!dt.Columns.Contains(tmp))
                     {
                         dt.Columns.Add(tmp);
-                        dirtyHeader = true;
+                        headerAdded = true;
                     }
                     else
                     {
                         dupCount++;
                         // The suffix is rebuilt from the counter on each pass rather than
                         // appended, so it grows _1, _2, _3 instead of _1_2.
-                        cleanHeader = "_" + dupCount.ToString();
+                        suffix = "_" + dupCount.ToString();
                     }
                 }
 
@@ -715,7 +709,7 @@ namespace GALVILOR.COMMON
                 // A line with more values than there are columns makes Rows.Add throw, while a
                 // line with fewer leaves the remaining columns at their default. A blank line
                 // still yields one empty value and becomes a row.
-                string[] vals = lines[i].Split(delimanarr);
+                string[] vals = lines[i].Split(delimiters);
                 dt.Rows.Add(vals);
             }
             return dt;
@@ -731,8 +725,7 @@ namespace GALVILOR.COMMON
             // Keeps only the text before the first comma: 12,Trade gives 12, and a string without
             // a comma is returned whole. A null argument throws.
             string[] ids = strMenuId.Split(',');
-            string menuId = ids[0];
-            return menuId;
+            return ids[0];
         }
 
         /// <summary>
@@ -752,8 +745,7 @@ namespace GALVILOR.COMMON
             // GetBytes throw ArgumentNullException.
             MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(_data));
 
-            T _finalData = (T)deserializer.ReadObject(ms);
-            return _finalData;
+            return (T)deserializer.ReadObject(ms);
 
         }
 
