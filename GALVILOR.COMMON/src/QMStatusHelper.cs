@@ -42,7 +42,7 @@ namespace GALVILOR.COMMON
         private static ServiceController IBMMQService ;
 
         private static GALVILOR.COMMON.Configuration.ConfigApplication Config ;
-        private static GALVILOR.COMMON.Configuration.ConfigNetCommIMBMQ Config1;
+        private static GALVILOR.COMMON.Configuration.ConfigNetCommIBMMQ Config1;
 
         private bool rvbl_load_flag;
         private string keyValue;

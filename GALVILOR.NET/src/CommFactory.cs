@@ -233,14 +233,14 @@ namespace GALVILOR.NET
             private bool _isConnected;
             /// <summary>
             /// Passes null to the base as the defragment manager, whatever the caller supplies. Any
-            /// exception in the body, including a failed cast to ConfigNetCommIMBMQ, is caught, and
+            /// exception in the body, including a failed cast to ConfigNetCommIBMMQ, is caught, and
             /// the fields keep their earlier values.
             /// </summary>
             public IBMMQ(IConfig _objconfig, IDefragmentManager defragment = null) : base(_objconfig, null)
             {
                 try
                 {
-                    ConfigNetCommIMBMQ m_temp = (ConfigNetCommIMBMQ)_objconfig;
+                    ConfigNetCommIBMMQ m_temp = (ConfigNetCommIBMMQ)_objconfig;
                     threadSleep = m_temp.THREAD_SLEEP;
                     queueManagerName = m_temp.MQ_MANAGER_NAME;
                     senderQueueName = m_temp.REMOTE_SENDER_QUEUE;

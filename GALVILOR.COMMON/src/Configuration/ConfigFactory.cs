@@ -23,7 +23,7 @@ namespace GALVILOR.COMMON.Configuration
                 {
                     case "NETCOMMTCP": config = new ConfigNetCommTCP(Configuration); break;
                     case "NETCOMMUDP": config = new ConfigNetCommUDP(Configuration); break;
-                    case "NETCOMMIBMMQ": config = new ConfigNetCommIMBMQ(Configuration); break;
+                    case "NETCOMMIBMMQ": config = new ConfigNetCommIBMMQ(Configuration); break;
                     case "APPDATA": config = new ConfigApplication(Configuration); break;
                     case "SECURITY": config = new ConfigSecurity(Configuration); break;
                     case "DATASERVICE": config = new ConfigDatabase(Configuration); break;

@@ -12,7 +12,7 @@ using System.Xml.Linq;
 
 namespace GALVILOR.COMMON.Configuration
 {
-    public class ConfigNetCommIMBMQ : ConfigNetComm
+    public class ConfigNetCommIBMMQ : ConfigNetComm
     {
         /// <summary>
         /// String fields start empty and are overwritten only when their entry passes validation;
@@ -45,7 +45,7 @@ namespace GALVILOR.COMMON.Configuration
         /// The base constructor runs first, so a bad COMM_TYPE or PROTOCOL_IDNT is reported before
         /// any entry below is looked at.
         /// </summary>
-        public ConfigNetCommIMBMQ(XElement element) : base(element)
+        public ConfigNetCommIBMMQ(XElement element) : base(element)
         {
             if (CommonValidations.ValidateIPAddress(ConfigConstants.ReadValueAttribute(element.Element("SERVER_IP"))))
                 this.SERVER_IP = ConfigConstants.ReadValueAttribute(element.Element("SERVER_IP"));
