@@ -215,7 +215,7 @@ namespace GALVILOR.COMMON.Configuration
             // does a blank value.
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISBROADCASTLOGGED"))))
             {
-                this.ISBROADCASTLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISBROADCASTLOGGED")).Equals("1") ? true : false;
+                this.ISBROADCASTLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISBROADCASTLOGGED")).Equals("1");
             }
             else
             {
@@ -224,7 +224,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISINTERACTIVELOGGED"))))
             {
-                this.ISINTERACTIVELOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISINTERACTIVELOGGED")).Equals("1") ? true : false;
+                this.ISINTERACTIVELOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISINTERACTIVELOGGED")).Equals("1");
             }
             else
             {
@@ -233,7 +233,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISQUERYLOGGED"))))
             {
-                this.ISQUERYLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISQUERYLOGGED")).Equals("1") ? true : false;
+                this.ISQUERYLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISQUERYLOGGED")).Equals("1");
             }
             else
             {
@@ -242,7 +242,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISGENERALINFOLOGGED"))))
             {
-                this.ISGENERALINFOLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISGENERALINFOLOGGED")).Equals("1") ? true : false;
+                this.ISGENERALINFOLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISGENERALINFOLOGGED")).Equals("1");
             }
             else
             {
@@ -251,7 +251,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISUSERSLOGGEDINLOGGED"))))
             {
-                this.ISUSERSLOGGEDINLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISUSERSLOGGEDINLOGGED")).Equals("1") ? true : false;
+                this.ISUSERSLOGGEDINLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISUSERSLOGGEDINLOGGED")).Equals("1");
             }
             else
             {
@@ -260,7 +260,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISSENDERLOGGED"))))
             {
-                this.ISSENDERLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISSENDERLOGGED")).Equals("1") ? true : false;
+                this.ISSENDERLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISSENDERLOGGED")).Equals("1");
             }
             else
             {
@@ -269,7 +269,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISRECEIVERLOGGED"))))
             {
-                this.ISRECEIVERLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISRECEIVERLOGGED")).Equals("1") ? true : false;
+                this.ISRECEIVERLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISRECEIVERLOGGED")).Equals("1");
             }
             else
             {
@@ -280,7 +280,7 @@ namespace GALVILOR.COMMON.Configuration
             // non-blank value other than "1", such as "0", turns it off.
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISEXCEPTIONINFOLOGGED"))))
             {
-                this.ISEXCEPTIONINFOLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISEXCEPTIONINFOLOGGED")).Equals("1") ? true : false;
+                this.ISEXCEPTIONINFOLOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISEXCEPTIONINFOLOGGED")).Equals("1");
             }
             else
             {
@@ -289,7 +289,7 @@ namespace GALVILOR.COMMON.Configuration
 
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISPERFORMANCELOGGED"))))
             {
-                this.ISPERFORMANCELOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISPERFORMANCELOGGED")).Equals("1") ? true : false;
+                this.ISPERFORMANCELOGGED = ConfigConstants.ReadValueAttribute(element.Element("ISPERFORMANCELOGGED")).Equals("1");
             }
             else
             {
@@ -299,7 +299,7 @@ namespace GALVILOR.COMMON.Configuration
             // The flag is only stored here; no encryption takes place in this class.
             if (!string.IsNullOrWhiteSpace(ConfigConstants.ReadValueAttribute(element.Element("ISLOGENCRYPTED"))))
             {
-                this.ISLOGENCRYPTED = ConfigConstants.ReadValueAttribute(element.Element("ISLOGENCRYPTED")).Equals("1") ? true : false;
+                this.ISLOGENCRYPTED = ConfigConstants.ReadValueAttribute(element.Element("ISLOGENCRYPTED")).Equals("1");
             }
             else
             {

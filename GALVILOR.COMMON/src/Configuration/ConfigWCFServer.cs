@@ -164,10 +164,10 @@ namespace GALVILOR.COMMON.Configuration
                 // Only the exact text "1" enables the flag, so "true" or "yes" give false; a value
                 // that fails validation keeps the initializer's false.
                 if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("HTTPGETENABLED"))))
-                    HTTPGETENABLED = ConfigConstants.ReadValueAttribute(element.Element("HTTPGETENABLED")) == "1" ? true : false;
+                    HTTPGETENABLED = ConfigConstants.ReadValueAttribute(element.Element("HTTPGETENABLED")) == "1";
 
                 if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("ISWEBSOCKETSERVICE"))))
-                    ISWEBSOCKETSERVICE = ConfigConstants.ReadValueAttribute(element.Element("ISWEBSOCKETSERVICE")) == "1" ? true : false;
+                    ISWEBSOCKETSERVICE = ConfigConstants.ReadValueAttribute(element.Element("ISWEBSOCKETSERVICE")) == "1";
                 else ISWEBSOCKETSERVICE = false;
 
                 // One variable is reused for every parse; a value that does not parse leaves the
