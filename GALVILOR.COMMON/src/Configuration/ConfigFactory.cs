@@ -19,7 +19,7 @@ namespace GALVILOR.COMMON.Configuration
             IConfig config = null;
             try
             {
-                switch (Configuration.Attribute("type").Value.ToString())
+                switch (Configuration.Attribute("type").Value)
                 {
                     case "NETCOMMTCP": config = new ConfigNetCommTCP(Configuration); break;
                     case "NETCOMMUDP": config = new ConfigNetCommUDP(Configuration); break;

@@ -105,7 +105,7 @@ namespace GALVILOR.COMMON.Configuration
                         // CreateConfig runs before the key is read; a repeated key makes
                         // Dictionary.Add throw ArgumentException, which is not caught below and
                         // ends construction.
-                        AppConfig.Add(element.Attribute("key").Value.ToString(),  ConfigItem );
+                        AppConfig.Add(element.Attribute("key").Value, ConfigItem);
                     }
                 }
                 catch (XmlException)

@@ -123,7 +123,7 @@ namespace GALVILOR.COMMON.Configuration
             {
                 // The default is 1000 when MAX_RECONNECTION_TIME is absent or fails
                 // ValidateString.
-                MAX_RECONNECTION_TIME = Convert.ToInt32(1000);
+                MAX_RECONNECTION_TIME = 1000;
             }
             if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element("RETRYCOUNT"))))
             {
