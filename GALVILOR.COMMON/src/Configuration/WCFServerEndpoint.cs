@@ -336,8 +336,8 @@ namespace GALVILOR.COMMON.Configuration
                                 ((System.ServiceModel.WSDualHttpBinding)(BINDING)).TransactionFlow = true;
                                 // The inactivity timeout is set on the binding's own session
                                 // object, which Mono leaves null.
-                                var reliableBindingElemet = new ReliableSessionBindingElement(true);
-                                reliableBindingElemet.MaxPendingChannels = MAXPENDINGCHANNELS;
+                                var reliableBindingElement = new ReliableSessionBindingElement(true);
+                                reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
                                 if (((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession != null)
                                     ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                             }
@@ -422,9 +422,9 @@ namespace GALVILOR.COMMON.Configuration
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "INACTIVITYTIMEOUT")), out temp) && temp != 0)
                             {
-                                var reliableBindingElemet = new ReliableSessionBindingElement(true);
-                                reliableBindingElemet.MaxPendingChannels = MAXPENDINGCHANNELS;
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession = new OptionalReliableSession(reliableBindingElemet);
+                                var reliableBindingElement = new ReliableSessionBindingElement(true);
+                                reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
+                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession = new OptionalReliableSession(reliableBindingElement);
                                 ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession.Enabled = true;
                                 ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                                 // An absent, empty or "0" USETIMESTAMP selects the timestamp
