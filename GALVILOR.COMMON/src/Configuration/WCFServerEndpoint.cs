@@ -28,7 +28,7 @@ namespace GALVILOR.COMMON.Configuration
         /// <summary>
         /// Set by each non-metadata binding case. Absent or non-numeric input gives 1 for NETTCP
         /// and NETHTTPS and 1000 for HTTP and WSDUALHTTP. It stays 0 when a metadata binding is
-        /// built. TCP and HTTPS copy it into the reliable session element.
+        /// built. HTTPS copies it into the reliable session element.
         /// </summary>
         public int MAXPENDINGCHANNELS;
         /// <summary>
@@ -62,7 +62,7 @@ namespace GALVILOR.COMMON.Configuration
         /// Matching on the binding name is case-sensitive, unlike the SECURITYMODE values, which
         /// are upper-cased first. Each case first creates a fresh binding and then applies the
         /// child values in order. MAXPENDINGCHANNELS is always read before the reliable session
-        /// block that uses it.
+        /// block, which uses it in the HTTPS case.
         /// </summary>
         private void setBinding(string binding, XElement element, bool IsMEXEP = false)
         {
@@ -103,14 +103,13 @@ namespace GALVILOR.COMMON.Configuration
                                     "OPENTIMEOUT")), out temp))
                                 ((NetTcpBinding)(BINDING)).OpenTimeout = TimeSpan.FromSeconds(temp);
                             int result;
-                            // The parsed value is only stored here; it reaches the binding only if
-                            // the INACTIVITYTIMEOUT block below builds a reliable session.
+                            // The parsed value is only kept in the public field; the binding's own
+                            // reliable session keeps its pending channel limit.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXPENDINGCHANNELS")), out result))
                                 MAXPENDINGCHANNELS = result;
                             else
                                 MAXPENDINGCHANNELS = 1;
-                            temp = 0;
                             // Only the integer 1 enables port sharing. Any other integer, such as
                             // 0 or 2, disables it, and non-numeric text leaves the default.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
@@ -180,10 +179,6 @@ namespace GALVILOR.COMMON.Configuration
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "INACTIVITYTIMEOUT")), out seconds) && seconds != 0)
                             {
-                                // The true argument asks for ordered delivery; the binding's
-                                // session keeps its own ordering and pending channel limit.
-                                var reliableBindingElement = new ReliableSessionBindingElement(true);
-                                reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
                                 // The binding's own session object is changed in place, since
                                 // Mono has no setter for it and leaves it null.
                                 if (((NetTcpBinding)(BINDING)).ReliableSession != null)
@@ -319,8 +314,8 @@ namespace GALVILOR.COMMON.Configuration
                             }
                             else
                                 ((System.ServiceModel.WSDualHttpBinding)(BINDING)).Security.Mode = WSDualHttpSecurityMode.None;
-                            // MAXPENDINGCHANNELS is read after security here. It is still read
-                            // before the reliable session block below, which needs it.
+                            // MAXPENDINGCHANNELS is read after security here and, as in the TCP
+                            // case, only kept in the public field.
                             int result;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXPENDINGCHANNELS")), out result))
@@ -336,8 +331,6 @@ namespace GALVILOR.COMMON.Configuration
                                 ((System.ServiceModel.WSDualHttpBinding)(BINDING)).TransactionFlow = true;
                                 // The inactivity timeout is set on the binding's own session
                                 // object, which Mono leaves null.
-                                var reliableBindingElement = new ReliableSessionBindingElement(true);
-                                reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
                                 if (((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession != null)
                                     ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                             }
