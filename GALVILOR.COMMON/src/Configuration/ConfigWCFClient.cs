@@ -130,8 +130,7 @@ namespace GALVILOR.COMMON.Configuration
                 // TryParse writes 0 into RETRY_COUNT when it fails, so the reset below is what
                 // turns text like "abc" into 10 rather than 0. A parsable negative such as "-5" is
                 // kept as it is.
-                bool rCount = Int32.TryParse(ConfigConstants.ReadValueAttribute(element.Element("RETRYCOUNT")), out RETRY_COUNT);
-                if (!rCount)
+                if (!Int32.TryParse(ConfigConstants.ReadValueAttribute(element.Element("RETRYCOUNT")), out RETRY_COUNT))
                 {
                     // This restores the default after a failed parse has overwritten the field
                     // with 0.
@@ -147,8 +146,7 @@ namespace GALVILOR.COMMON.Configuration
             {
                 // This works the same way as the retry count: a failed parse writes 0 first, and
                 // the next lines replace that 0 with 10.
-                bool rInt = Int32.TryParse(ConfigConstants.ReadValueAttribute(element.Element("RETRYINTERVAL")), out RETRY_INTERVAL);
-                if (!rInt)
+                if (!Int32.TryParse(ConfigConstants.ReadValueAttribute(element.Element("RETRYINTERVAL")), out RETRY_INTERVAL))
                 {
                     // This replaces the 0 left by a failed parse with the default interval.
                     RETRY_INTERVAL = 10;
