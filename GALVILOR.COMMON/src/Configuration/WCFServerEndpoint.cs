@@ -22,7 +22,7 @@ namespace GALVILOR.COMMON.Configuration
         /// <summary>
         /// Result of setBinding. It is null when the BINDING value matches no case.
         /// </summary>
-        public System.ServiceModel.Channels.Binding BINDING;
+        public Binding BINDING;
         public Uri ENDPOINTADDRESS;
         public TimeSpan INACTIVITYTIMEOUT;
         /// <summary>
@@ -83,25 +83,25 @@ namespace GALVILOR.COMMON.Configuration
                             // is a long.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERPOOLSIZE")), out temp))
-                                ((NetTcpBinding)(BINDING)).MaxBufferPoolSize = temp;
+                                ((NetTcpBinding)BINDING).MaxBufferPoolSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERSIZE")), out temp))
-                                ((NetTcpBinding)(BINDING)).MaxBufferSize = temp;
+                                ((NetTcpBinding)BINDING).MaxBufferSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXRECEIVEDMESSAGESIZE")), out temp))
-                                ((NetTcpBinding)(BINDING)).MaxReceivedMessageSize = temp;
+                                ((NetTcpBinding)BINDING).MaxReceivedMessageSize = temp;
                             // Timeout children hold whole seconds; for example, "30" becomes a
                             // 30-second SendTimeout. A missing or non-numeric value keeps the
                             // binding default.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "SENDTIMEOUT")), out temp))
-                                ((NetTcpBinding)(BINDING)).SendTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetTcpBinding)BINDING).SendTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "RECEIVETIMEOUT")), out temp))
-                                ((NetTcpBinding)(BINDING)).ReceiveTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetTcpBinding)BINDING).ReceiveTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "OPENTIMEOUT")), out temp))
-                                ((NetTcpBinding)(BINDING)).OpenTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetTcpBinding)BINDING).OpenTimeout = TimeSpan.FromSeconds(temp);
                             int result;
                             // The parsed value is only kept in the public field; the binding's own
                             // reliable session keeps its pending channel limit.
@@ -114,7 +114,7 @@ namespace GALVILOR.COMMON.Configuration
                             // 0 or 2, disables it, and non-numeric text leaves the default.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "PORTSHARINGENABLED")), out temp))
-                                ((NetTcpBinding)(BINDING)).PortSharingEnabled = (temp == 1);
+                                ((NetTcpBinding)BINDING).PortSharingEnabled = (temp == 1);
                             // When SECURITYMODE is absent or blank, the TCP case sets no security
                             // at all and the binding keeps its constructor defaults.
                             if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element(
@@ -128,10 +128,10 @@ namespace GALVILOR.COMMON.Configuration
                                     // Message mode with user name credentials at the message
                                     // level, and no transport credential or protection.
                                     case "MESSAGE":
-                                        ((NetTcpBinding)(BINDING)).Security.Mode = SecurityMode.Message;
-                                        ((NetTcpBinding)(BINDING)).Security.Message.ClientCredentialType = MessageCredentialType.UserName;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
+                                        ((NetTcpBinding)BINDING).Security.Mode = SecurityMode.Message;
+                                        ((NetTcpBinding)BINDING).Security.Message.ClientCredentialType = MessageCredentialType.UserName;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
                                         break;
                                     case "TRANSPORT":
                                         // Without the certificate flag, this branch changes
@@ -140,38 +140,38 @@ namespace GALVILOR.COMMON.Configuration
                                         // does.
                                         if (_certRequired)
                                         {
-                                            ((NetTcpBinding)(BINDING)).Security.Mode = SecurityMode.Transport;
-                                            ((NetTcpBinding)(BINDING)).Security.Message.ClientCredentialType = MessageCredentialType.None;
-                                            ((NetTcpBinding)(BINDING)).Security.Transport.ClientCredentialType = TcpClientCredentialType.None; 
-                                            ((NetTcpBinding)(BINDING)).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.EncryptAndSign;
+                                            ((NetTcpBinding)BINDING).Security.Mode = SecurityMode.Transport;
+                                            ((NetTcpBinding)BINDING).Security.Message.ClientCredentialType = MessageCredentialType.None;
+                                            ((NetTcpBinding)BINDING).Security.Transport.ClientCredentialType = TcpClientCredentialType.None; 
+                                            ((NetTcpBinding)BINDING).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.EncryptAndSign;
                                         }
                                         break;
                                     case "NONE":
-                                        ((NetTcpBinding)(BINDING)).Security.Mode = SecurityMode.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Message.ClientCredentialType = MessageCredentialType.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
+                                        ((NetTcpBinding)BINDING).Security.Mode = SecurityMode.None;
+                                        ((NetTcpBinding)BINDING).Security.Message.ClientCredentialType = MessageCredentialType.None;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
                                         break;
                                     // Combines transport protection with user name message
                                     // credentials, and asks the transport for a client
                                     // certificate.
                                     case "TRANSPORTWITHMESSAGECREDENTIAL":
-                                        ((NetTcpBinding)(BINDING)).Security.Mode = SecurityMode.TransportWithMessageCredential;
-                                        ((NetTcpBinding)(BINDING)).Security.Message.ClientCredentialType = MessageCredentialType.UserName;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ClientCredentialType = TcpClientCredentialType.Certificate;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.EncryptAndSign;
+                                        ((NetTcpBinding)BINDING).Security.Mode = SecurityMode.TransportWithMessageCredential;
+                                        ((NetTcpBinding)BINDING).Security.Message.ClientCredentialType = MessageCredentialType.UserName;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ClientCredentialType = TcpClientCredentialType.Certificate;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.EncryptAndSign;
                                         break;
                                     // Any unrecognised mode string turns security off completely.
                                     default:
-                                        ((NetTcpBinding)(BINDING)).Security.Mode = SecurityMode.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Message.ClientCredentialType = MessageCredentialType.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
-                                        ((NetTcpBinding)(BINDING)).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
+                                        ((NetTcpBinding)BINDING).Security.Mode = SecurityMode.None;
+                                        ((NetTcpBinding)BINDING).Security.Message.ClientCredentialType = MessageCredentialType.None;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+                                        ((NetTcpBinding)BINDING).Security.Transport.ProtectionLevel = System.Net.Security.ProtectionLevel.None;
                                         break;
                                 }
                             }
-                            ((NetTcpBinding)(BINDING)).TransferMode = TransferMode.Buffered;
-                            ((NetTcpBinding)(BINDING)).MaxConnections = MAXCONNECTIONS;
+                            ((NetTcpBinding)BINDING).TransferMode = TransferMode.Buffered;
+                            ((NetTcpBinding)BINDING).MaxConnections = MAXCONNECTIONS;
                             // A reliable session is added only when INACTIVITYTIMEOUT parses to a
                             // non-zero integer. Zero, absent or non-numeric input leaves reliable
                             // sessions at the binding default.
@@ -181,10 +181,10 @@ namespace GALVILOR.COMMON.Configuration
                             {
                                 // The binding's own session object is changed in place, since
                                 // Mono has no setter for it and leaves it null.
-                                if (((NetTcpBinding)(BINDING)).ReliableSession != null)
+                                if (((NetTcpBinding)BINDING).ReliableSession != null)
                                 {
-                                    ((NetTcpBinding)(BINDING)).ReliableSession.Enabled = true;
-                                    ((NetTcpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(seconds);
+                                    ((NetTcpBinding)BINDING).ReliableSession.Enabled = true;
+                                    ((NetTcpBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(seconds);
                                 }
                             }
                             // Ends the non-metadata TCP path; the else below is reached only for a
@@ -201,26 +201,26 @@ namespace GALVILOR.COMMON.Configuration
                     {
                         if (!IsMEXEP)
                         {
-                            BINDING = new System.ServiceModel.BasicHttpBinding();
+                            BINDING = new BasicHttpBinding();
                             int temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERPOOLSIZE")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).MaxBufferPoolSize = temp;
+                                ((BasicHttpBinding)BINDING).MaxBufferPoolSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERSIZE")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).MaxBufferSize = temp;
+                                ((BasicHttpBinding)BINDING).MaxBufferSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXRECEIVEDMESSAGESIZE")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).MaxReceivedMessageSize = temp;
+                                ((BasicHttpBinding)BINDING).MaxReceivedMessageSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "SENDTIMEOUT")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).SendTimeout = TimeSpan.FromSeconds(temp);
+                                ((BasicHttpBinding)BINDING).SendTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "RECEIVETIMEOUT")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).ReceiveTimeout = TimeSpan.FromSeconds(temp);
+                                ((BasicHttpBinding)BINDING).ReceiveTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "OPENTIMEOUT")), out temp))
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).OpenTimeout = TimeSpan.FromSeconds(temp);
+                                ((BasicHttpBinding)BINDING).OpenTimeout = TimeSpan.FromSeconds(temp);
                             // Defaults to 1000 here, but no reliable session is built in this
                             // case, so the value is only kept in the public field.
                             int result;
@@ -238,33 +238,33 @@ namespace GALVILOR.COMMON.Configuration
                                     "SECURITYMODE")).ToUpper())
                                 {
                                     case "MESSAGE":
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.Message;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.Message;
                                         break;
                                     case "TRANSPORT":
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.Transport;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.Transport;
                                         break;
                                     case "NONE":
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.None;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.None;
                                         break;
                                     // Authenticates the client at the HTTP transport level without
                                     // encrypting or signing messages.
                                     case "TRANSPORTCREDENTIALONLY":
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.TransportCredentialOnly;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.TransportCredentialOnly;
                                         break;
                                     case "TRANSPORTWITHMESSAGECREDENTIAL":
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.TransportWithMessageCredential;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.TransportWithMessageCredential;
                                         break;
                                     // Unrecognised mode strings fall back to no security.
                                     default:
-                                        ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.None;
+                                        ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.None;
                                         break;
                                 }
                             }
                             else
                             {
-                                ((System.ServiceModel.BasicHttpBinding)(BINDING)).Security.Mode = BasicHttpSecurityMode.None;
+                                ((BasicHttpBinding)BINDING).Security.Mode = BasicHttpSecurityMode.None;
                             }
-                            ((System.ServiceModel.BasicHttpBinding)(BINDING)).TransferMode = TransferMode.Buffered;
+                            ((BasicHttpBinding)BINDING).TransferMode = TransferMode.Buffered;
                         }
                         else
                             BINDING = System.ServiceModel.Description.MetadataExchangeBindings.CreateMexHttpBinding();
@@ -276,23 +276,23 @@ namespace GALVILOR.COMMON.Configuration
                     {
                         if (!IsMEXEP)
                         {
-                            BINDING = new System.ServiceModel.WSDualHttpBinding();
+                            BINDING = new WSDualHttpBinding();
                             int temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERPOOLSIZE")), out temp))
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).MaxBufferPoolSize = temp;
+                                ((WSDualHttpBinding)BINDING).MaxBufferPoolSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXRECEIVEDMESSAGESIZE")), out temp))
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).MaxReceivedMessageSize = temp;
+                                ((WSDualHttpBinding)BINDING).MaxReceivedMessageSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "SENDTIMEOUT")), out temp))
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).SendTimeout = TimeSpan.FromSeconds(temp);
+                                ((WSDualHttpBinding)BINDING).SendTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "RECEIVETIMEOUT")), out temp))
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReceiveTimeout = TimeSpan.FromSeconds(temp);
+                                ((WSDualHttpBinding)BINDING).ReceiveTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "OPENTIMEOUT")), out temp))
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).OpenTimeout = TimeSpan.FromSeconds(temp);
+                                ((WSDualHttpBinding)BINDING).OpenTimeout = TimeSpan.FromSeconds(temp);
                             // Only MESSAGE and NONE are recognised for dual HTTP. Any other value,
                             // or a missing one, results in None.
                             if (CommonValidations.ValidateString(ConfigConstants.ReadValueAttribute(element.Element(
@@ -302,18 +302,18 @@ namespace GALVILOR.COMMON.Configuration
                                     "SECURITYMODE")).ToUpper())
                                 {
                                     case "MESSAGE":
-                                        ((System.ServiceModel.WSDualHttpBinding)(BINDING)).Security.Mode = WSDualHttpSecurityMode.Message;
+                                        ((WSDualHttpBinding)BINDING).Security.Mode = WSDualHttpSecurityMode.Message;
                                         break;
                                     case "NONE":
-                                        ((System.ServiceModel.WSDualHttpBinding)(BINDING)).Security.Mode = WSDualHttpSecurityMode.None;
+                                        ((WSDualHttpBinding)BINDING).Security.Mode = WSDualHttpSecurityMode.None;
                                         break;
                                     default:
-                                        ((System.ServiceModel.WSDualHttpBinding)(BINDING)).Security.Mode = WSDualHttpSecurityMode.None;
+                                        ((WSDualHttpBinding)BINDING).Security.Mode = WSDualHttpSecurityMode.None;
                                         break;
                                 }
                             }
                             else
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).Security.Mode = WSDualHttpSecurityMode.None;
+                                ((WSDualHttpBinding)BINDING).Security.Mode = WSDualHttpSecurityMode.None;
                             // MAXPENDINGCHANNELS is read after security here and, as in the TCP
                             // case, only kept in the public field.
                             int result;
@@ -328,11 +328,11 @@ namespace GALVILOR.COMMON.Configuration
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "INACTIVITYTIMEOUT")), out temp) && temp != 0)
                             {
-                                ((System.ServiceModel.WSDualHttpBinding)(BINDING)).TransactionFlow = true;
+                                ((WSDualHttpBinding)BINDING).TransactionFlow = true;
                                 // The inactivity timeout is set on the binding's own session
                                 // object, which Mono leaves null.
-                                if (((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession != null)
-                                    ((System.ServiceModel.WSDualHttpBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
+                                if (((WSDualHttpBinding)BINDING).ReliableSession != null)
+                                    ((WSDualHttpBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                             }
                         }
                         else
@@ -348,26 +348,26 @@ namespace GALVILOR.COMMON.Configuration
                     {
                         if (!IsMEXEP)
                         {
-                            BINDING = new System.ServiceModel.NetHttpsBinding();
+                            BINDING = new NetHttpsBinding();
                             int temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERPOOLSIZE")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).MaxBufferPoolSize = temp;
+                                ((NetHttpsBinding)BINDING).MaxBufferPoolSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXBUFFERSIZE")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).MaxBufferSize = temp;
+                                ((NetHttpsBinding)BINDING).MaxBufferSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "MAXRECEIVEDMESSAGESIZE")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).MaxReceivedMessageSize = temp;
+                                ((NetHttpsBinding)BINDING).MaxReceivedMessageSize = temp;
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "SENDTIMEOUT")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).SendTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetHttpsBinding)BINDING).SendTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "RECEIVETIMEOUT")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReceiveTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetHttpsBinding)BINDING).ReceiveTimeout = TimeSpan.FromSeconds(temp);
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
                                     "OPENTIMEOUT")), out temp))
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).OpenTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetHttpsBinding)BINDING).OpenTimeout = TimeSpan.FromSeconds(temp);
                             // Defaults to 1, the same as the TCP case, because this value feeds
                             // the reliable session element below.
                             int result;
@@ -390,26 +390,26 @@ namespace GALVILOR.COMMON.Configuration
                                         // explicitly set to Transport below.
                                         if (_certRequired)
                                         {
-                                            ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Mode = BasicHttpsSecurityMode.Transport;
-                                            ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
+                                            ((NetHttpsBinding)BINDING).Security.Mode = BasicHttpsSecurityMode.Transport;
+                                            ((NetHttpsBinding)BINDING).Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
                                         }
                                         break;
                                     // HTTPS transport with a client certificate, plus user name
                                     // credentials in the message.
                                     case "TRANSPORTWITHMESSAGECREDENTIAL":
-                                        ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Mode = BasicHttpsSecurityMode.TransportWithMessageCredential;
-                                        ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Message.ClientCredentialType = BasicHttpMessageCredentialType.UserName;
-                                        ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Transport.ClientCredentialType = HttpClientCredentialType.Certificate;
+                                        ((NetHttpsBinding)BINDING).Security.Mode = BasicHttpsSecurityMode.TransportWithMessageCredential;
+                                        ((NetHttpsBinding)BINDING).Security.Message.ClientCredentialType = BasicHttpMessageCredentialType.UserName;
+                                        ((NetHttpsBinding)BINDING).Security.Transport.ClientCredentialType = HttpClientCredentialType.Certificate;
                                         break;
                                     // Unrecognised values still get transport security, with no
                                     // client credential.
                                     default:
-                                        ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Mode = BasicHttpsSecurityMode.Transport;
-                                        ((System.ServiceModel.NetHttpsBinding)(BINDING)).Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
+                                        ((NetHttpsBinding)BINDING).Security.Mode = BasicHttpsSecurityMode.Transport;
+                                        ((NetHttpsBinding)BINDING).Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
                                         break;
                                 }
                             }
-                            ((System.ServiceModel.NetHttpsBinding)(BINDING)).TransferMode = TransferMode.Buffered;
+                            ((NetHttpsBinding)BINDING).TransferMode = TransferMode.Buffered;
                             // Both the reliable session and the timestamp handling below happen
                             // only when INACTIVITYTIMEOUT is a non-zero integer.
                             if (int.TryParse(ConfigConstants.ReadValueAttribute(element.Element(
@@ -417,9 +417,9 @@ namespace GALVILOR.COMMON.Configuration
                             {
                                 var reliableBindingElement = new ReliableSessionBindingElement(true);
                                 reliableBindingElement.MaxPendingChannels = MAXPENDINGCHANNELS;
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession = new OptionalReliableSession(reliableBindingElement);
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession.Enabled = true;
-                                ((System.ServiceModel.NetHttpsBinding)(BINDING)).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
+                                ((NetHttpsBinding)BINDING).ReliableSession = new OptionalReliableSession(reliableBindingElement);
+                                ((NetHttpsBinding)BINDING).ReliableSession.Enabled = true;
+                                ((NetHttpsBinding)BINDING).ReliableSession.InactivityTimeout = TimeSpan.FromSeconds(temp);
                                 // An absent, empty or "0" USETIMESTAMP selects the timestamp
                                 // change below. Any other text, such as "1", leaves the timestamp
                                 // setting alone.
