@@ -328,7 +328,7 @@ namespace GALVILOR.COMMON.Configuration
         /// Follows the same pattern for the info level: OFF through ALL map one to one, and
         /// anything else, such as "Warn", yields All.
         /// </summary>
-        private GALVILOR.COMMON.Constants.INFOLOGGINGLEVEL setLoggerLevel(string mode)
+        private Constants.INFOLOGGINGLEVEL setLoggerLevel(string mode)
         {
             switch (mode)
             {
