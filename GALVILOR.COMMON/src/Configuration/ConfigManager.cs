@@ -91,7 +91,7 @@ namespace GALVILOR.COMMON.Configuration
                 // This picks every element named Configuration that is a child of any element, so
                 // entries directly under the root and entries nested deeper are all collected, but
                 // a root element that is itself named Configuration is not.
-                var postsWithChild = from p in myXmlDocument.Descendants().Elements("Configuration")
+                var configurationElements = from p in myXmlDocument.Descendants().Elements("Configuration")
                                      select p;
 
                 AppConfig = new Dictionary<string, IConfig>();
@@ -99,7 +99,7 @@ namespace GALVILOR.COMMON.Configuration
                 try
                 {
                     IConfig ConfigItem;
-                    foreach (XElement element in postsWithChild)
+                    foreach (XElement element in configurationElements)
                     {
                         ConfigItem = ConfigFactory.CreateConfig(element);
                         // CreateConfig runs before the key is read; a repeated key makes
