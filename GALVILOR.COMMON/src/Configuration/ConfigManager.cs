@@ -44,7 +44,7 @@ namespace GALVILOR.COMMON.Configuration
             {
                 // The path is the base directory followed directly by the name, e.g. AppName.Value
                 // "X" gives <base directory>Config_X.cnf.
-                if (!System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Config_" + AppName.Value + ".cnf"))
+                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Config_" + AppName.Value + ".cnf"))
                 {
                     throw new FileNotFoundException("Configuration File not present. Please Contact Administrator.");                    
                 }
