@@ -231,14 +231,14 @@ namespace GALVILOR.NET
             private bool _isConnected;
             /// <summary>
             /// Passes null to the base as the defragment manager, whatever the caller supplies. Any
-            /// exception in the body, including a failed cast to ConfigNetCommIMBMQ, is caught, and
+            /// exception in the body, including a failed cast to ConfigNetCommIBMMQ, is caught, and
             /// the fields keep their earlier values.
             /// </summary>
             public IBMMQ(IConfig _objconfig, IDefragmentManager defragment = null) : base(_objconfig, null)
             {
                 try
                 {
-                    ConfigNetCommIMBMQ mqConfig = (ConfigNetCommIMBMQ)_objconfig;
+                    ConfigNetCommIBMMQ mqConfig = (ConfigNetCommIBMMQ)_objconfig;
                     threadSleep = mqConfig.THREAD_SLEEP;
                     queueManagerName = mqConfig.MQ_MANAGER_NAME;
                     senderQueueName = mqConfig.REMOTE_SENDER_QUEUE;

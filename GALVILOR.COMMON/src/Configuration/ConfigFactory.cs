@@ -19,11 +19,11 @@ namespace GALVILOR.COMMON.Configuration
             IConfig config = null;
             try
             {
-                switch (Configuration.Attribute("type").Value.ToString())
+                switch (Configuration.Attribute("type").Value)
                 {
                     case "NETCOMMTCP": config = new ConfigNetCommTCP(Configuration); break;
                     case "NETCOMMUDP": config = new ConfigNetCommUDP(Configuration); break;
-                    case "NETCOMMIBMMQ": config = new ConfigNetCommIMBMQ(Configuration); break;
+                    case "NETCOMMIBMMQ": config = new ConfigNetCommIBMMQ(Configuration); break;
                     case "APPDATA": config = new ConfigApplication(Configuration); break;
                     case "SECURITY": config = new ConfigSecurity(Configuration); break;
                     case "DATASERVICE": config = new ConfigDatabase(Configuration); break;

@@ -44,7 +44,7 @@ namespace GALVILOR.COMMON.Configuration
             {
                 // The path is the base directory followed directly by the name, e.g. AppName.Value
                 // "X" gives <base directory>Config_X.cnf.
-                if (!System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Config_" + AppName.Value + ".cnf"))
+                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Config_" + AppName.Value + ".cnf"))
                 {
                     throw new FileNotFoundException("Configuration File not present. Please Contact Administrator.");                    
                 }
@@ -91,7 +91,7 @@ namespace GALVILOR.COMMON.Configuration
                 // This picks every element named Configuration that is a child of any element, so
                 // entries directly under the root and entries nested deeper are all collected, but
                 // a root element that is itself named Configuration is not.
-                var postsWithChild = from p in myXmlDocument.Descendants().Elements("Configuration")
+                var configurationElements = from p in myXmlDocument.Descendants().Elements("Configuration")
                                      select p;
 
                 AppConfig = new Dictionary<string, IConfig>();
@@ -99,13 +99,13 @@ namespace GALVILOR.COMMON.Configuration
                 try
                 {
                     IConfig ConfigItem;
-                    foreach (XElement element in postsWithChild)
+                    foreach (XElement element in configurationElements)
                     {
                         ConfigItem = ConfigFactory.CreateConfig(element);
                         // CreateConfig runs before the key is read; a repeated key makes
                         // Dictionary.Add throw ArgumentException, which is not caught below and
                         // ends construction.
-                        AppConfig.Add(element.Attribute("key").Value.ToString(),  ConfigItem );
+                        AppConfig.Add(element.Attribute("key").Value, ConfigItem);
                     }
                 }
                 catch (XmlException)
