@@ -35,9 +35,9 @@ namespace GALVILOR.NET
         /// Initializes a new instance of the <see cref="NetComm" /> class.
         /// </summary>
         /// <param name="Config">The communication configuration</param>
-        /// <param name="_m_DegragmentManager">The m_ degragment manager.</param>
+        /// <param name="defragmentManager">The defragment manager.</param>
         /// <param name="heartbeatHandler">The heartbeat handler.</param>
-        public NetComm(IConfig Config = null, IDefragmentManager _m_DegragmentManager = null, IHearbeatManager heartbeatHandler = null)
+        public NetComm(IConfig Config = null, IDefragmentManager defragmentManager = null, IHearbeatManager heartbeatHandler = null)
         {
             try
             {
@@ -47,7 +47,7 @@ namespace GALVILOR.NET
                 _logger = LogWriter.GetInstance();
                 // The defragment and heartbeat managers are passed through unchanged, and the
                 // factory decides what the null defaults mean.
-                m_Comm = CommFactory.GetComm(m_Config, _m_DegragmentManager, heartbeatHandler);
+                m_Comm = CommFactory.GetComm(m_Config, defragmentManager, heartbeatHandler);
             }
             catch (Exception Ex)
             {
