@@ -533,8 +533,8 @@ namespace GALVILOR.DAP
         #region Event Data Received
         /// <summary>
         /// An 811 reply with indicator SGNF and exception number 0 releases the waiter with 0; an
-        /// 811 with a non-zero exception number, or an empty array when the link drops, releases
-        /// it with 1. Any other reply is ignored, so SendLUDDLogOff keeps waiting.
+        /// 811 with a non-zero exception number, or an empty array when the link drops before the
+        /// waiter is released, releases it with 1. Any other reply is ignored, so SendLUDDLogOff keeps waiting.
         /// </summary>
         private void processLogOffResponse(byte[] Data)
         {
@@ -561,7 +561,7 @@ namespace GALVILOR.DAP
                         }
                     }
                 }
-                else
+                else if (!_waitForResponse.IsSet)
                 {
                     _lastError = 1;
                     _waitForResponse.Set();
